@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class Bird : MonoBehaviour
+{
+	const int BILLION = 2000000000;
+
+	public float m_MoneyCoef = 0.75f;
+	public float m_ExpCoef = 0.5f;
+	public int m_SpeeUpPoints = 200;
+	
+	protected virtual void OnClick()
+	{
+		long MoneyAdd = (long) (m_MoneyCoef * GE.Formulas.QuestAwardMoney(EQuestType.Charge, 1, 1));
+		int n = 0;
+		// Money is split into BILLION-sized chunks so each award entry fits the int cast. For
+		// example, 4.5e9 becomes two chunks of 2e9 plus 0.5e9. The full amount is still credited.
+		if (MoneyAdd > BILLION)
+		{
+			n = (int) (MoneyAdd / BILLION);
+			MoneyAdd -= (long) n * BILLION;
+		}
+		GE.Player.Money += MoneyAdd;
+		GE.GUI.PanelTop.UpdateMoney(MoneyAdd);
+		GE.GUI.WindowCustomAward.AwardList.Add(3, (int)MoneyAdd);
+		for (int i = 0; i < n; i++)
+		{
+			GE.GUI.WindowCustomAward.AwardList.Add(3, BILLION);
+		}
+
+		if (m_ExpCoef > 0)
+		{
+			long ExpAdd = (long) (m_ExpCoef * GE.Formulas.QuestAwardExp(EQuestType.Charge, 1, 1));
+			GE.Player.AddExp(ExpAdd);
+			GE.GUI.PanelTop.UpdateLevel();
+			GE.GUI.WindowCustomAward.AwardList.Add(2, (int)ExpAdd);
+		}
+
+		if (m_SpeeUpPoints > 0)
+		{
+			GE.Player.SpeedUpPoints += m_SpeeUpPoints;
+			GE.GUI.WindowCustomAward.AwardList.Add(4, m_SpeeUpPoints);
+		}
+		GE.Player.Save();
+
+		GE.GUI.WindowCustomAward.ShowPage();
+
+		// Destroying the parent means the bird can be collected only once.
+		Destroy(transform.parent.gameObject);
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Each frame draws a zero-sized, zero-length text field under a name taken from this object's hash
+/// code, so a named control always exists without showing anything.
+/// </summary>
+public class ConsoleNamedKeyBugFix : MonoBehaviour
+{
+	void OnGUI()
+	{
+		var controlName = gameObject.GetHashCode().ToString();
+		GUI.SetNextControlName(controlName);
+		var r = new Rect(0, 0, 0, 0);
+		GUI.TextField(r, string.Empty, 0);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+	
+/// <summary>
+/// Game page; adds nothing to the base page.
+/// </summary>
+public class TPageGame : TBasePage
+{
+	
+}
