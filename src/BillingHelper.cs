@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
+using Debug = UnityEngine.Debug;
+using Mathf = UnityEngine.Mathf;
 using OnePF;
-using GE;
-using GUI = GE.GUI;
+using static GE;
 
 public class BillingHelper
 {

@@ -98,7 +98,7 @@ public class T2048Map : TBaseGameObject
         // keeps its transform until its animation finishes and it is parented back to PoolRoot.
         for (int i = 0; i < PoolTiles.Length; i++)
         {
-            PoolTiles[i] = (Instantiate(GE.GUI.PageGame2048.PrefTile, new Vector3(0, 0, 0), Quaternion.identity) as GameObject).transform;
+            PoolTiles[i] = (Object.Instantiate(GE.GUI.PageGame2048.PrefTile, new Vector3(0, 0, 0), Quaternion.identity) as GameObject).transform;
             PoolTiles[i].parent = PoolRoot;
             PoolTiles[i].localScale = new Vector3(1,1,1);
             PoolTiles[i].localPosition = new Vector3(0, 0, 0);

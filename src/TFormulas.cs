@@ -426,7 +426,7 @@ public class TFormulas : MonoBehaviour
 
 	public long LvlUpMoney(int Level)
 	{
-		long factoryIncome = GE.Player.FactoryIncome(); // for 1 sec
+		long factoryIncome = GE.Player.FactoryIncome(1); // for 1 sec
 		
 		return factoryIncome+25*GE.Player.Level*GE.Player.Level;
 	}
@@ -568,7 +568,7 @@ public class TFormulas : MonoBehaviour
 	
 	public long QuestAwardMoney(EQuestType QuestType, long Value1, int Value2)
 	{
-		long factoryIncome = GE.Player.FactoryIncome(); // for 1 sec
+		long factoryIncome = GE.Player.FactoryIncome(1); // for 1 sec
 		
 		// 35–45% of one second of income plus 15·Level²; the float Random.Range includes both
 		// ends.

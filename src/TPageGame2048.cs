@@ -422,7 +422,7 @@ public class TPageGame2048 : TBasePage {
 		AddTileWindow.SetActive(false);
 			
 		// A finished game is reset here, so the page never reopens on a finished board.
-		if (GE.Game2048.Status == T2048Status.Finish) {
+		if (GE.Game2048.Status == GameStatus2048.Finish) {
 		
 			GE.Game2048.ResetMap();
 		}

@@ -264,14 +264,14 @@ public class TPlayer : MonoBehaviour
         {
             for (int j = 0; j < GE.Map.Cells.GetLength(1); j++)
             {
-                if (GE.Map.Cells[i, j].State != TCellState.Off)
+                if (GE.Map.Cells[i, j].State != TCellState.NotBuyed)
                 {
                     this.BuyedCells += 1;
                 }
             }
         }
-        // The count is one less than the number of cells that are not Off. For example, 5 such
-        // cells give 4.
+        // The count is one less than the number of cells that are not NotBuyed. For example, 5
+        // such cells give 4.
         this.BuyedCells -= 1;
         this.CurExp = INI.GetValueInt(myData, "CurExp", 0);
         this.Level = INI.GetValueInt(myData, "Level", 0);
@@ -335,7 +335,7 @@ public class TPlayer : MonoBehaviour
         {
             for (int j = 0; j < GE.Map.Cells.GetLength(1); j++)
             {
-                if (GE.Map.Cells[i, j].State != TCellState.Off)
+                if (GE.Map.Cells[i, j].State != TCellState.NotBuyed)
                 {
                     this.BuyedCells += 1;
                 }

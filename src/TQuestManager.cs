@@ -108,7 +108,7 @@ public class TQuestManager : MonoBehaviour
 		{
 			// The button is keyed by the quest's slot index, which DeleteQuest keeps equal to its
 			// array position.
-			GE.GUI.PanelQuests.AddBut(result.Index);
+			GE.GUI.PanelQuests.AddBut(result.Index, true, true);
 		}
 		return result;
 	}

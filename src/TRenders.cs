@@ -205,7 +205,7 @@ public class TRenders: MonoBehaviour
 		t = ObjsRoot.FindChild("In creating");
 		if (t == null)
 		{
-			if (Cell.Factory != null && Cell.Factory.State == TFactoryState.InCreating)
+			if (Cell.Factory != null && Cell.Factory.State == TFactoryState.InBuilding)
 			{
 				t = (Instantiate(PrefFactInCreating) as GameObject).transform;
 				t.name = "In creating";
@@ -215,7 +215,7 @@ public class TRenders: MonoBehaviour
 			}
 		}
 		else
-		if (Cell.Factory.State != TFactoryState.InCreating)
+		if (Cell.Factory.State != TFactoryState.InBuilding)
 		{
 			Destroy(t.gameObject);
 		}
@@ -223,7 +223,7 @@ public class TRenders: MonoBehaviour
 		t = ObjsRoot.FindChild("Factory");
 		if (t == null)
 		{
-			if (Cell.Factory != null && Cell.Factory.State != TFactoryState.InCreating)
+			if (Cell.Factory != null && Cell.Factory.State != TFactoryState.InBuilding)
 			{
 				t = (Instantiate(PrefFactory) as GameObject).transform;
 				t.name = "Factory";
@@ -236,7 +236,7 @@ public class TRenders: MonoBehaviour
 			}
 		}
 		else
-		if (Cell.Factory.State == TFactoryState.InCreating)
+		if (Cell.Factory.State == TFactoryState.InBuilding)
 		{
 			Destroy(t.gameObject);
 		}
@@ -244,7 +244,7 @@ public class TRenders: MonoBehaviour
 		t = ObjsRoot.FindChild("Factory work");
 		if (t == null)
 		{
-			if (Cell.Factory != null && Cell.Factory.State != TFactoryState.InCreating)
+			if (Cell.Factory != null && Cell.Factory.State != TFactoryState.InBuilding)
 			{
 				t = (Instantiate(PrefFactoryWork) as GameObject).transform;
 				t.name = "Factory work";
@@ -265,13 +265,13 @@ public class TRenders: MonoBehaviour
 				Cell.Factory.WorkPFXEmitter.maxEmission = fMin;
 				Cell.Factory.WorkPFXEmitter.minEmission = fMin;
 
-				// The work effect is created for every state but InCreating, then hidden unless
+				// The work effect is created for every state but InBuilding, then hidden unless
 				// the factory is Working, so a later state change only needs to toggle it.
 				t.gameObject.SetActive(Cell.Factory.State == TFactoryState.Working);
 			}
 		}
 		else
-		if (Cell.Factory.State == TFactoryState.InCreating)
+		if (Cell.Factory.State == TFactoryState.InBuilding)
 		{
 			Destroy(t.gameObject);
 		}
@@ -279,7 +279,7 @@ public class TRenders: MonoBehaviour
 		t = ObjsRoot.FindChild("CompletedRes");
 		if (t == null)
 		{
-			if (Cell.Factory != null && Cell.Factory.State != TFactoryState.InCreating)
+			if (Cell.Factory != null && Cell.Factory.State != TFactoryState.InBuilding)
 			{
 
 				t = CreateCompletedRes(Cell.Factory.GradeRes, ObjsRoot, new Vector3(0f, 0.5f, 0f)).transform;
@@ -293,7 +293,7 @@ public class TRenders: MonoBehaviour
 			}
 		}
 		else
-		if (Cell.Factory.State == TFactoryState.InCreating)
+		if (Cell.Factory.State == TFactoryState.InBuilding)
 		{
 			Destroy(t.gameObject);
 		}

@@ -16,6 +16,7 @@ public class TServer : TBaseServer
     public void Init()
         {
         ServerUrl = "http://gameserver.example/server/app/";
+        ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? ServerUrl;
         GE.Server = this;
         }
 

@@ -261,7 +261,7 @@ public class TSocSystem : MonoBehaviour
             GE.Player.Save();
             GE.Game.SaveGameToServer();
             GE.GUI.PageSocial.SocSubSocials.Prepare();
-            GE.GUI.PageSocial.ShowPopupGetFreeLicense();
+            GE.GUI.PageSocial.ShowPopupGetFreeLicense(false);
         }
     }
 

@@ -1,4 +1,3 @@
-using Holoville.HOTween;
 using I2.Loc;
 using UnityEngine;
 

@@ -394,7 +394,7 @@ public class TTutPage040SellRes: TTutBasePage
 		{
 			// Charging is refused while the first factory is still being built; the click does
 			// nothing and the step stays.
-			if (GE.Player.Factorys[0].State == TFactoryState.InCreating)
+			if (GE.Player.Factorys[0].State == TFactoryState.InBuilding)
 				return;
 			
 			GE.Gameplay.StartChargeSelFactory();

@@ -689,7 +689,7 @@ public class TWindowQuestDescr : TBasePage
     {//Покупка любых ячеек - пустые доступние
       foreach(var cell in GE.Map.Cells)
       {
-        if(cell.State == TCellState.ReadyToBuy)
+        if(cell.State == TCellState.NotBuyed)
         {
           GE.Map.SelCell = cell;
           GE.Navigation.GoToSelCell();
@@ -712,7 +712,7 @@ public class TWindowQuestDescr : TBasePage
         continue;
       }
 
-      if(cell.State == TCellState.ReadyToBuy)
+      if(cell.State == TCellState.NotBuyed)
       {
         return cell;
       }

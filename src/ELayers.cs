@@ -1,0 +1,7 @@
+/// <summary>
+/// Render layers set on objects by number.
+/// </summary>
+public enum ELayers
+{
+	Particle12 = 12
+}

@@ -1,0 +1,33 @@
+// Stand-in for I2 Localization. The language asset with the game's texts is not here, so a term
+// translates to the term itself; Localize writes that onto the label of its object.
+using UnityEngine;
+
+namespace I2.Loc
+{
+    public static class LocalizationManager
+    {
+        public static string CurrentLanguage = "English";
+
+        public static string GetTermTranslation(string Term) { return Term; }
+        public static string GetTermTranslation(string Term, bool FixForRTL) { return Term; }
+    }
+
+    public class Localize : MonoBehaviour
+    {
+        public string mTerm = "";
+
+        public string Term { get { return mTerm; } set { SetTerm(value); } }
+
+        public void SetTerm(string primary)
+        {
+            mTerm = primary;
+            OnLocalize();
+        }
+
+        public void OnLocalize()
+        {
+            UILabel label = gameObject.GetComponent<UILabel>();
+            label.text = LocalizationManager.GetTermTranslation(mTerm);
+        }
+    }
+}

@@ -1,0 +1,120 @@
+// Stand-in for NGUI's layout: the grid lays its children out by cell size and sorting, the
+// scroll view holds its scroll bars, NGUITools adds children from prefabs.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+    public enum Arrangement { Horizontal, Vertical }
+    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public Sorting sorting = Sorting.None;
+    public int maxPerLine;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public bool hideInactive = true;
+    public bool repositionNow;
+    public Comparison<Transform> onCustomSort;
+
+    /// <summary>The children that take part, in the grid's sorting order.</summary>
+    public List<Transform> GetChildList()
+    {
+        List<Transform> list = new List<Transform>();
+        foreach (Transform child in transform)
+            if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
+        switch (sorting)
+        {
+            case Sorting.Alphabetic: Stable(list, (a, b) => string.CompareOrdinal(a.name, b.name)); break;
+            case Sorting.Horizontal: Stable(list, (a, b) => a.localPosition.x.CompareTo(b.localPosition.x)); break;
+            case Sorting.Vertical: Stable(list, (a, b) => b.localPosition.y.CompareTo(a.localPosition.y)); break;
+            case Sorting.Custom: if (onCustomSort != null) Stable(list, onCustomSort); break;
+        }
+        return list;
+    }
+
+    static void Stable(List<Transform> list, Comparison<Transform> comparison)
+    {
+        Transform[] sorted = list.ToArray();
+        int[] order = new int[sorted.Length];
+        for (int i = 0; i < order.Length; i++) order[i] = i;
+        Array.Sort(order, (a, b) => { int c = comparison(sorted[a], sorted[b]); return c != 0 ? c : a.CompareTo(b); });
+        list.Clear();
+        foreach (int i in order) list.Add(sorted[i]);
+    }
+
+    public Transform GetChild(int index)
+    {
+        List<Transform> list = GetChildList();
+        return index < list.Count ? list[index] : null;
+    }
+
+    /// <summary>Places the children on the grid's cells, line by line.</summary>
+    public void Reposition()
+    {
+        repositionNow = false;
+        List<Transform> list = GetChildList();
+        for (int i = 0; i < list.Count; i++)
+        {
+            int line = maxPerLine > 0 ? i / maxPerLine : 0;
+            int place = maxPerLine > 0 ? i % maxPerLine : i;
+            Vector3 pos = list[i].localPosition;
+            list[i].localPosition = arrangement == Arrangement.Horizontal
+                ? new Vector3(cellWidth * place, -cellHeight * line, pos.z)
+                : new Vector3(cellWidth * line, -cellHeight * place, pos.z);
+        }
+    }
+
+    void Start() { Reposition(); }
+
+    void Update() { if (repositionNow) Reposition(); }
+}
+
+public class UIScrollView : MonoBehaviour
+{
+    public UIProgressBar horizontalScrollBar;
+    public UIProgressBar verticalScrollBar;
+    public Vector2 scrollPosition;
+
+    public void ResetPosition()
+    {
+        scrollPosition = Vector2.zero;
+        if (verticalScrollBar != null) verticalScrollBar.value = 0f;
+        if (horizontalScrollBar != null) horizontalScrollBar.value = 0f;
+    }
+
+    public void Scroll(float delta) { scrollPosition.y += delta; }
+    public void UpdatePosition() { }
+    public void UpdateScrollbars(bool recalculateBounds) { }
+    public void SetDragAmount(float x, float y, bool updateScrollbars) { scrollPosition = new Vector2(x, y); }
+}
+
+public static class NGUITools
+{
+    /// <summary>A copy of the prefab under the parent, at its origin, on the parent's layer.</summary>
+    public static GameObject AddChild(GameObject parent, GameObject prefab)
+    {
+        GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+        go.name = prefab.name;
+        Transform t = go.transform;
+        t.SetParent(parent.transform, false);
+        t.localPosition = Vector3.zero;
+        t.localRotation = Quaternion.identity;
+        t.localScale = Vector3.one;
+        go.layer = parent.layer;
+        return go;
+    }
+
+    public static GameObject AddChild(GameObject parent)
+    {
+        GameObject go = new GameObject("GameObject");
+        go.transform.SetParent(parent.transform, false);
+        go.layer = parent.layer;
+        return go;
+    }
+
+    public static void SetActive(GameObject go, bool state) { go.SetActive(state); }
+
+    public static void Destroy(UnityEngine.Object obj) { UnityEngine.Object.Destroy(obj); }
+}

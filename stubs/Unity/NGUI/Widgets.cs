@@ -1,0 +1,49 @@
+// Stand-in for NGUI's widgets: labels, sprites, textures and buttons hold their values; nothing
+// is drawn. A tap (the host's click) reaches a button as the OnClick message.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+    public Color color = Color.white;
+    public int width = 100;
+    public int height = 100;
+    public int depth;
+
+    public float alpha { get { return color.a; } set { color.a = value; } }
+    public void MarkAsChanged() { }
+}
+
+public class UILabel : UIWidget
+{
+    [SerializeField] string mText = "";
+
+    public string text { get { return mText; } set { mText = value ?? ""; } }
+}
+
+public class UISprite : UIWidget
+{
+    public string spriteName = "";
+    public float fillAmount = 1f;
+}
+
+public class UITexture : UIWidget
+{
+    public Texture mainTexture;
+}
+
+public class UIButton : MonoBehaviour
+{
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+    public string normalSprite = "";
+    public bool isEnabled = true;
+    public static UIButton current;
+
+    void OnClick()
+    {
+        if (!isEnabled) return;
+        current = this;
+        EventDelegate.Execute(onClick);
+        current = null;
+    }
+}

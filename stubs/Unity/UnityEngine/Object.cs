@@ -1,0 +1,261 @@
+// Stand-in for the Unity engine's object model (Object, GameObject, Component, Behaviour,
+// MonoBehaviour, ScriptableObject): what the game's scripts call, run by SceneRunner.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        string m_Name;
+        internal bool destroyed;
+
+        public virtual string name { get { return m_Name; } set { m_Name = value; } }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = ReferenceEquals(a, null) || a.destroyed;
+            bool bNull = ReferenceEquals(b, null) || b.destroyed;
+            if (aNull || bNull) return aNull && bNull;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public static implicit operator bool(Object o) { return !(o == null); }
+        public override bool Equals(object o) { return o is Object other ? this == other : o == null && destroyed; }
+        public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
+        public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
+        /// <summary>Takes effect at the end of the frame, as in Unity.</summary>
+        public static void Destroy(Object obj, float t = 0f)
+        {
+            if (obj != null) SceneRunner.ScheduleDestroy(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj != null) SceneRunner.DestroyNow(obj);
+        }
+
+        public static Object Instantiate(Object original)
+        {
+            return Cloner.Clone(original, null, null, null);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Cloner.Clone(original, position, rotation, null);
+        }
+
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            return Cloner.Clone(original, null, null, parent);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Cloner.Clone(original, null, null, null);
+        }
+
+        public static void DontDestroyOnLoad(Object target) { }
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeSelfValue = true;
+        internal Transform transformValue;
+        public int layer;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name)
+        {
+            this.name = name;
+            transformValue = new Transform();
+            AttachComponent(transformValue);
+            SceneRunner.Register(this);
+        }
+
+        public Transform transform { get { return transformValue; } }
+        public GameObject gameObject { get { return this; } }
+        public bool activeSelf { get { return activeSelfValue; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = transformValue; t != null; t = t.parentValue)
+                    if (!t.gameObject.activeSelfValue) return false;
+                return !destroyed;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (activeSelfValue == value) return;
+            bool wasActive = activeInHierarchy;
+            activeSelfValue = value;
+            bool isActive = activeInHierarchy;
+            if (wasActive != isActive) SceneRunner.ActivityChanged(this, isActive);
+        }
+
+        internal void AttachComponent(Component c)
+        {
+            c.gameObjectValue = this;
+            components.Add(c);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type)
+        {
+            Component c = (Component)Activator.CreateInstance(type, true);
+            AttachComponent(c);
+            SceneRunner.ComponentAdded(c);
+            return c;
+        }
+
+        internal Component FindComponent(Type type)
+        {
+            foreach (Component c in components)
+                if (type.IsInstanceOfType(c) && !c.destroyed) return c;
+            return null;
+        }
+
+        /// <summary>
+        /// An object that lacks the component gets one: the prefab or scene object would have
+        /// carried it.
+        /// </summary>
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+        public Component GetComponent(Type type)
+        {
+            Component c = FindComponent(type);
+            if (c == null && !type.IsAbstract && !type.IsInterface && typeof(Component).IsAssignableFrom(type))
+                c = AddComponent(type);
+            return c;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> result = new List<T>();
+            Collect(transformValue, includeInactive, result);
+            return result.ToArray();
+        }
+
+        static void Collect<T>(Transform t, bool includeInactive, List<T> result)
+        {
+            if (!includeInactive && !t.gameObject.activeSelfValue) return;
+            foreach (Component c in t.gameObject.components)
+                if (c is T && !c.destroyed) result.Add((T)(object)c);
+            foreach (Transform child in t.children.ToArray())
+                Collect(child, includeInactive, result);
+        }
+
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (Component c in components.ToArray())
+                if (c is MonoBehaviour mb && !c.destroyed)
+                    SceneRunner.Invoke(mb, methodName, value);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+        public static GameObject Find(string name)
+        {
+            return SceneRunner.FindActive(name);
+        }
+    }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public class Component : Object
+    {
+        internal GameObject gameObjectValue;
+
+        public GameObject gameObject { get { return gameObjectValue; } }
+        public Transform transform { get { return gameObjectValue.transformValue; } }
+        public override string name { get { return gameObjectValue != null ? gameObjectValue.name : base.name; } set { if (gameObjectValue != null) gameObjectValue.name = value; else base.name = value; } }
+        public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
+
+        public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
+        public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObjectValue.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
+        public void SendMessage(string methodName, object value = null) { gameObjectValue.SendMessage(methodName, value); }
+    }
+
+    public class Behaviour : Component
+    {
+        bool enabledValue = true;
+
+        public bool enabled
+        {
+            get { return enabledValue; }
+            set
+            {
+                if (enabledValue == value) return;
+                enabledValue = value;
+                if (this is MonoBehaviour mb && gameObjectValue != null && gameObjectValue.activeInHierarchy)
+                    SceneRunner.EnabledChanged(mb, value);
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return enabledValue && gameObjectValue.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started, enabledCalled;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return SceneRunner.StartCoroutine(this, routine);
+        }
+
+        public void StopCoroutine(Coroutine routine) { SceneRunner.StopCoroutine(routine); }
+        public void StopAllCoroutines() { SceneRunner.StopCoroutines(this); }
+
+        public void Invoke(string methodName, float time) { SceneRunner.StartCoroutine(this, InvokeLater(methodName, time)); }
+
+        IEnumerator InvokeLater(string methodName, float time)
+        {
+            yield return new WaitForSeconds(time);
+            SceneRunner.Invoke(this, methodName, null);
+        }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
+}

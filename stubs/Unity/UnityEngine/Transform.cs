@@ -1,0 +1,124 @@
+// Stand-in for Unity's Transform: the hierarchy (children in order, find by name or path) and
+// local and world position, rotation and scale.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentValue;
+        internal readonly List<Transform> children = new List<Transform>();
+
+        public Vector3 localPosition = Vector3.zero;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = Vector3.one;
+
+        public Transform parent
+        {
+            get { return parentValue; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
+        public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
+
+        public void SetParent(Transform newParent) { SetParent(newParent, true); }
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            if (newParent == parentValue) return;
+            Vector3 pos = position;
+            Quaternion rot = rotation;
+            bool wasActive = gameObject.activeInHierarchy;
+            if (parentValue != null) parentValue.children.Remove(this);
+            parentValue = newParent;
+            if (newParent != null) newParent.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+            }
+            bool isActive = gameObject.activeInHierarchy;
+            if (wasActive != isActive) SceneRunner.ActivityChanged(gameObject, isActive);
+        }
+
+        /// <summary>
+        /// Finds a child by name or "a/b" path. A name or path that is not there is created as a
+        /// blank child: the scene or the prefab held it.
+        /// </summary>
+        public Transform Find(string path)
+        {
+            Transform t = this;
+            foreach (string part in path.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform child in t.children)
+                    if (child.name == part && !child.destroyed) { next = child; break; }
+                if (next == null)
+                {
+                    next = new GameObject(part).transform;
+                    next.SetParent(t, false);
+                }
+                t = next;
+            }
+            return t;
+        }
+
+        public Transform FindChild(string path) { return Find(path); }
+
+        public Vector3 lossyScale
+        {
+            get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
+            set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+        }
+
+        public Vector3 position
+        {
+            get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+            set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
+        }
+
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            return position + rotation * Vector3.Scale(lossyScale, p);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 s = lossyScale;
+            Vector3 v = Quaternion.Inverse(rotation) * (p - position);
+            return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
+        }
+
+        public void Translate(Vector3 translation) { localPosition += localRotation * translation; }
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+
+        public void LookAt(Vector3 worldPosition)
+        {
+            rotation = Quaternion.LookRotation(worldPosition - position);
+        }
+
+        /// <summary>The path of names from the root, for logs and the host's screen.</summary>
+        public string GetPath()
+        {
+            return parentValue == null ? name : parentValue.GetPath() + "/" + name;
+        }
+    }
+}
