@@ -157,9 +157,9 @@ static class Program
             UILabel label = go.activeInHierarchy ? go.GetComponents<UILabel>().FirstOrDefault() : null;
             if (label == null || label.text.Length == 0) continue;
             Transform page = go.transform;
-            while (page != null && !(page.GetComponents<TBasePage>().Length > 0 && page.name.TrimStart('m', '_').StartsWith("Page") && page.parent == GE.GUI.transform))
+            while (page is not null && !(page.GetComponents<TBasePage>().Length > 0 && page.name.TrimStart('m', '_').StartsWith("Page") && page.parent == GE.GUI.transform))
                 page = page.parent;
-            if (page == null || page == current)
+            if (page is null || page == current)
                 Console.WriteLine(go.transform.GetPath() + ": " + label.text);
         }
     }

@@ -26,6 +26,46 @@ public static class MainScene
 		// One row per resource grade on the player's common tab.
 		AddRows(Gui.PagePlayer.SubPageCommon.RootList.transform, 9, "Item");
 
+		// The factory page's transformation content, toggled around its grid's reposition.
+		AddRow(Gui.PageSelCellFactory.UpgradeTransContent.transform, "Content");
+
+		// The achievements: one data asset per type with its five targets, and one row each on the
+		// player page, whose get button claims the reward.
+		AchievManager Achievs = Loader.m_AchievManager;
+		int[][] Targets =
+		{
+			new[] { 256, 512, 1024, 2048, 4096 },	// Game2048: the highest tile
+			new[] { 10, 20, 30, 40, 50 },			// Snake: the snake's length
+			new[] { 1, 3, 5, 10, 20 },				// Dig: ticket cells opened
+			new[] { 100, 50, 10, 5, 1 },			// TopRating: the place in the top
+			new[] { 10, 50, 100, 250, 500 },		// Luck: draws
+			new[] { 1, 3, 5, 10, 20 },				// Friends
+			new[] { 5, 10, 15, 20, 25 },			// Amnekaza: the store's level
+			new[] { 5, 10, 15, 20, 25 },			// Generator: its level
+			new[] { 10, 25, 50, 100, 200 },			// Quests completed
+			new[] { 1, 2, 3, 5, 10 },				// Sponsor: purchases
+		};
+		Achievs.m_AchievsData = new AchievData[Targets.Length];
+		for (int i = 0; i < Targets.Length; i++)
+		{
+			AchievData Data = ScriptableObject.CreateInstance<AchievData>();
+			Data.m_Type = (AchievType)i;
+			Data.m_DescriptionKey = "Achievs/" + Data.m_Type + " {0}";
+			Data.m_IconName = "Achiev " + Data.m_Type;
+			Data.m_IsFilled = true;
+			Data.m_IsAvailable = true;
+			Data.m_Values = Targets[i];
+			Achievs.m_AchievsData[i] = Data;
+
+			GUIAchievItem Item = AddRow(Gui.PagePlayer.SubPageAchievs.m_AchievsRoot, "Achiev" + i).AddComponent<GUIAchievItem>();
+			Item.m_Stars = new UISprite[AchievManager.MAX_LEVEL];
+			for (int j = 0; j < Item.m_Stars.Length; j++)
+			{
+				Item.m_Stars[j] = AddRow(Item.transform, "Star" + j).AddComponent<UISprite>();
+			}
+			Item.m_GetButton.GetComponent<UIButton>().onClick.Add(new EventDelegate(Item, "GetRewardButtonClick"));
+		}
+
 		// The three special orders, unlocked at their levels, with their tiles and resource rows.
 		int[] OrderLevels = { 10, 25, 60 };
 		Loader.Orders.Orders = new Specorder[OrderLevels.Length];
@@ -57,6 +97,52 @@ public static class MainScene
 		Tut.Page060UpgradeAmnekon = Replace<TTutPage060UpgradeAmnekon>(Tut.Page060UpgradeAmnekon);
 		Tut.Page070PlayerPage = Replace<TTutPage070PlayerPage>(Tut.Page070PlayerPage);
 		Tut.Page080ForceAmnekon = Replace<TTutPage080ForceAmnekon>(Tut.Page080ForceAmnekon);
+
+		// The tutorial points at the map, the lists and the navigation buttons of the game.
+		GameObject Map = Loader.Map.RootCells.gameObject;
+		GameObject RankBut = AddRow(Gui.PanelTop.transform, "RankBut");
+		GameObject MenuBut = AddRow(Gui.PanelTop.transform, "MenuBut");
+		TTutPage010Welcome Page010 = (TTutPage010Welcome)Tut.Page010Welcome;
+		Page010.Map = Map;
+		TTutPage020ShowUnicsAndBase Page020 = (TTutPage020ShowUnicsAndBase)Tut.Page020ShowUnicsAndBase;
+		Page020.Map = Map;
+		Page020.PlayerBut = Gui.PanelTop.RootPlayerBut;
+		Page020.GeneratorBut = Gui.PanelTop.RootGeneratorBut;
+		Page020.HelpBut = Gui.PanelTop.RootHelpBut;
+		Page020.RankBut = RankBut;
+		Page020.MenuBut = MenuBut;
+		TTutPage030BuildAmnekon Page030 = (TTutPage030BuildAmnekon)Tut.Page030BuildAmnekon;
+		Page030.Map = Map;
+		Page030.ButsRoot = Gui.PageSelCellToBuild.RootList.transform;
+		((TTutPage040SellRes)Tut.Page040SellRes).ButsRoot = Gui.PageSelCellBase.RootList.transform;
+		((TTutPage050Upgrades)Tut.Page050Upgrades).ButGenerator = Gui.PanelTop.RootGeneratorBut;
+		TTutPage060UpgradeAmnekon Page060 = (TTutPage060UpgradeAmnekon)Tut.Page060UpgradeAmnekon;
+		Page060.ButPlayer = Gui.PanelTop.RootPlayerBut;
+		Page060.ButHelp = Gui.PanelTop.RootHelpBut;
+		TTutPage080ForceAmnekon Page080 = (TTutPage080ForceAmnekon)Tut.Page080ForceAmnekon;
+		Page080.ButMenu = MenuBut;
+		Page080.ButHelp = Gui.PanelTop.RootHelpBut;
+		Page080.ButRank = RankBut;
+		Gui.PageGame2048.GeneratorBut = Gui.PageGameSnake.GeneratorBut = Gui.PanelTop.RootGeneratorBut;
+		Gui.PageGame2048.HelpBut = Gui.PageGameSnake.HelpBut = Gui.PanelTop.RootHelpBut;
+		Gui.PageGame2048.RankBut = Gui.PageGameSnake.RankBut = RankBut;
+
+		// The floating "+money" and "+exp" labels update the top panel when they land, then go.
+		TPanelTop Top = Gui.PanelTop;
+		OnFinished(Loader.Misc, Top.AddMoneyPref, new EventDelegate(Top, "FUpdateMoney"));
+		OnFinished(Loader.Misc, Top.AddExpPref, new EventDelegate(Top, "UpdateLevel"));
+	}
+
+	/// <summary>
+	/// The prefab's tween runs the handler when it ends, then destroys the prefab's copy.
+	/// </summary>
+	static void OnFinished(Misc Helper, GameObject Pref, EventDelegate Handler)
+	{
+		UITweener Tween = Pref.GetComponent<TweenTransform>();
+		Tween.onFinished.Add(Handler);
+		EventDelegate Destroy = new EventDelegate(Helper, "DestroyGameObject");
+		Destroy.parameters[0].obj = Pref;
+		Tween.onFinished.Add(Destroy);
 	}
 
 	static GameObject AddRow(Transform Parent, string Name)

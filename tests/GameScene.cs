@@ -42,6 +42,73 @@ public class GameScene : IDisposable
         return Start();
     }
 
+    /// <summary>Runs the action as a button does, then one frame, as the host does.</summary>
+    public static void Do(Action action)
+    {
+        action();
+        SceneRunner.Frame();
+    }
+
+    /// <summary>
+    /// From the main menu's play button to the tutorial's end, each step through the handler its
+    /// button calls. At the player page the money has run out, so the player sells what the first
+    /// factory made before buying the skill steps.
+    /// </summary>
+    public void PlayTutorial()
+    {
+        Do(GE.GUI.PageMainMenu.ButtonToGame_Click);
+        TTutPage010Welcome p010 = (TTutPage010Welcome)GE.Tutorial.Page010Welcome;
+        for (int i = 0; i < 3; i++) Do(p010.GoToNextStep);
+        TTutPage020ShowUnicsAndBase p020 = (TTutPage020ShowUnicsAndBase)GE.Tutorial.Page020ShowUnicsAndBase;
+        Do(p020.GoToNextStep);
+        Do(p020.GoToNextStep);
+        TTutPage030BuildAmnekon p030 = (TTutPage030BuildAmnekon)GE.Tutorial.Page030BuildAmnekon;
+        Do(p030.ClickStep01);
+        Do(p030.ClickStep02);
+        Do(p030.ClickStep03);
+        Do(p030.ClickStep04);
+        TTutPage040SellRes p040 = (TTutPage040SellRes)GE.Tutorial.Page040SellRes;
+        Do(p040.ClickStep01);
+        Do(p040.ClickStep02);
+        SceneRunner.Wait(8);
+        Do(p040.ClickStep04);
+        SceneRunner.Wait(2);
+        Do(p040.ClickStep05);
+        Do(p040.ClickStep06);
+        SceneRunner.Wait(1);
+        Do(p040.ClickStep07);
+        Do(p040.ClickStep08);
+        TTutPage050Upgrades p050 = (TTutPage050Upgrades)GE.Tutorial.Page050Upgrades;
+        Do(p050.ClickStep01);
+        Do(p050.ClickStep02);
+        Do(p050.ClickStep03);
+        Do(p050.ClickStep04);
+        TTutPage060UpgradeAmnekon p060 = (TTutPage060UpgradeAmnekon)GE.Tutorial.Page060UpgradeAmnekon;
+        foreach (Action step in new Action[] { p060.ClickStep01, p060.ClickStep02, p060.ClickStep03, p060.ClickStep04, p060.ClickStep05, p060.ClickStep06, p060.ClickStep07, p060.ClickStep08, p060.ClickStep09 })
+            Do(step);
+        TTutPage070PlayerPage p070 = (TTutPage070PlayerPage)GE.Tutorial.Page070PlayerPage;
+        Do(p070.ClickStep01);
+        Do(p070.ClickStep02);
+        Do(GE.Navigation.GoBackFromPlayerPage);
+        SceneRunner.Wait(60);
+        Do(() => GE.Gameplay.CellClick(new Vector2Int(2, 2)));
+        Do(() => GE.GUI.PageSelCellBase.ButOnClick(0, GE.GUI.PageSelCellBase.RootList.transform.Find("But0").gameObject));
+        Do(GE.Navigation.GoToPlayerPage);
+        Do(p070.ClickStep03);
+        Do(p070.ClickStep03);
+        Do(p070.ClickStep04);
+        for (int i = 0; i < 3; i++) Do(p070.ClickStep05);
+        Do(p070.ClickStep06);
+        Do(p070.ClickStep07);
+        TTutPage080ForceAmnekon p080 = (TTutPage080ForceAmnekon)GE.Tutorial.Page080ForceAmnekon;
+        Do(p080.ClickStep01);
+        Do(p080.ClickStep02);
+        Do(p080.ClickStep04);
+        SceneRunner.Wait(20);
+        Do(p080.ClickStep06);
+        Do(p080.ClickStep07);
+    }
+
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;

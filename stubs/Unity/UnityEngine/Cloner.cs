@@ -36,9 +36,10 @@ namespace UnityEngine
                         to.localScale = from.localScale;
                     }
                 result.name = source.name + "(Clone)";
+                result.madeUp = false;
                 if (position.HasValue) result.transform.position = position.Value;
                 if (rotation.HasValue) result.transform.rotation = rotation.Value;
-                if (parent != null) result.transform.SetParent(parent, false);
+                if (parent is not null) result.transform.SetParent(parent, false);
             }
             finally
             {
@@ -54,6 +55,7 @@ namespace UnityEngine
             copy.layer = source.layer;
             copy.tag = source.tag;
             copy.activeSelfValue = source.activeSelfValue;
+            copy.madeUp = source.madeUp;
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (Component c in source.components)

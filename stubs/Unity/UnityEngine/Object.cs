@@ -13,31 +13,34 @@ namespace UnityEngine
         string m_Name;
         internal bool destroyed;
 
+        /// <summary>Destroyed, or a child that Find made up and the scene may not have held.</summary>
+        internal virtual bool Missing { get { return destroyed; } }
+
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
 
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = ReferenceEquals(a, null) || a.destroyed;
-            bool bNull = ReferenceEquals(b, null) || b.destroyed;
+            bool aNull = ReferenceEquals(a, null) || a.Missing;
+            bool bNull = ReferenceEquals(b, null) || b.Missing;
             if (aNull || bNull) return aNull && bNull;
             return ReferenceEquals(a, b);
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !(o == null); }
-        public override bool Equals(object o) { return o is Object other ? this == other : o == null && destroyed; }
+        public override bool Equals(object o) { return ReferenceEquals(this, o) || o is null && Missing; }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         /// <summary>Takes effect at the end of the frame, as in Unity.</summary>
         public static void Destroy(Object obj, float t = 0f)
         {
-            if (obj != null) SceneRunner.ScheduleDestroy(obj, t);
+            if (obj is not null) SceneRunner.ScheduleDestroy(obj, t);
         }
 
         public static void DestroyImmediate(Object obj)
         {
-            if (obj != null) SceneRunner.DestroyNow(obj);
+            if (obj is not null) SceneRunner.DestroyNow(obj);
         }
 
         public static Object Instantiate(Object original)
@@ -67,6 +70,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
+        internal bool madeUp;
         internal Transform transformValue;
         public int layer;
         public string tag = "Untagged";
@@ -81,6 +85,7 @@ namespace UnityEngine
             SceneRunner.Register(this);
         }
 
+        internal override bool Missing { get { return destroyed || madeUp; } }
         public Transform transform { get { return transformValue; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfValue; } }
@@ -89,7 +94,7 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = transformValue; t != null; t = t.parentValue)
+                for (Transform t = transformValue; t is not null; t = t.parentValue)
                     if (!t.gameObject.activeSelfValue) return false;
                 return !destroyed;
             }
@@ -191,7 +196,7 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return gameObjectValue; } }
         public Transform transform { get { return gameObjectValue.transformValue; } }
-        public override string name { get { return gameObjectValue != null ? gameObjectValue.name : base.name; } set { if (gameObjectValue != null) gameObjectValue.name = value; else base.name = value; } }
+        public override string name { get { return gameObjectValue is not null ? gameObjectValue.name : base.name; } set { if (gameObjectValue is not null) gameObjectValue.name = value; else base.name = value; } }
         public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
 
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
@@ -213,7 +218,7 @@ namespace UnityEngine
             {
                 if (enabledValue == value) return;
                 enabledValue = value;
-                if (this is MonoBehaviour mb && gameObjectValue != null && gameObjectValue.activeInHierarchy)
+                if (this is MonoBehaviour mb && gameObjectValue is not null && gameObjectValue.activeInHierarchy)
                     SceneRunner.EnabledChanged(mb, value);
             }
         }

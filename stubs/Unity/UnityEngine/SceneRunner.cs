@@ -390,7 +390,7 @@ namespace UnityEngine
                     DestroyNow(child.gameObject);
                 foreach (Component c in go.components.ToArray())
                     DestroyComponent(c);
-                if (go.transform.parentValue != null) go.transform.parentValue.children.Remove(go.transform);
+                if (go.transform.parentValue is not null) go.transform.parentValue.children.Remove(go.transform);
                 go.destroyed = true;
                 objects.Remove(go);
             }

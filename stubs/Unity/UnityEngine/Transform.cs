@@ -20,23 +20,23 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
+        public Transform root { get { Transform t = this; while (t.parentValue is not null) t = t.parentValue; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
+        public int GetSiblingIndex() { return parentValue is null ? 0 : parentValue.children.IndexOf(this); }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
-            if (newParent == parentValue) return;
+            if (ReferenceEquals(newParent, parentValue)) return;
             Vector3 pos = position;
             Quaternion rot = rotation;
             bool wasActive = gameObject.activeInHierarchy;
-            if (parentValue != null) parentValue.children.Remove(this);
+            if (parentValue is not null) parentValue.children.Remove(this);
             parentValue = newParent;
-            if (newParent != null) newParent.children.Add(this);
+            if (newParent is not null) newParent.children.Add(this);
             if (worldPositionStays)
             {
                 position = pos;
@@ -46,9 +46,13 @@ namespace UnityEngine
             if (wasActive != isActive) SceneRunner.ActivityChanged(gameObject, isActive);
         }
 
+        internal override bool Missing { get { return destroyed || gameObject.madeUp; } }
+
         /// <summary>
-        /// Finds a child by name or "a/b" path. A name or path that is not there is created as a
-        /// blank child: the scene or the prefab held it.
+        /// Finds a child by name or "a/b" path. A name that is not there is made up as a blank
+        /// child, standing for what the scene or prefab held: code that uses it gets a working
+        /// object, while code that checks for it (== null) finds none, as for an optional child
+        /// that is absent. A real child of the name comes before a made-up one.
         /// </summary>
         public Transform Find(string path)
         {
@@ -57,10 +61,11 @@ namespace UnityEngine
             {
                 Transform next = null;
                 foreach (Transform child in t.children)
-                    if (child.name == part && !child.destroyed) { next = child; break; }
-                if (next == null)
+                    if (child.name == part && !child.destroyed && (next is null || next.gameObject.madeUp && !child.gameObject.madeUp))
+                        next = child;
+                if (next is null)
                 {
-                    next = new GameObject(part).transform;
+                    next = new GameObject(part) { madeUp = true }.transform;
                     next.SetParent(t, false);
                 }
                 t = next;
@@ -72,19 +77,19 @@ namespace UnityEngine
 
         public Vector3 lossyScale
         {
-            get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
+            get { return parentValue is null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
         }
 
         public Quaternion rotation
         {
-            get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
-            set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+            get { return parentValue is null ? localRotation : parentValue.rotation * localRotation; }
+            set { localRotation = parentValue is null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
         }
 
         public Vector3 position
         {
-            get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
-            set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
+            get { return parentValue is null ? localPosition : parentValue.TransformPoint(localPosition); }
+            set { localPosition = parentValue is null ? value : parentValue.InverseTransformPoint(value); }
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
@@ -118,7 +123,7 @@ namespace UnityEngine
         /// <summary>The path of names from the root, for logs and the host's screen.</summary>
         public string GetPath()
         {
-            return parentValue == null ? name : parentValue.GetPath() + "/" + name;
+            return parentValue is null ? name : parentValue.GetPath() + "/" + name;
         }
     }
 }
