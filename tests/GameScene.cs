@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -15,9 +17,33 @@ public class GameScene : IDisposable
     public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     public readonly List<string> Errors = new List<string>();
 
+    public GameServerStandIn.GameServer Server;
+
     public GameScene()
     {
         Application.logMessageReceived += OnLog;
+        // No game server unless a test starts the stand-in: requests are refused at once.
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + FreePort() + "/");
+        Environment.SetEnvironmentVariable("VK_API_URL", null);
+    }
+
+    static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    /// <summary>Starts the game server stand-in in-process and points the game and VK at it.</summary>
+    public GameServerStandIn.GameServer StartServer()
+    {
+        Server = new GameServerStandIn.GameServer(FreePort());
+        Server.Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+        Environment.SetEnvironmentVariable("VK_API_URL", Server.Url + "vk/");
+        return Server;
     }
 
     void OnLog(string message, string stackTrace, LogType type)
@@ -112,6 +138,7 @@ public class GameScene : IDisposable
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+        if (Server != null) Server.Stop();
         if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
     }
 }
