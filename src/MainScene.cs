@@ -131,6 +131,17 @@ public static class MainScene
 		TPanelTop Top = Gui.PanelTop;
 		OnFinished(Loader.Misc, Top.AddMoneyPref, new EventDelegate(Top, "FUpdateMoney"));
 		OnFinished(Loader.Misc, Top.AddExpPref, new EventDelegate(Top, "UpdateLevel"));
+
+		BuildMiniGames(Loader);
+	}
+
+	/// <summary>
+	/// The 2048 board and the snake grid take the player's swipes.
+	/// </summary>
+	static void BuildMiniGames(TLoader Loader)
+	{
+		Loader.GUI.PageGame2048.RootCells.gameObject.AddComponent<TMovedPanel>();
+		Loader.GUI.PageGameSnake.TilesRoot.gameObject.AddComponent<TSnakeMovedPanel>();
 	}
 
 	/// <summary>
