@@ -78,14 +78,7 @@ public static class MainScene
 		AddRows(Gui.PageSpecOrders.ItemsRoot, OrderLevels.Length, "Order");
 		AddRows(Gui.PageSpecOrders.ItemsPFXRoot, 3, "Res");
 
-		// The dig field: 6x6 cells, each button opening its own cell.
-		for (int i = 0; i < DigManager.CELLS_SIZE * DigManager.CELLS_SIZE; i++)
-		{
-			DigCell Cell = AddRow(Gui.m_PageDig.RootCells, "Cell" + i).AddComponent<DigCell>();
-			EventDelegate Open = new EventDelegate(Gui.m_PageDig, "OnOpenCellClick");
-			Open.parameters[0].obj = Cell;
-			Cell.m_Button.GetComponent<UIButton>().onClick.Add(Open);
-		}
+		BuildDig(Loader);
 
 		// The tutorial's pages, each with its own script.
 		TTutorial Tut = Loader.Tutorial;
@@ -131,6 +124,28 @@ public static class MainScene
 		TPanelTop Top = Gui.PanelTop;
 		OnFinished(Loader.Misc, Top.AddMoneyPref, new EventDelegate(Top, "FUpdateMoney"));
 		OnFinished(Loader.Misc, Top.AddExpPref, new EventDelegate(Top, "UpdateLevel"));
+	}
+
+	/// <summary>
+	/// The dig page: the 6x6 field, each cell's button opening its own cell; one award total per
+	/// resource id; the fly icon's end updating the nav button's bar.
+	/// </summary>
+	static void BuildDig(TLoader Loader)
+	{
+		PageDig Dig = Loader.GUI.m_PageDig;
+		for (int i = 0; i < DigManager.CELLS_SIZE * DigManager.CELLS_SIZE; i++)
+		{
+			DigCell Cell = AddRow(Dig.RootCells, "Cell" + i).AddComponent<DigCell>();
+			EventDelegate Open = new EventDelegate(Dig, "OnOpenCellClick");
+			Open.parameters[0].obj = Cell;
+			Cell.m_Button.GetComponent<UIButton>().onClick.Add(Open);
+		}
+		Dig.m_AwardAmountItems = new GUIItemWithIconAndText[Dig.m_AwardAmount.Length];
+		for (int i = 0; i < Dig.m_AwardAmountItems.Length; i++)
+		{
+			Dig.m_AwardAmountItems[i] = AddRow(Dig.transform, "Award" + i).AddComponent<GUIItemWithIconAndText>();
+		}
+		Dig.m_AnimIcon.onFinished.Add(new EventDelegate(Dig, "OnEndFLyIcon"));
 	}
 
 	/// <summary>
