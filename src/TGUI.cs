@@ -350,12 +350,12 @@ public class TGUI : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 
-			// This runs even before the tutorial is done, and it does not return, so the window
-			// checks below still run in the same frame.
+			// This runs even before the tutorial is done.
 			if (CurPage == TGuiPageType.Options)
 			{
 				GE.Game.Save();
 	            GE.Navigation.GoBack();
+				return;
 			}
             if (false == GE.Game.TutorialCompleted)
             {
