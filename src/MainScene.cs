@@ -124,6 +124,8 @@ public static class MainScene
 		TPanelTop Top = Gui.PanelTop;
 		OnFinished(Loader.Misc, Top.AddMoneyPref, new EventDelegate(Top, "FUpdateMoney"));
 		OnFinished(Loader.Misc, Top.AddExpPref, new EventDelegate(Top, "UpdateLevel"));
+
+		BuildScreens(Loader);
 	}
 
 	/// <summary>
@@ -146,6 +148,25 @@ public static class MainScene
 			Dig.m_AwardAmountItems[i] = AddRow(Dig.transform, "Award" + i).AddComponent<GUIItemWithIconAndText>();
 		}
 		Dig.m_AnimIcon.onFinished.Add(new EventDelegate(Dig, "OnEndFLyIcon"));
+	}
+
+	/// <summary>
+	/// The options' volume sliders, the news pages (blank placeholders) and mark, the frame counter.
+	/// </summary>
+	static void BuildScreens(TLoader Loader)
+	{
+		TPageOptions Options = Loader.GUI.PageOptions;
+		Options.MusicVolume.onChange.Add(new EventDelegate(Options, "OnMusicValueChange"));
+		Options.SoundsVolume.onChange.Add(new EventDelegate(Options, "OnSoundsValueChange"));
+
+		News TV = Loader.GUI.WindowNews.m_NewsObj;
+		TV.WebNewsEng = new TextAsset("<html lang=\"en\"><body></body></html>");
+		TV.WebNewsRus = new TextAsset("<html lang=\"ru\"><body></body></html>");
+		TV.WebNewsTest = new TextAsset("<html><body></body></html>");
+		// The news mark is off until the server tells of news.
+		Loader.GUI.WindowNews.ExclamPoint.SetActive(false);
+
+		Loader.m_FPS.AddComponent<FPS>();
 	}
 
 	/// <summary>
