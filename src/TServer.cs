@@ -40,6 +40,13 @@ public class TServer : TBaseServer
 
     private void _GetUIDCallBack(WWW www)
         {
+	    // A failed request leaves the stored UID as it was.
+	    if (!string.IsNullOrEmpty(www.error))
+		    {
+		    GE.GUI.WindowShortMsg.ShowMessage(EMsgType.CouldNotConnectToServer);
+		    IsGettingUID = false;
+		    return;
+		    }
 	    if (int.Parse(GE.Soc.UID) > 0 && GE.Soc.UID != www.text )
 		    GE.GUI.WindowShortMsg.ShowMessage(EMsgType.PleaseReEnter);
 
