@@ -1,6 +1,7 @@
 // Stand-in for the game's server (and VK's API): an HttpListener on 127.0.0.1:<port>. Paths ending in
 // "/game/<name>.php" (any prefix) and "/get_uid.php" are the game's requests (GameApi.cs); paths under
-// "/vk/" are VK's API (VkApi.cs). Requests are handled one at a time.
+// "/vk/" are VK's API (VkApi.cs); "/fb/photo/<id>.png" is the Facebook stand-in's picture of a user
+// (the blank PNG, as for VK). Requests are handled one at a time.
 using System;
 using System.Collections.Specialized;
 using System.IO;
@@ -76,6 +77,7 @@ namespace GameServerStandIn
             lock (sync)
             {
                 if (path.StartsWith("/vk/")) reply = Vk(path.Substring(4), fields);
+                else if (path.StartsWith("/fb/photo/")) reply = new Reply { Type = "image/png", Body = BlankPng };
                 else if (path.EndsWith("/game/" + name) || name == "get_uid.php") reply = Game(name, fields);
                 else reply = null;
             }

@@ -1,9 +1,10 @@
 // Stand-in for the Facebook SDK for Unity (6.x API): FB, FBResult, the delegates and
 // Facebook.HttpMethod, the members the game's scripts call. Facebook is a sign-in service, so
 // this stand-in knows ONE local user: id from the setting (environment variable) FB_USER_ID
-// (default "2001"), name from FB_USER_NAME (default "Fb User"), picture at Graph's picture URL for
-// that id. Login signs that user in. API answers "me?fields=..." with that user and
-// "?fields=...&ids=a,b" with the ids it knows (only the local user; unknown ids are left out).
+// (default "2001"), name from FB_USER_NAME (default "Fb User"), picture served by the game server
+// stand-in (GAME_SERVER_URL + "fb/photo/<id>.png"). Login signs that user in. API answers
+// "me?fields=..." with that user and "?fields=...&ids=a,b" with the ids it knows (only the local
+// user; unknown ids are left out).
 // AppRequest answers with the "to" ids it was given, or as cancelled when it was given none. Feed
 // records the post in FB.FeedPosts and answers success. Callbacks are called at once.
 using System;
@@ -34,6 +35,8 @@ public static class FB
 
     static string UserId { get { return Environment.GetEnvironmentVariable("FB_USER_ID") ?? "2001"; } }
     static string UserName { get { return Environment.GetEnvironmentVariable("FB_USER_NAME") ?? "Fb User"; } }
+
+    static string PhotoBase { get { return Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8080/"; } }
 
     public static bool IsLoggedIn { get; private set; }
 
@@ -122,7 +125,7 @@ public static class FB
             if (field == "name") user["name"] = UserName;
             if (field == "picture")
                 user["picture"] = new Dictionary<string, object> { { "data", new Dictionary<string, object> {
-                    { "url", "https://graph.facebook.com/" + UserId + "/picture" }, { "is_silhouette", false } } } };
+                    { "url", PhotoBase + "fb/photo/" + UserId + ".png" }, { "is_silhouette", false } } } };
         }
         return user;
     }
