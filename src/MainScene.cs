@@ -131,6 +131,33 @@ public static class MainScene
 		TPanelTop Top = Gui.PanelTop;
 		OnFinished(Loader.Misc, Top.AddMoneyPref, new EventDelegate(Top, "FUpdateMoney"));
 		OnFinished(Loader.Misc, Top.AddExpPref, new EventDelegate(Top, "UpdateLevel"));
+
+		BuildSocial(Loader);
+	}
+
+	/// <summary>
+	/// The friends lists sort by their rows' values; the outgoing request row has its children,
+	/// the network icons off; a friends' bonus row shows the friend's level in "1 Value" and the
+	/// bonus on its button.
+	/// </summary>
+	static void BuildSocial(TLoader Loader)
+	{
+		TGUI Gui = Loader.GUI;
+		TPageSocial Social = Gui.PageSocial;
+		Social.SocSubPageLevelLeaders.RootList.GetComponent<UIGrid>().sorting = UIGrid.Sorting.Custom;
+		Social.SocSubPage2048Leaders.RootList.GetComponent<UIGrid>().sorting = UIGrid.Sorting.Custom;
+		Gui.PageFriendsInterplay.RootList.GetComponent<UIGrid>().sorting = UIGrid.Sorting.Custom;
+
+		Transform OutRow = Social.SubPageOutRequests.PrefListItem.transform;
+		AddRow(OutRow, "Name");
+		Transform SocNets = AddRow(OutRow, "SocNets").transform;
+		AddRow(SocNets, "vk").SetActive(false);
+		AddRow(SocNets, "fb").SetActive(false);
+		AddRow(AddRow(OutRow, "Photo center").transform, "Texture");
+
+		GUIItemFriendInterPlay Item = Gui.PageFriendsInterplay.PrefListItem.AddComponent<GUIItemFriendInterPlay>();
+		Item.m_Level = AddRow(Item.transform, "1 Value").AddComponent<UILabel>();
+		Item.m_ButtonText = AddRow(Item.m_Button.transform, "Label").AddComponent<UILabel>();
 	}
 
 	/// <summary>
