@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -131,6 +132,68 @@ public static class MainScene
 		TPanelTop Top = Gui.PanelTop;
 		OnFinished(Loader.Misc, Top.AddMoneyPref, new EventDelegate(Top, "FUpdateMoney"));
 		OnFinished(Loader.Misc, Top.AddExpPref, new EventDelegate(Top, "UpdateLevel"));
+
+		BuildQuests(Loader);
+	}
+
+	/// <summary>
+	/// The quest rows' button, the custom award window's slots, the special orders' content and
+	/// bring buttons, the rating top's grid, and the birds.
+	/// </summary>
+	static void BuildQuests(TLoader Loader)
+	{
+		TGUI Gui = Loader.GUI;
+
+		// A quest row's button opens its quest, passing the row.
+		EventDelegate QuestClick = new EventDelegate(Gui.PanelQuests, "ButClick");
+		QuestClick.parameters[0].obj = Gui.PanelQuests.PrefListBut;
+		Gui.PanelQuests.PrefListBut.AddComponent<UIButton>().onClick.Add(QuestClick);
+
+		// One award slot per key: licences, tickets, experience, money, speed-up points.
+		TWindowCustomAward Award = Gui.WindowCustomAward;
+		Transform[] AwardItems = new Transform[5];
+		for (int i = 0; i < AwardItems.Length; i++)
+		{
+			AwardItems[i] = AddRow(Award.transform.Find("ItemsRoot"), "Award" + i).transform;
+		}
+		SetSerialized(Award, "AwardItems", AwardItems);
+
+		// The special order's content (reward, resource rows, progress), its cooldown and its level
+		// lock each hold their labels. Each resource row's bring button brings that resource.
+		TPageSpecOrders Orders = Gui.PageSpecOrders;
+		foreach (Component Part in new Component[] { Orders.ItemsPFXRoot, Orders.LabRewardValue, Orders.LabRewardOldValue })
+		{
+			Part.transform.SetParent(Orders.ContentOrder.transform, false);
+		}
+		Orders.LabProgressBar.transform.SetParent(Orders.ProgressBar.transform, false);
+		Orders.LabTime.transform.SetParent(Orders.ContentCooldown.transform, false);
+		Orders.LabTickets.transform.SetParent(Orders.ContentCooldown.transform, false);
+		Orders.LabNotEnafLvl.transform.SetParent(Orders.ContentNotEnafLevel.transform, false);
+		foreach (Transform Row in Orders.ItemsPFXRoot)
+		{
+			TGUIItemSpecordersPFXItem Item = Row.GetComponent<TGUIItemSpecordersPFXItem>();
+			Item.ButBringRes.AddComponent<UIButton>().onClick.Add(new EventDelegate(Item, "ButClickBringRes"));
+		}
+
+		// The rating top's grid lays out and sorts its rows.
+		Gui.PageRating.Grid = Gui.PageRating.ItemsRoot.gameObject.AddComponent<UIGrid>();
+
+		// The bird manager, its root and its three bird prefabs: a moving root with a clickable
+		// bird under it. The prefabs are assets, kept out of the running scene.
+		BirdManager Birds = AddRow(Loader.transform, "BirdManager").AddComponent<BirdManager>();
+		GameObject Prefabs = AddRow(Birds.transform, "Prefabs");
+		Prefabs.SetActive(false);
+		Birds.m_BirdPrefab01 = BirdPrefab(Prefabs.transform, "Bird01");
+		Birds.m_BirdPrefab02 = BirdPrefab(Prefabs.transform, "Bird02");
+		Birds.m_BirdPrefab03 = BirdPrefab(Prefabs.transform, "Bird03");
+	}
+
+	static GameObject BirdPrefab(Transform Parent, string Name)
+	{
+		GameObject Root = AddRow(Parent, Name);
+		Root.AddComponent<MoveForward>().m_Transrorm = Root.transform;
+		AddRow(Root.transform, "Bird").AddComponent<Bird>();
+		return Root;
 	}
 
 	/// <summary>
@@ -143,6 +206,14 @@ public static class MainScene
 		EventDelegate Destroy = new EventDelegate(Helper, "DestroyGameObject");
 		Destroy.parameters[0].obj = Pref;
 		Tween.onFinished.Add(Destroy);
+	}
+
+	/// <summary>
+	/// A private serialized field, as the inspector sets it.
+	/// </summary>
+	static void SetSerialized(Component Target, string Field, object Value)
+	{
+		Target.GetType().GetField(Field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Target, Value);
 	}
 
 	static GameObject AddRow(Transform Parent, string Name)

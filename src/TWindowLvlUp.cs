@@ -54,7 +54,8 @@ public class TWindowLvlUp : TBasePage
         GE.Player.ExpToLvlUp = GE.Formulas.NeedExpToLevelUp(GE.Player.Level + 1);
 
         // Money
-        long RewardMoneyDef = GE.Formulas.LvlUpMoney(GE.Player.Level);
+        // The base the window showed: LvlUpMoney reads the player's level, raised above.
+        long RewardMoneyDef = VarMoneyDef;
         // Bonus percentages are applied to the base and truncated toward zero, matching
         // GenerateRewardsList; e.g. base 1000 with award 15 and boost 20 pays 150 + 200 = 1350 in
         // total.
