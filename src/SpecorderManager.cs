@@ -219,8 +219,8 @@ public class SpecorderManager : MonoBehaviour
 	{
 		foreach (Specorder so in Orders)
 		{
-			// Only Disabled orders unlock, once the player reaches NeedLevel.
-			if (so.Status == SpecorderStatus.Disabled)
+			// Only locked (AccessDenied) orders unlock, once the player reaches NeedLevel.
+			if (so.Status == SpecorderStatus.AccessDenied)
 			{
 				if (GE.Player.Level >= so.NeedLevel)
 				{				
