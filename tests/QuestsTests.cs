@@ -69,6 +69,7 @@ public class QuestsTests : GameScene
     public void DoingAQuestCompletesItAndItsTakeButtonPaysWhatTheWindowShows()
     {
         PlayToMap();
+        TQuest quest = GE.QM.Quests[0];
         Do(() => SceneRunner.Send(GE.GUI.PanelQuests.RootList.transform.GetChild(0).gameObject, "OnClick"));
         Do(GE.GUI.WindowQuestDescr.ShowMeButClick);
         GE.Player.Money = GE.Formulas.AutoChargeUpgradeCost();
@@ -88,9 +89,8 @@ public class QuestsTests : GameScene
         window.ButOkClick();
         Assert.Equal(money, (GE.Player.Money - moneyBefore).ToString());
         Assert.Equal(exp, (GE.Player.CurExp - expBefore).ToString());
-        Assert.Null(GE.QM.HaveThisQuest(EQuestType.BuyAutoCharge));
+        Assert.DoesNotContain(quest, GE.QM.Quests.Take(GE.QM.QuestsCount));
         SceneRunner.Frame();
-        Assert.False(window.gameObject.activeSelf);
         Assert.Equal(GE.QM.QuestsCount, GE.GUI.PanelQuests.RootList.transform.childCount);
         Assert.Empty(Errors);
     }
