@@ -143,8 +143,12 @@ public static class MainScene
 	static void BuildQuests(TLoader Loader)
 	{
 		TGUI Gui = Loader.GUI;
+		// The prefabs are assets, kept out of the running scene.
+		GameObject Prefabs = AddRow(Loader.transform, "Prefabs");
+		Prefabs.SetActive(false);
 
 		// A quest row's button opens its quest, passing the row.
+		Gui.PanelQuests.PrefListBut.transform.SetParent(Prefabs.transform, false);
 		EventDelegate QuestClick = new EventDelegate(Gui.PanelQuests, "ButClick");
 		QuestClick.parameters[0].obj = Gui.PanelQuests.PrefListBut;
 		Gui.PanelQuests.PrefListBut.AddComponent<UIButton>().onClick.Add(QuestClick);
@@ -179,10 +183,8 @@ public static class MainScene
 		Gui.PageRating.Grid = Gui.PageRating.ItemsRoot.gameObject.AddComponent<UIGrid>();
 
 		// The bird manager, its root and its three bird prefabs: a moving root with a clickable
-		// bird under it. The prefabs are assets, kept out of the running scene.
+		// bird under it.
 		BirdManager Birds = AddRow(Loader.transform, "BirdManager").AddComponent<BirdManager>();
-		GameObject Prefabs = AddRow(Birds.transform, "Prefabs");
-		Prefabs.SetActive(false);
 		Birds.m_BirdPrefab01 = BirdPrefab(Prefabs.transform, "Bird01");
 		Birds.m_BirdPrefab02 = BirdPrefab(Prefabs.transform, "Bird02");
 		Birds.m_BirdPrefab03 = BirdPrefab(Prefabs.transform, "Bird03");
