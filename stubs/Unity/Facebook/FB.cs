@@ -38,7 +38,12 @@ public static class FB
 
     static string PhotoBase { get { return Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8080/"; } }
 
-    public static bool IsLoggedIn { get; private set; }
+    /// <summary>The session is kept on the device (its PlayerPrefs), as the SDK keeps its token.</summary>
+    public static bool IsLoggedIn
+    {
+        get { return PlayerPrefs.GetString("FB stand-in session") == UserId; }
+        private set { PlayerPrefs.SetString("FB stand-in session", value ? UserId : ""); }
+    }
 
     public static void Init(InitDelegate onInitComplete)
     {
