@@ -45,7 +45,11 @@ static class Program
         switch (words[0])
         {
             case "click":
-                GameObject go = SceneRunner.FindActive(rest);
+                // "#n" at the end: the object after n others of that name or path.
+                int hash = rest.LastIndexOf(" #");
+                int skip = hash > 0 ? int.Parse(rest.Substring(hash + 2)) : 0;
+                if (hash > 0) rest = rest.Substring(0, hash);
+                GameObject go = SceneRunner.FindActive(rest, skip);
                 if (go == null) Console.WriteLine("no active object " + rest);
                 else SceneRunner.Send(go, "OnClick");
                 break;

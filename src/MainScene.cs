@@ -131,6 +131,65 @@ public static class MainScene
 		TPanelTop Top = Gui.PanelTop;
 		OnFinished(Loader.Misc, Top.AddMoneyPref, new EventDelegate(Top, "FUpdateMoney"));
 		OnFinished(Loader.Misc, Top.AddExpPref, new EventDelegate(Top, "UpdateLevel"));
+
+		BuildEconomy(Loader);
+	}
+
+	/// <summary>
+	/// The map's cell prefab, the camera over the map and its drag plane, and the list rows of the
+	/// cell pages, whose buttons pass their row's tag to the page.
+	/// </summary>
+	static void BuildEconomy(TLoader Loader)
+	{
+		TGUI Gui = Loader.GUI;
+		TMap Map = Loader.Map;
+
+		// A cell: the tag with its place on the grid, and the collider that takes the tap.
+		Map.PrefCell.AddComponent<TTag2Int>();
+		GameObject CellCollider = AddRow(Map.PrefCell.transform, "Collider");
+		CellCollider.AddComponent<BoxCollider>();
+		CellCollider.AddComponent<CellColliderOnClick>();
+
+		// The camera looks down on the map from its root, which a drag on the map plane moves.
+		Map.Cam.transform.SetParent(Map.RootCam, false);
+		Map.Cam.transform.localPosition = new Vector3(0f, 20f, -20f);
+		Map.Cam.transform.localRotation = Quaternion.Euler(45f, 0f, 0f);
+		Map.MapPlaneCollider.gameObject.AddComponent<MoveAndZoomMap>();
+
+		// The resource object that the lists look up by name.
+		Loader.Renders.PrefFactCompletedRes.name = "CompletedRes";
+
+		// A factory to build: its background picks the exemplar and shows its selection.
+		Transform Row = Gui.PageSelCellToBuild.PrefListBut.transform;
+		GameObject Background = AddRow(AddRow(Row, "Container").transform, "Background");
+		EventDelegate Click = RowClick(Background, Gui.PageSelCellToBuild, "ButOnClick");
+		Click.parameters[1].obj = AddRow(Background.transform, "Sel bg");
+
+		// A stored resource: its background sells the whole stack and removes the row.
+		Row = Gui.PageSelCellBase.PrefListBut.transform;
+		RowClick(AddRow(Row, "Background"), Gui.PageSelCellBase, "ButOnClick").parameters[1].obj = Row.gameObject;
+
+		// A resource the factory can change to.
+		RowClick(AddRow(Gui.PageSelCellFactory.ResChangePrefListBut.transform, "Background"), Gui.PageSelCellFactory, "ButChangeResClick");
+
+		// A resource paid toward the next grade: its button pays from the store.
+		Row = Gui.PageSelCellFactory.TransPrefBut.transform;
+		Row.gameObject.AddComponent<TTagInt>();
+		EventDelegate Pay = new EventDelegate(Gui.PageSelCellFactory, "ButTransformIncResClick");
+		Pay.parameters[0].obj = Row;
+		AddRow(Row, "Button inc").AddComponent<UIButton>().onClick.Add(Pay);
+	}
+
+	/// <summary>
+	/// The button on the row's object runs the page's handler with the object's tag first.
+	/// </summary>
+	static EventDelegate RowClick(GameObject Obj, MonoBehaviour Page, string Method)
+	{
+		EventDelegate Click = new EventDelegate(Page, Method);
+		Click.parameters[0].obj = Obj.AddComponent<TTagInt>();
+		Click.parameters[0].field = "TagInt";
+		Obj.AddComponent<UIButton>().onClick.Add(Click);
+		return Click;
 	}
 
 	/// <summary>

@@ -10,12 +10,20 @@ public class EventDelegate
 {
     public delegate void Callback();
 
+    /// <summary>The object passed, or, with a field name, that field's value on the object.</summary>
     [Serializable]
     public class Parameter
     {
         public UnityEngine.Object obj;
+        public string field;
         public Parameter() { }
         public Parameter(UnityEngine.Object obj) { this.obj = obj; }
+        public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+
+        public object value
+        {
+            get { return string.IsNullOrEmpty(this.field) ? obj : obj.GetType().GetField(this.field).GetValue(obj); }
+        }
     }
 
     [SerializeField] MonoBehaviour mTarget;
@@ -77,7 +85,7 @@ public class EventDelegate
         MethodInfo m = Method();
         if (m == null) return false;
         object[] args = new object[m.GetParameters().Length];
-        for (int i = 0; i < args.Length && i < parameters.Length; i++) args[i] = parameters[i].obj;
+        for (int i = 0; i < args.Length && i < parameters.Length; i++) args[i] = parameters[i].value;
         try { m.Invoke(mTarget, args); }
         catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         return true;

@@ -444,12 +444,13 @@ namespace UnityEngine
             Input.touches.AddRange(touches);
         }
 
-        /// <summary>The first active object with that name, or whose path ends with it.</summary>
-        public static GameObject FindActive(string nameOrPath)
+        /// <summary>The first active object with that name, or whose path ends with it; or the
+        /// one after as many such objects as skip says (copies of one prefab share a path).</summary>
+        public static GameObject FindActive(string nameOrPath, int skip = 0)
         {
             foreach (GameObject go in objects.ToArray())
                 if (!go.destroyed && go.activeInHierarchy && (go.name == nameOrPath || nameOrPath.Contains("/") && ("/" + go.transform.GetPath()).EndsWith("/" + nameOrPath)))
-                    return go;
+                    if (skip-- == 0) return go;
             return null;
         }
 
