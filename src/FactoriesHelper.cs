@@ -90,6 +90,7 @@ public class FactoriesHelper
         int Money = 0;
         float MinTimeGlobal = 0;
         bool GameOver = true;
+        bool FirstPass = true;
         // Each pass jumps to the earliest finish of a charge or a production run. Idle factories
         // count as int.MaxValue, so a pass with nothing running moves a very large step.
         while (GameOver)
@@ -140,6 +141,10 @@ public class FactoriesHelper
                     MinTime = T;
                 }
             }
+            // Nothing charges or works after the first pass (an auto-send factory without
+            // auto-charge sends once, then idles): the storage never fills, so no estimate.
+            if (MinTime >= int.MaxValue && !FirstPass) return 0;
+            FirstPass = false;
             // One extra second lets the earliest event actually pass its threshold in this step.
             MinTime += 1;
  
