@@ -79,9 +79,12 @@ namespace UnityEngine
             Frame();
         }
 
-        /// <summary>A new scene: the objects of the last one count as destroyed.</summary>
+        /// <summary>A new scene: the objects of the last one are destroyed (OnDestroy runs on those
+        /// that woke, as Unity unloads a scene).</summary>
         static void Reset()
         {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
             foreach (GameObject go in objects)
             {
                 go.destroyed = true;
