@@ -64,6 +64,10 @@ public static class MainScene
 				Item.m_Stars[j] = AddRow(Item.transform, "Star" + j).AddComponent<UISprite>();
 			}
 			Item.m_GetButton.GetComponent<UIButton>().onClick.Add(new EventDelegate(Item, "GetRewardButtonClick"));
+			// The reward and the get button show their values on themselves.
+			Item.m_RewardValue.transform.SetParent(Item.m_RewardRoot.transform, false);
+			Item.m_GetButtonValue.transform.SetParent(Item.m_GetButton.transform, false);
+			Item.m_GetButtonExcPoint.transform.SetParent(Item.m_GetButton.transform, false);
 		}
 
 		// The three special orders, unlocked at their levels, with their tiles and resource rows.
@@ -131,6 +135,37 @@ public static class MainScene
 		TPanelTop Top = Gui.PanelTop;
 		OnFinished(Loader.Misc, Top.AddMoneyPref, new EventDelegate(Top, "FUpdateMoney"));
 		OnFinished(Loader.Misc, Top.AddExpPref, new EventDelegate(Top, "UpdateLevel"));
+
+		BuildPlayer(Loader);
+	}
+
+	/// <summary>
+	/// The player and luck pages: the resource prefab's name the player page looks its copies up by,
+	/// and the luck page's won-gain icons and possible-gain rows, one per resource grade and one per
+	/// other gain (bot, licence, tickets, exp, money, speed-up points).
+	/// </summary>
+	static void BuildPlayer(TLoader Loader)
+	{
+		Loader.Renders.PrefFactCompletedRes.name = "CompletedRes";
+
+		TPageLuck Luck = Loader.GUI.PageLuck;
+		Luck.GetedGainReses = new GameObject[9];
+		Luck.PossibleGainReses = new GameObject[9];
+		Luck.PossibleGainsResesValues = new UILabel[9];
+		for (int i = 0; i < 9; i++)
+		{
+			Luck.GetedGainReses[i] = AddRow(Luck.transform, "GetedGainRes" + i);
+			Luck.PossibleGainReses[i] = AddRow(Luck.PossibleGainLeftGrid.transform, "Res" + i);
+			Luck.PossibleGainsResesValues[i] = AddRow(Luck.PossibleGainReses[i].transform, "Value").AddComponent<UILabel>();
+		}
+		Transform[] Others = { Luck.PossibleGainBot.transform, Luck.PossibleGainLicense.transform,
+			AddRow(Luck.PossibleGainRightGrid.transform, "Tickets").transform, AddRow(Luck.PossibleGainRightGrid.transform, "Exp").transform,
+			AddRow(Luck.PossibleGainRightGrid.transform, "Money").transform, AddRow(Luck.PossibleGainRightGrid.transform, "SpeedUp").transform };
+		Luck.PossibleGainsOtherValues = new UILabel[Others.Length];
+		for (int i = 0; i < Others.Length; i++)
+		{
+			Luck.PossibleGainsOtherValues[i] = AddRow(Others[i], "Value").AddComponent<UILabel>();
+		}
 	}
 
 	/// <summary>
