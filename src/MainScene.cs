@@ -140,13 +140,19 @@ public static class MainScene
 	}
 
 	/// <summary>
-	/// The player and luck pages: the resource prefab's name the player page looks its copies up by,
-	/// and the luck page's won-gain icons and possible-gain rows, one per resource grade and one per
+	/// The player, buff and luck pages: the resource prefab's name the player page looks its copies
+	/// up by, the buy-buff popups under their roots, and the luck page's won-gain icons and possible-gain rows, one per resource grade and one per
 	/// other gain (bot, licence, tickets, exp, money, speed-up points).
 	/// </summary>
 	static void BuildPlayer(TLoader Loader)
 	{
 		Loader.Renders.PrefFactCompletedRes.name = "CompletedRes";
+
+		// The buy-buff popups that pages show and hide through a root sit under that root.
+		foreach (Transform Page in new[] { Loader.GUI.PageSelCellBase.transform, Loader.GUI.PageFriendsInterplay.transform })
+		{
+			Page.Find("m_BuyBuffPopup").SetParent(Page.Find("m_BuyBuffPopupRoot"), false);
+		}
 
 		TPageLuck Luck = Loader.GUI.PageLuck;
 		Luck.GetedGainReses = new GameObject[9];
