@@ -38,7 +38,7 @@ public static class MainScene
 			new[] { 256, 512, 1024, 2048, 4096 },	// Game2048: the highest tile
 			new[] { 10, 20, 30, 40, 50 },			// Snake: the snake's length
 			new[] { 1, 3, 5, 10, 20 },				// Dig: ticket cells opened
-			new[] { 100, 50, 10, 5, 1 },			// TopRating: the place in the top
+			new[] { 10, 50, 100, 500, 1000 },		// TopRating: the rating
 			new[] { 10, 50, 100, 250, 500 },		// Luck: draws
 			new[] { 1, 3, 5, 10, 20 },				// Friends
 			new[] { 5, 10, 15, 20, 25 },			// Amnekaza: the store's level
