@@ -18,12 +18,6 @@ public class EconomyTests : GameScene
 
     string Message { get { return GE.GameMsg.MsgLabel.gameObject.activeSelf ? GE.GameMsg.MsgLabel.text : ""; } }
 
-    static void WaitUntil(Func<bool> done, float seconds = 60)
-    {
-        for (float t = 0; t < seconds && !done(); t += Time.deltaTime) SceneRunner.Frame();
-        Assert.True(done());
-    }
-
     /// <summary>After the tutorial, on the map, with the store sold out and its factory's auto-charge off.</summary>
     void StartOnMap()
     {

@@ -54,7 +54,13 @@ public class GameScene : IDisposable
     /// <summary>Loads the scene, builds its content and starts it, as the host does.</summary>
     public TLoader Start()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        return Start(DataDir);
+    }
+
+    /// <summary>The same, with the game's data in that folder.</summary>
+    public TLoader Start(string dataDir)
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         TLoader loader = SceneRunner.Load<TLoader>(typeof(TGUI));
         MainScene.Build(loader);
         SceneRunner.Start();
@@ -66,6 +72,38 @@ public class GameScene : IDisposable
     {
         Application.Quit();
         return Start();
+    }
+
+    /// <summary>Quits, then starts again as if the game had been closed for that long.</summary>
+    public TLoader RestartAfter(TimeSpan away)
+    {
+        Application.Quit();
+        Dictionary<string, string> save = new JsonFx.Json.JsonReader().Read<Dictionary<string, string>>(PlayerPrefs.GetString("Player.save"));
+        save["LastRunDate"] = (DateTime.Parse(save["LastRunDate"]) - away).ToString();
+        PlayerPrefs.SetString("Player.save", new JsonFx.Json.JsonWriter().Write(save));
+        PlayerPrefs.Save();
+        return Start();
+    }
+
+    /// <summary>The tutorial played, the game opened again and the map shown.</summary>
+    public void PlayToMap()
+    {
+        Start();
+        PlayTutorial();
+        Restart();
+        Do(GE.GUI.PageMainMenu.ButtonToGame_Click);
+    }
+
+    /// <summary>Runs frames until the condition holds, for at most that much game time.</summary>
+    public static void WaitUntil(Func<bool> done, float seconds = 60)
+    {
+        for (float t = 0; t < seconds && !done(); t += Time.deltaTime) SceneRunner.Frame();
+        Assert.True(done());
+    }
+
+    public static string Label(Transform root, string path)
+    {
+        return root.Find(path).GetComponent<UILabel>().text;
     }
 
     /// <summary>Runs the action as a button does, then one frame, as the host does.</summary>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -26,16 +25,6 @@ public class MiniGameScene : GameScene
         foreach (string[] file in tutorialSave) File.WriteAllText(Path.Combine(DataDir, file[0]), file[1]);
         Start();
         Do(GE.GUI.PageMainMenu.ButtonToGame_Click);
-    }
-
-    public static void WaitFor(Func<bool> done)
-    {
-        for (int i = 0; i < 200 && !done(); i++)
-        {
-            SceneRunner.Frame();
-            Thread.Sleep(10);
-        }
-        Assert.True(done());
     }
 }
 
@@ -201,7 +190,7 @@ public class Game2048Tests : MiniGameScene
         StartServer();
         Open("4 4 . .", ". . . .", ". . . .", ". . . .");
         Do(GE.Soc.fb.Login);
-        WaitFor(() => GE.Soc.UID != "0");
+        WaitUntil(() => GE.Soc.UID != "0");
         Do(Page.MoveLeft);
 
         Do(Page.ButResetClick);
@@ -210,7 +199,7 @@ public class Game2048Tests : MiniGameScene
         Assert.Equal("0", Page.Score.text);
         Assert.Equal("4", Page.ScoreBest.text);
         Assert.False(Page.RevertMoveShowButton.activeSelf);
-        WaitFor(() => ServerScore() == "4");
+        WaitUntil(() => ServerScore() == "4");
 
         // A lower score leaves the best.
         SetBoard("2 2 . .", ". . . .", ". . . .", ". . . .");

@@ -6,15 +6,6 @@ using Xunit;
 /// <summary>Special orders, the rank page and the ratings (issue 12).</summary>
 public class OrdersTests : GameScene
 {
-    /// <summary>The tutorial played, the game opened again and the map shown.</summary>
-    void PlayToMap()
-    {
-        Start();
-        PlayTutorial();
-        Restart();
-        Do(GE.GUI.PageMainMenu.ButtonToGame_Click);
-    }
-
     [Fact]
     public void AnOrderUnlocksAtItsLevelIsFedFromTheStoreRewardedAndCoolsDown()
     {

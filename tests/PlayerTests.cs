@@ -23,17 +23,6 @@ public class PlayerTests : GameScene
         PlayTutorial();
     }
 
-    /// <summary>Quits, then starts again as if the game had been closed for that long.</summary>
-    void RestartAfter(TimeSpan away)
-    {
-        Application.Quit();
-        var save = new JsonFx.Json.JsonReader().Read<Dictionary<string, string>>(PlayerPrefs.GetString("Player.save"));
-        save["LastRunDate"] = (DateTime.Parse(save["LastRunDate"]) - away).ToString();
-        PlayerPrefs.SetString("Player.save", new JsonFx.Json.JsonWriter().Write(save));
-        PlayerPrefs.Save();
-        Start();
-        Do(GE.GUI.PageMainMenu.ButtonToGame_Click);
-    }
 
     static void Click(GameObject button)
     {
@@ -132,6 +121,7 @@ public class PlayerTests : GameScene
 
         // Two days away: the buff ran out offline.
         RestartAfter(TimeSpan.FromDays(2));
+        Do(GE.GUI.PageMainMenu.ButtonToGame_Click);
         Assert.False(GE.Buffs.GetBuff(BuffType.Generator).m_Enable);
         Assert.Equal(1, GE.Buffs.m_GeneratorChargeCoef);
         Assert.Equal(speed, GE.Map.Generator.ChargeSpeed);

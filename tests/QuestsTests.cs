@@ -5,20 +5,6 @@ using Xunit;
 /// <summary>Quests, experience and level-up, the reward windows and the birds (issue 9).</summary>
 public class QuestsTests : GameScene
 {
-    /// <summary>The tutorial played, the game opened again and the map shown.</summary>
-    void PlayToMap()
-    {
-        Start();
-        PlayTutorial();
-        Restart();
-        Do(GE.GUI.PageMainMenu.ButtonToGame_Click);
-    }
-
-    static string Label(Transform root, string path)
-    {
-        return root.Find(path).GetComponent<UILabel>().text;
-    }
-
     /// <summary>A quest of that type, far from done, in the next free slot.</summary>
     static TQuest Give(EQuestType type, int sub = 0)
     {

@@ -24,17 +24,6 @@ public class SaveLoadTests : GameScene
         return Cell(x, y).Factory;
     }
 
-    /// <summary>Quits, moves the save's last run back by that much, and starts again.</summary>
-    void RestartLater(TimeSpan gap)
-    {
-        Application.Quit();
-        Dictionary<string, string> player = new JsonReader().Read<Dictionary<string, string>>(PlayerPrefs.GetString("Player.save"));
-        player["LastRunDate"] = (DateTime.Parse(player["LastRunDate"]) - gap).ToString();
-        PlayerPrefs.SetString("Player.save", new JsonWriter().Write(player));
-        PlayerPrefs.Save();
-        Start();
-    }
-
     [Fact]
     public void QuitAndRestartKeepTheMapThePlayerTheFactoriesAndEveryOtherPart()
     {
@@ -112,7 +101,7 @@ public class SaveLoadTests : GameScene
         Assert.Equal(TFactoryState.InBuilding, building.State);
         Assert.Equal(TFactoryState.Working, working.State);
 
-        RestartLater(TimeSpan.FromHours(1));
+        RestartAfter(TimeSpan.FromHours(1));
 
         Assert.Equal(TFactoryState.NeedEnergy, Cell(2, 1).Factory.State);
         Assert.Equal(TFactoryState.NeedEnergy, Cell(2, 3).Factory.State);

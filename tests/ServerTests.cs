@@ -18,11 +18,7 @@ public class PlayersScene : GameScene, IDisposable
         running = true;
         Environment.SetEnvironmentVariable("FB_USER_ID", fbId);
         Environment.SetEnvironmentVariable("FB_USER_NAME", player);
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(DataDir, player));
-        TLoader loader = SceneRunner.Load<TLoader>(typeof(TGUI));
-        MainScene.Build(loader);
-        SceneRunner.Start();
-        return loader;
+        return Start(Path.Combine(DataDir, player));
     }
 
     /// <summary>Signs in with Facebook from the social page's socials tab.</summary>

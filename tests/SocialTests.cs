@@ -44,11 +44,6 @@ public class SocialScene : PlayersScene
         SceneRunner.Wait(1);
     }
 
-    public static string Label(Transform row, string path)
-    {
-        return row.Find(path).GetComponent<UILabel>().text;
-    }
-
     public static int FriendIndex(string uid)
     {
         return Array.FindIndex(Social.Friends, f => f.UID == uid);
