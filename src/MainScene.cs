@@ -296,7 +296,7 @@ public static class MainScene
 		Map.Cam.transform.localRotation = Quaternion.Euler(45f, 0f, 0f);
 		Map.MapPlaneCollider.gameObject.AddComponent<MoveAndZoomMap>();
 
-		// The resource object that the lists look up by name.
+		// The resource object that the lists and the player page look up by name.
 		Loader.Renders.PrefFactCompletedRes.name = "CompletedRes";
 
 		// A factory to build: its background picks the exemplar and shows its selection.
@@ -333,14 +333,12 @@ public static class MainScene
 	}
 
 	/// <summary>
-	/// The player, buff and luck pages: the resource prefab's name the player page looks its copies
-	/// up by, the buy-buff popups under their roots, and the luck page's won-gain icons and possible-gain rows, one per resource grade and one per
-	/// other gain (bot, licence, tickets, exp, money, speed-up points).
+	/// The buff and luck pages: the buy-buff popups under their roots, and the luck page's won-gain
+	/// icons and possible-gain rows, one per resource grade and one per other gain (bot, licence,
+	/// tickets, exp, money, speed-up points).
 	/// </summary>
 	static void BuildPlayer(TLoader Loader)
 	{
-		Loader.Renders.PrefFactCompletedRes.name = "CompletedRes";
-
 		// The buy-buff popups that pages show and hide through a root sit under that root.
 		foreach (Transform Page in new[] { Loader.GUI.PageSelCellBase.transform, Loader.GUI.PageFriendsInterplay.transform })
 		{
