@@ -22,9 +22,10 @@ public class GameScene : IDisposable
     public GameScene()
     {
         Application.logMessageReceived += OnLog;
-        // No game server unless a test starts the stand-in: requests are refused at once.
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + FreePort() + "/");
-        Environment.SetEnvironmentVariable("VK_API_URL", null);
+        // No game server (nor VK) unless a test starts the stand-in: requests are refused at once.
+        string refused = "http://127.0.0.1:" + FreePort() + "/";
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", refused);
+        Environment.SetEnvironmentVariable("VK_API_URL", refused + "vk/");
     }
 
     static int FreePort()
