@@ -6,7 +6,6 @@ using UnityEngine;
 public class UIToggle : MonoBehaviour
 {
     static readonly List<UIToggle> list = new List<UIToggle>();
-    public static UIToggle current;
 
     public int group;
     public bool optionCanBeNone;
@@ -17,7 +16,6 @@ public class UIToggle : MonoBehaviour
     void OnDisable() { list.Remove(this); }
 
     public bool value { get { return mIsActive; } set { Set(value); } }
-    public bool isChecked { get { return value; } set { this.value = value; } }
 
     /// <summary>A change runs onChange; switching one of a group on switches the others off.</summary>
     public void Set(bool state)
@@ -35,10 +33,7 @@ public class UIToggle : MonoBehaviour
             foreach (UIToggle t in list.ToArray())
                 if (t != this && t.group == group && t.mIsActive) t.Set(false);
         mIsActive = state;
-        UIToggle previous = current;
-        current = this;
         EventDelegate.Execute(onChange);
-        current = previous;
     }
 
     void OnClick() { if (enabled) value = !value; }
@@ -46,7 +41,6 @@ public class UIToggle : MonoBehaviour
 
 public class UIProgressBar : UIWidget
 {
-    public static UIProgressBar current;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public int numberOfSteps;
     public UIWidget foregroundWidget;
@@ -65,31 +59,18 @@ public class UIProgressBar : UIWidget
             float before = this.value;
             mValue = Mathf.Clamp01(value);
             if (before == this.value) return;
-            UIProgressBar previous = current;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = previous;
         }
     }
 }
 
-public class UISlider : UIProgressBar
-{
-    public float sliderValue { get { return value; } set { this.value = value; } }
-}
+public class UISlider : UIProgressBar { }
 
-public class UIScrollBar : UISlider
-{
-    public float barSize = 1f;
-}
+public class UIScrollBar : UISlider { }
 
 public class UIInput : MonoBehaviour
 {
-    public static UIInput current;
-    public UILabel label;
-    public string defaultText = "";
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
     [SerializeField] string mValue = "";
 
     /// <summary>As a player types: a change runs onChange.</summary>
@@ -101,19 +82,8 @@ public class UIInput : MonoBehaviour
             value = value ?? "";
             if (mValue == value) return;
             mValue = value;
-            if (label != null) label.text = value;
-            UIInput previous = current;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = previous;
         }
-    }
-
-    public void Submit()
-    {
-        current = this;
-        EventDelegate.Execute(onSubmit);
-        current = null;
     }
 }
 

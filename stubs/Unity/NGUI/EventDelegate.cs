@@ -30,7 +30,6 @@ public class EventDelegate
     [SerializeField] string mMethodName;
     [SerializeField] Parameter[] mParameters;
     [NonSerialized] Callback mCachedCallback;
-    public bool oneShot;
 
     public EventDelegate() { }
     public EventDelegate(Callback call) { Set(call); }
@@ -53,8 +52,6 @@ public class EventDelegate
             return mParameters;
         }
     }
-
-    public bool isValid { get { return mCachedCallback != null || mTarget != null && !string.IsNullOrEmpty(mMethodName); } }
 
     void Set(Callback call)
     {
@@ -95,21 +92,15 @@ public class EventDelegate
     {
         if (list == null) return;
         foreach (EventDelegate del in list.ToArray())
-        {
-            if (del == null) continue;
-            del.Execute();
-            if (del.oneShot) list.Remove(del);
-        }
+            if (del != null) del.Execute();
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
     {
         foreach (EventDelegate del in list)
             if (del.mCachedCallback == callback || del.mTarget != null && callback.Target == (object)del.mTarget && del.mMethodName == callback.Method.Name)
                 return del;
-        EventDelegate added = new EventDelegate(callback) { oneShot = oneShot };
+        EventDelegate added = new EventDelegate(callback);
         list.Add(added);
         return added;
     }
@@ -117,16 +108,5 @@ public class EventDelegate
     public static void Add(List<EventDelegate> list, EventDelegate ev)
     {
         list.Add(ev);
-    }
-
-    public static void Set(List<EventDelegate> list, Callback callback)
-    {
-        list.Clear();
-        list.Add(new EventDelegate(callback));
-    }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        return list.RemoveAll(d => d.mCachedCallback == callback || callback.Target == (object)d.mTarget && d.mMethodName == callback.Method.Name) > 0;
     }
 }

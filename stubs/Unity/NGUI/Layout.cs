@@ -73,7 +73,6 @@ public class UIGrid : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
-    public UIProgressBar horizontalScrollBar;
     public UIProgressBar verticalScrollBar;
     public Vector2 scrollPosition;
 
@@ -81,13 +80,9 @@ public class UIScrollView : MonoBehaviour
     {
         scrollPosition = Vector2.zero;
         if (verticalScrollBar != null) verticalScrollBar.value = 0f;
-        if (horizontalScrollBar != null) horizontalScrollBar.value = 0f;
     }
 
     public void Scroll(float delta) { scrollPosition.y += delta; }
-    public void UpdatePosition() { }
-    public void UpdateScrollbars(bool recalculateBounds) { }
-    public void SetDragAmount(float x, float y, bool updateScrollbars) { scrollPosition = new Vector2(x, y); }
 }
 
 public static class NGUITools
@@ -113,8 +108,4 @@ public static class NGUITools
         go.layer = parent.layer;
         return go;
     }
-
-    public static void SetActive(GameObject go, bool state) { go.SetActive(state); }
-
-    public static void Destroy(UnityEngine.Object obj) { UnityEngine.Object.Destroy(obj); }
 }

@@ -10,21 +10,12 @@ namespace AnimationOrTween
 
 public class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-
-    public static UITweener current;
-    public Style style = Style.Once;
     public float duration = 1f;
-    public float delay;
-    public int tweenGroup;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     [SerializeField] float mFactor;
     [SerializeField] float mAmountPerDelta = 1f;
-    float mDelayLeft;
 
     public UITweener() { enabled = false; }
-
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); Sample(mFactor, false); } }
 
     public AnimationOrTween.Direction direction
     {
@@ -38,12 +29,9 @@ public class UITweener : MonoBehaviour
     {
         mAmountPerDelta = Mathf.Abs(mAmountPerDelta);
         if (!forward) mAmountPerDelta = -mAmountPerDelta;
-        mDelayLeft = delay;
         enabled = true;
         Update();
     }
-
-    public void Toggle() { Play(mAmountPerDelta < 0f); }
 
     public void ResetToBeginning()
     {
@@ -53,24 +41,14 @@ public class UITweener : MonoBehaviour
 
     void Update()
     {
-        if (mDelayLeft > 0f) { mDelayLeft -= Time.deltaTime; return; }
         float step = duration > 0f ? Time.deltaTime / duration : 1f;
         mFactor += step * Mathf.Sign(mAmountPerDelta);
-        if (style == Style.Loop && mFactor > 1f) mFactor -= 1f;
-        else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
-        {
-            mFactor = Mathf.Clamp01(mFactor);
-            mAmountPerDelta = -mAmountPerDelta;
-        }
-        if (style == Style.Once && (mFactor >= 1f || mFactor <= 0f))
+        if (mFactor >= 1f || mFactor <= 0f)
         {
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
             enabled = false;
-            UITweener previous = current;
-            current = this;
             EventDelegate.Execute(onFinished);
-            current = previous;
             return;
         }
         Sample(mFactor, false);
@@ -107,17 +85,5 @@ public class TweenTransform : UITweener
     protected override void OnUpdate(float factor, bool isFinished)
     {
         if (from != null && to != null) transform.position = from.position * (1f - factor) + to.position * factor;
-    }
-}
-
-public class TweenAlpha : UITweener
-{
-    public float from = 1f;
-    public float to = 1f;
-
-    protected override void OnUpdate(float factor, bool isFinished)
-    {
-        UIWidget w = gameObject.GetComponent<UIWidget>();
-        if (w != null) w.alpha = from * (1f - factor) + to * factor;
     }
 }

@@ -8,10 +8,6 @@ public class UIWidget : MonoBehaviour
     public Color color = Color.white;
     public int width = 100;
     public int height = 100;
-    public int depth;
-
-    public float alpha { get { return color.a; } set { color.a = value; } }
-    public void MarkAsChanged() { }
 }
 
 public class UILabel : UIWidget
@@ -24,7 +20,6 @@ public class UILabel : UIWidget
 public class UISprite : UIWidget
 {
     public string spriteName = "";
-    public float fillAmount = 1f;
 }
 
 public class UITexture : UIWidget
@@ -37,13 +32,10 @@ public class UIButton : MonoBehaviour
     public List<EventDelegate> onClick = new List<EventDelegate>();
     public string normalSprite = "";
     public bool isEnabled = true;
-    public static UIButton current;
 
     void OnClick()
     {
         if (!isEnabled) return;
-        current = this;
         EventDelegate.Execute(onClick);
-        current = null;
     }
 }

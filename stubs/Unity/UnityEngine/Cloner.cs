@@ -53,7 +53,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(source.name);
             copy.layer = source.layer;
-            copy.tag = source.tag;
             copy.activeSelfValue = source.activeSelfValue;
             copy.madeUp = source.madeUp;
             map[source] = copy;

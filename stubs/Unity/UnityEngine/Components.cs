@@ -19,7 +19,6 @@ namespace UnityEngine
     public class Texture : Object
     {
         public int width, height;
-        public FilterMode filterMode;
     }
 
     public class Texture2D : Texture
@@ -51,7 +50,6 @@ namespace UnityEngine
     public class ParticleEmitter : Component
     {
         public float minEmission, maxEmission;
-        public bool emit = true;
     }
 
     /// <summary>Legacy particle renderer: the values only.</summary>
@@ -63,8 +61,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float orthographicSize = 5f;
-        public bool orthographic;
 
         /// <summary>A perspective ray through the screen point (1280x720) from the camera's place.</summary>
         public Ray ScreenPointToRay(Vector3 position)
@@ -105,14 +101,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
-        public bool mute;
         bool playing;
 
         public bool isPlaying { get { return playing; } }
         public void Play() { playing = clip != null; }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
@@ -136,7 +129,6 @@ namespace UnityEngine
     {
         public static void SetNextControlName(string name) { }
         public static string TextField(Rect position, string text, int maxLength) { return text; }
-        public static void Label(Rect position, string text) { }
     }
 
     public static class GUILayout

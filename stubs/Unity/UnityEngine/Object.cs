@@ -62,8 +62,6 @@ namespace UnityEngine
         {
             return (T)Cloner.Clone(original, null, null, null);
         }
-
-        public static void DontDestroyOnLoad(Object target) { }
     }
 
     public sealed class GameObject : Object
@@ -73,7 +71,6 @@ namespace UnityEngine
         internal bool madeUp;
         internal Transform transformValue;
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
 
@@ -173,22 +170,13 @@ namespace UnityEngine
                 Collect(child, includeInactive, result);
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb && !c.destroyed)
                     SceneRunner.Invoke(mb, methodName, value);
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public static GameObject Find(string name)
-        {
-            return SceneRunner.FindActive(name);
-        }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
@@ -197,7 +185,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return gameObjectValue; } }
         public Transform transform { get { return gameObjectValue.transformValue; } }
         public override string name { get { return gameObjectValue is not null ? gameObjectValue.name : base.name; } set { if (gameObjectValue is not null) gameObjectValue.name = value; else base.name = value; } }
-        public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
 
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
@@ -235,17 +222,6 @@ namespace UnityEngine
             return SceneRunner.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine) { SceneRunner.StopCoroutine(routine); }
-        public void StopAllCoroutines() { SceneRunner.StopCoroutines(this); }
-
-        public void Invoke(string methodName, float time) { SceneRunner.StartCoroutine(this, InvokeLater(methodName, time)); }
-
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            SceneRunner.Invoke(this, methodName, null);
-        }
-
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -255,12 +231,5 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 }

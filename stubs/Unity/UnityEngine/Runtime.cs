@@ -12,24 +12,15 @@ namespace UnityEngine
         /// <summary>Each frame is a fixed tenth of a second of game time.</summary>
         public const float FrameTime = 0.1f;
         internal static float timeValue;
-        internal static int frames;
         public static float deltaTime { get { return FrameTime; } }
-        public static float fixedDeltaTime { get { return FrameTime; } }
-        public static float unscaledDeltaTime { get { return FrameTime; } }
         public static float time { get { return timeValue; } }
         public static float realtimeSinceStartup { get { return timeValue; } }
-        public static float timeScale = 1f;
-        public static int frameCount { get { return frames; } }
     }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     public enum KeyCode
@@ -50,14 +41,10 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return mouse; } }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetMouseButton(int button) { return buttons.Contains(button); }
-        public static bool GetMouseButtonDown(int button) { return buttons.Contains(button); }
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static bool multiTouchEnabled = true;
     }
 
     /// <summary>
@@ -94,9 +81,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { object v; return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
@@ -106,7 +90,6 @@ namespace UnityEngine
     }
 
     public enum SystemLanguage { English, Russian, German, French, Spanish, Unknown }
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Application
@@ -123,9 +106,7 @@ namespace UnityEngine
 
         public static string dataPath { get { return persistentDataPath; } }
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static int targetFrameRate;
-        public static bool isPlaying { get { return true; } }
 
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;

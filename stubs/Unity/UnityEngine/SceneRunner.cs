@@ -97,7 +97,6 @@ namespace UnityEngine
             shared.Clear();
             QuitRequested = false;
             Time.timeValue = 0;
-            Time.frames = 0;
             ClearInput();
             PlayerPrefs.Reset();
         }
@@ -261,7 +260,6 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in current)
                 if (Runs(mb) && mb.started) Call(mb, "LateUpdate");
             ClearInput();
-            Time.frames++;
             Time.timeValue += Time.deltaTime;
             foreach (var kv in pendingDestroys.ToArray())
                 if (kv.Value <= Time.timeValue + 1e-4f)
@@ -331,8 +329,6 @@ namespace UnityEngine
             Advance(co);
             return co;
         }
-
-        internal static void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
 
         internal static void StopCoroutines(MonoBehaviour owner)
         {

@@ -26,22 +26,18 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     public class WWWForm
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task task;
         string textValue = "";
         string errorValue;
-        byte[] bytesValue = new byte[0];
 
         public string url { get; private set; }
 
@@ -61,8 +57,7 @@ namespace UnityEngine
             {
                 using (HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false))
                 {
-                    bytesValue = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    textValue = System.Text.Encoding.UTF8.GetString(bytesValue);
+                    textValue = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode) errorValue = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
@@ -78,13 +73,8 @@ namespace UnityEngine
         public bool isDone { get { return task.IsCompleted; } }
         public string text { get { return isDone ? textValue : ""; } }
         public string error { get { return isDone ? errorValue : null; } }
-        public byte[] bytes { get { return isDone ? bytesValue : new byte[0]; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
 
         /// <summary>Pictures are not decoded: a blank texture stands for the one downloaded.</summary>
         public Texture2D texture { get { return new Texture2D(2, 2) { name = url }; } }
-
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public void Dispose() { }
     }
 }
