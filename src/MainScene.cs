@@ -24,6 +24,13 @@ public static class MainScene
 		// The rating top and the creations that can be sent for rating.
 		AddRows(Gui.PageRating.ItemsRoot, Gui.PageRating.ItemsCount, "Item");
 		AddRows(Gui.PageRatingToSend.ItemsRoot, 8, "Item");
+		// A row's totals hide with the rest of the row once nothing is left to send.
+		foreach (Transform Row in Gui.PageRatingToSend.ItemsRoot)
+		{
+			TGUIItemRatingToSell Item = Row.gameObject.AddComponent<TGUIItemRatingToSell>();
+			Item.RatingTotalLab.transform.SetParent(Item.HideableObj.transform, false);
+			Item.RatingTotalOnButtonLab.transform.SetParent(Item.HideableObj.transform, false);
+		}
 		// One row per resource grade on the player's common tab.
 		AddRows(Gui.PagePlayer.SubPageCommon.RootList.transform, 9, "Item");
 
@@ -33,6 +40,9 @@ public static class MainScene
 		// The achievements: one data asset per type with its five targets, and one row each on the
 		// player page, whose get button claims the reward.
 		AchievManager Achievs = Loader.m_AchievManager;
+		// Their marks are off until a target is reached.
+		Gui.PanelTop.m_ButPlayerExcPoint.SetActive(false);
+		Gui.PagePlayer.m_AchievExcPoint.SetActive(false);
 		int[][] Targets =
 		{
 			new[] { 256, 512, 1024, 2048, 4096 },	// Game2048: the highest tile

@@ -126,6 +126,9 @@ public class OrdersTests : GameScene
         Assert.Equal(3, GE.Player.Rating);
         Assert.Equal("3", send.RatingLab.text);
         Assert.Equal(0, GE.Player.GetRankCreations(0));
+        Assert.False(send.Items[0].RatingTotalLab.gameObject.activeInHierarchy);
+        Assert.False(send.Items[0].RatingTotalOnButtonLab.gameObject.activeInHierarchy);
+        Assert.True(send.Items[0].ButCreate.activeSelf);
 
         // Another player, with a higher rating.
         Post(Server.Url + "game/add_soc_net.php", new Dictionary<string, string> { { "soc_net", "2" }, { "soc_user_id", "other" } });

@@ -65,9 +65,13 @@ public class PlayerTests : GameScene
         StartAfterTutorial();
         GE.Player.Money = 2000;
         Do(() => GE.Gameplay.CellClick(new Vector2Int(2, 2)));
-        for (int i = 0; i < 4; i++) Do(GE.GUI.PageSelCellBase.ButUpgradeClick);
+        for (int i = 0; i < 3; i++) Do(GE.GUI.PageSelCellBase.ButUpgradeClick);
+        Assert.False(GE.GUI.PanelTop.m_ButPlayerExcPoint.activeSelf);
+        Assert.False(GE.GUI.PagePlayer.m_AchievExcPoint.activeSelf);
+        Do(GE.GUI.PageSelCellBase.ButUpgradeClick);
         Assert.Equal(5, GE.Map.Base.Level);
         Assert.True(GE.GUI.PanelTop.m_ButPlayerExcPoint.activeSelf);
+        Assert.True(GE.GUI.PagePlayer.m_AchievExcPoint.activeSelf);
 
         Do(GE.Navigation.GoToPlayerPage);
         GUIAchievItem row = GE.GUI.PagePlayer.SubPageAchievs.m_AchievItems[(int)AchievType.Amnekaza];
@@ -79,6 +83,7 @@ public class PlayerTests : GameScene
         Assert.Equal("5 / 10", row.m_ProgressbarValue.text);
         Assert.False(row.m_GetButton.activeSelf);
         Assert.False(GE.GUI.PanelTop.m_ButPlayerExcPoint.activeSelf);
+        Assert.False(GE.GUI.PagePlayer.m_AchievExcPoint.activeSelf);
         Do(row.GetRewardButtonClick);
         Assert.Equal(tickets + 5, GE.Player.Tickets);
 
