@@ -11,6 +11,7 @@ using UnityEngine;
 static class Program
 {
     const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+    const int DragFrames = 5;
 
     static void Main(string[] args)
     {
@@ -53,6 +54,30 @@ static class Program
                 if (go == null) Console.WriteLine("no active object " + rest);
                 else SceneRunner.Send(go, "OnClick");
                 break;
+            case "drag":
+                // Pressed on the object at the first point, moved to the second over a few frames
+                // with the button held, and released there, as a finger does.
+                Vector3 from = Point(words[words.Length - 2]), to = Point(words[words.Length - 1]);
+                string name = string.Join(" ", words, 1, words.Length - 3);
+                GameObject pressed = SceneRunner.FindActive(name);
+                if (pressed == null)
+                {
+                    Console.WriteLine("no active object " + name);
+                    break;
+                }
+                SceneRunner.SetPointer(from, true);
+                SceneRunner.Send(pressed, "OnPress", true);
+                for (int i = 1; i <= DragFrames; i++)
+                {
+                    SceneRunner.SetPointer(from + (to - from) * ((float)i / DragFrames), true);
+                    SceneRunner.Frame();
+                }
+                SceneRunner.SetPointer(to, false);
+                SceneRunner.Send(pressed, "OnPress", false);
+                break;
+            case "scroll":
+                SceneRunner.SetPointer(Input.mousePosition, false, float.Parse(rest));
+                break;
             case "set":
                 int space = rest.IndexOf(' ');
                 Set(rest.Substring(0, space), rest.Substring(space + 1).Trim());
@@ -93,8 +118,12 @@ static class Program
         return target;
     }
 
+    /// <summary>A field or property; "name[i]" is the element i of that array or list.</summary>
     static object Get(object target, string name)
     {
+        int bracket = name.IndexOf('[');
+        if (bracket > 0)
+            return ((System.Collections.IList)Get(target, name.Substring(0, bracket)))[int.Parse(name.Substring(bracket + 1, name.Length - bracket - 2))];
         Type t = target.GetType();
         FieldInfo f = t.GetField(name, Members);
         return f != null ? f.GetValue(target) : t.GetProperty(name, Members).GetValue(target);
@@ -140,6 +169,13 @@ static class Program
         if (type == typeof(Transform)) return SceneRunner.FindActive(text).transform;
         if (typeof(Component).IsAssignableFrom(type)) return SceneRunner.FindActive(text).GetComponent(type);
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>A screen point, "x,y" in pixels.</summary>
+    static Vector3 Point(string text)
+    {
+        Vector2Int xy = (Vector2Int)Convert(text, typeof(Vector2Int));
+        return new Vector3(xy.x, xy.y);
     }
 
     /// <summary>
