@@ -1,12 +1,14 @@
 // Stand-in for the Facebook SDK for Unity (6.x API): FB, FBResult, the delegates and
 // Facebook.HttpMethod, the members the game's scripts call. Facebook is a sign-in service, so
 // this stand-in knows ONE local user: id from the setting (environment variable) FB_USER_ID
-// (default "2001"), name from FB_USER_NAME (default "Fb User"), picture served by the game server
-// stand-in (GAME_SERVER_URL + "fb/photo/<id>.png"). Login signs that user in. API answers
-// "me?fields=..." with that user and "?fields=...&ids=a,b" with the ids it knows (only the local
-// user; unknown ids are left out).
-// AppRequest answers with the "to" ids it was given, or as cancelled when it was given none. Feed
-// records the post in FB.FeedPosts and answers success. Callbacks are called at once.
+// (default "2001"), name from FB_USER_NAME (default "Fb User"), friends from FB_FRIENDS ("id:name"
+// pairs separated by commas, default none), pictures served by the game server stand-in
+// (GAME_SERVER_URL + "fb/photo/<id>.png"). Login signs that user in. API answers "me?fields=..."
+// with that user and "?fields=...&ids=a,b" with the ids it knows (the local user and the friends;
+// unknown ids are left out).
+// AppRequest answers with the "to" ids it was given; given none, it answers as the player picking
+// all the friends in the dialog, or as cancelled when there are none. Feed records the post in
+// FB.FeedPosts and answers success. Callbacks are called at once.
 using System;
 using System.Collections.Generic;
 using Facebook;
@@ -35,6 +37,21 @@ public static class FB
 
     static string UserId { get { return Environment.GetEnvironmentVariable("FB_USER_ID") ?? "2001"; } }
     static string UserName { get { return Environment.GetEnvironmentVariable("FB_USER_NAME") ?? "Fb User"; } }
+
+    /// <summary>The local user's friends, id to name, from FB_FRIENDS ("id:name,id:name").</summary>
+    static Dictionary<string, string> Friends
+    {
+        get
+        {
+            var friends = new Dictionary<string, string>();
+            foreach (string pair in (Environment.GetEnvironmentVariable("FB_FRIENDS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                int colon = pair.IndexOf(':');
+                if (colon > 0) friends[pair.Substring(0, colon).Trim()] = pair.Substring(colon + 1).Trim();
+            }
+            return friends;
+        }
+    }
 
     static string PhotoBase { get { return Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8080/"; } }
 
@@ -81,14 +98,16 @@ public static class FB
         if (path == "me")
         {
             if (!IsLoggedIn) { Answer(callback, null, "An active access token must be used to query information about the current user."); return; }
-            Answer(callback, User(fields));
+            Answer(callback, User(fields, UserId, UserName));
             return;
         }
         if (path == string.Empty && ids != null)
         {
             var found = new Dictionary<string, object>();
+            Dictionary<string, string> known = Friends;
+            known[UserId] = UserName;
             foreach (string id in ids.Split(','))
-                if (id.Trim() == UserId) found[UserId] = User(fields);
+                if (known.ContainsKey(id.Trim())) found[id.Trim()] = User(fields, id.Trim(), known[id.Trim()]);
             Answer(callback, found);
             return;
         }
@@ -98,12 +117,13 @@ public static class FB
     public static void AppRequest(string message, string[] to = null, List<object> filters = null, string[] excludeIds = null,
         int? maxRecipients = null, string data = "", string title = "", FacebookDelegate callback = null)
     {
-        if (to == null || to.Length == 0)
+        if (to == null || to.Length == 0) to = new List<string>(Friends.Keys).ToArray();
+        if (to.Length == 0)
         {
             Answer(callback, new Dictionary<string, object> { { "cancelled", true } });
             return;
         }
-        Answer(callback, new Dictionary<string, object> { { "request", "1" }, { "to", to } });
+        Answer(callback, new Dictionary<string, object> { { "request", DateTime.UtcNow.Ticks.ToString() }, { "to", to } });
     }
 
     public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "",
@@ -121,16 +141,16 @@ public static class FB
         Answer(callback, new Dictionary<string, object> { { "id", UserId + "_" + FeedPosts.Count } });
     }
 
-    static Dictionary<string, object> User(string fields)
+    static Dictionary<string, object> User(string fields, string id, string name)
     {
         var user = new Dictionary<string, object>();
         foreach (string field in fields.Split(','))
         {
-            if (field == "id") user["id"] = UserId;
-            if (field == "name") user["name"] = UserName;
+            if (field == "id") user["id"] = id;
+            if (field == "name") user["name"] = name;
             if (field == "picture")
                 user["picture"] = new Dictionary<string, object> { { "data", new Dictionary<string, object> {
-                    { "url", PhotoBase + "fb/photo/" + UserId + ".png" }, { "is_silhouette", false } } } };
+                    { "url", PhotoBase + "fb/photo/" + id + ".png" }, { "is_silhouette", false } } } };
         }
         return user;
     }
