@@ -43,6 +43,7 @@ public class PlayersScene : GameScene, IDisposable
     {
         Environment.SetEnvironmentVariable("FB_USER_ID", null);
         Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+        Environment.SetEnvironmentVariable("FB_FRIENDS", null);
         base.Dispose();
     }
 }

@@ -112,6 +112,38 @@ public class SocialTests : SocialScene
     }
 
     [Fact]
+    public void AFacebookInviteToAFriendAcceptedAndConfirmedMakesTheTwoFriends()
+    {
+        TwoPlayers(5, 5);
+        Environment.SetEnvironmentVariable("FB_FRIENDS", "2002:Bob");
+        Play("Alice", "2001");
+        OpenSocial();
+        Do(() => Social.GoToSubPageInviteFb());
+        Do(Social.SubPageInvite.ButClickShowFbInviteDialog);
+        SceneRunner.Wait(1);
+        Transform row = Social.SubPageOutRequests.RootList.GetChild(0);
+        Assert.Equal("Bob", Label(row, "Name"));
+        Assert.NotNull(row.Find("Photo center/Texture").GetComponent<UITexture>().mainTexture);
+        Assert.True(Social.SubPageInvite.ButShowFbInviteDialog.activeSelf);
+
+        Play("Bob", "2002");
+        OpenSocial();
+        Tab(Social.SubPageInRequests);
+        Assert.Equal("Alice", Label(Social.SubPageInRequests.RootList.GetChild(0), "Name").Trim());
+        Do(() => Social.SubPageInRequests.ButClickConfirmRequestFromFtiends(0));
+        SceneRunner.Wait(1);
+        Assert.Equal("Alice", Social.Friends[FriendIndex("1")].Name.Trim());
+
+        Play("Alice", "2001");
+        OpenSocial();
+        Tab(Social.SubPageConfirmRequests);
+        Do(() => Social.SubPageConfirmRequests.ButClickConfirmRequestFromFtiends(0));
+        SceneRunner.Wait(1);
+        Assert.Equal("Bob", Social.Friends[FriendIndex("2")].Name.Trim());
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void RequestsNeedLevel5ToAcceptAndCanBeRefusedOrWithdrawn()
     {
         TwoPlayers(0, 0);
