@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (!(original is GameObject) && !(original is Component))
             {
@@ -39,7 +39,6 @@ namespace UnityEngine
                 result.madeUp = false;
                 if (position.HasValue) result.transform.position = position.Value;
                 if (rotation.HasValue) result.transform.rotation = rotation.Value;
-                if (parent is not null) result.transform.SetParent(parent, false);
             }
             finally
             {

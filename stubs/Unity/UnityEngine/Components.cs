@@ -14,7 +14,7 @@ namespace UnityEngine
         public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Bilinear }
 
     public class Texture : Object
     {
@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         Material instance;
         public Material sharedMaterial;
-        public bool enabled = true;
 
         /// <summary>As in Unity, reading material gives this renderer its own copy.</summary>
         public Material material
@@ -99,15 +98,11 @@ namespace UnityEngine
     /// <summary>No sound here: the calls and the values only.</summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
-        bool playing;
 
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = clip != null; }
-        public void Stop() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     /// <summary>The device stand-in: there is no Android here, a call is logged.</summary>

@@ -45,22 +45,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Cloner.Clone(original, null, null, null);
+            return Cloner.Clone(original, null, null);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Cloner.Clone(original, position, rotation, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Clone(original, null, null, parent);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Cloner.Clone(original, null, null, null);
+            return Cloner.Clone(original, position, rotation);
         }
     }
 
@@ -187,11 +177,8 @@ namespace UnityEngine
         public override string name { get { return gameObjectValue is not null ? gameObjectValue.name : base.name; } set { if (gameObjectValue is not null) gameObjectValue.name = value; else base.name = value; } }
 
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObjectValue.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null) { gameObjectValue.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -209,8 +196,6 @@ namespace UnityEngine
                     SceneRunner.EnabledChanged(mb, value);
             }
         }
-
-        public bool isActiveAndEnabled { get { return enabledValue && gameObjectValue.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -231,5 +216,5 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { }
 }
