@@ -13,7 +13,6 @@ namespace UnityEngine
         public const float FrameTime = 0.1f;
         internal static float timeValue;
         public static float deltaTime { get { return FrameTime; } }
-        public static float time { get { return timeValue; } }
         public static float realtimeSinceStartup { get { return timeValue; } }
     }
 
@@ -25,9 +24,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319, Mouse0 = 323, Mouse1, Mouse2
+        Escape = 27
     }
 
     /// <summary>What the host set for the next frame; cleared by the frame's end where one-shot.</summary>
@@ -89,8 +86,8 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { English, Russian, German, French, Spanish, Unknown }
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum SystemLanguage { English }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Application
     {
@@ -135,7 +132,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
@@ -156,6 +152,5 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) { return null; }
-        public static T Load<T>(string path) where T : Object { return null; }
     }
 }

@@ -437,12 +437,6 @@ namespace UnityEngine
             if (scroll != 0f) Input.axes["Mouse ScrollWheel"] = scroll;
         }
 
-        public static void SetTouches(params Touch[] touches)
-        {
-            Input.touches.Clear();
-            Input.touches.AddRange(touches);
-        }
-
         /// <summary>The first active object with that name, or whose path ends with it; or the
         /// one after as many such objects as skip says (copies of one prefab share a path).</summary>
         public static GameObject FindActive(string nameOrPath, int skip = 0)
