@@ -6,14 +6,10 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+    public enum Sorting { None, Custom }
 
-    public Arrangement arrangement = Arrangement.Horizontal;
     public Sorting sorting = Sorting.None;
-    public int maxPerLine;
     public float cellWidth = 200f;
-    public float cellHeight = 200f;
     public bool hideInactive = true;
     public bool repositionNow;
     public Comparison<Transform> onCustomSort;
@@ -26,9 +22,6 @@ public class UIGrid : MonoBehaviour
             if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
         switch (sorting)
         {
-            case Sorting.Alphabetic: Stable(list, (a, b) => string.CompareOrdinal(a.name, b.name)); break;
-            case Sorting.Horizontal: Stable(list, (a, b) => a.localPosition.x.CompareTo(b.localPosition.x)); break;
-            case Sorting.Vertical: Stable(list, (a, b) => b.localPosition.y.CompareTo(a.localPosition.y)); break;
             case Sorting.Custom: if (onCustomSort != null) Stable(list, onCustomSort); break;
         }
         return list;
@@ -50,19 +43,15 @@ public class UIGrid : MonoBehaviour
         return index < list.Count ? list[index] : null;
     }
 
-    /// <summary>Places the children on the grid's cells, line by line.</summary>
+    /// <summary>Places the children on the grid's cells.</summary>
     public void Reposition()
     {
         repositionNow = false;
         List<Transform> list = GetChildList();
         for (int i = 0; i < list.Count; i++)
         {
-            int line = maxPerLine > 0 ? i / maxPerLine : 0;
-            int place = maxPerLine > 0 ? i % maxPerLine : i;
             Vector3 pos = list[i].localPosition;
-            list[i].localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * place, -cellHeight * line, pos.z)
-                : new Vector3(cellWidth * line, -cellHeight * place, pos.z);
+            list[i].localPosition = new Vector3(cellWidth * i, 0, pos.z);
         }
     }
 
@@ -97,14 +86,6 @@ public static class NGUITools
         t.localPosition = Vector3.zero;
         t.localRotation = Quaternion.identity;
         t.localScale = Vector3.one;
-        go.layer = parent.layer;
-        return go;
-    }
-
-    public static GameObject AddChild(GameObject parent)
-    {
-        GameObject go = new GameObject("GameObject");
-        go.transform.SetParent(parent.transform, false);
         go.layer = parent.layer;
         return go;
     }
