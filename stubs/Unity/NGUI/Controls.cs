@@ -5,33 +5,15 @@ using UnityEngine;
 
 public class UIToggle : MonoBehaviour
 {
-    static readonly List<UIToggle> list = new List<UIToggle>();
-
-    public int group;
-    public bool optionCanBeNone;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] bool mIsActive;
 
-    void OnEnable() { list.Add(this); }
-    void OnDisable() { list.Remove(this); }
-
     public bool value { get { return mIsActive; } set { Set(value); } }
 
-    /// <summary>A change runs onChange; switching one of a group on switches the others off.</summary>
+    /// <summary>A change runs onChange.</summary>
     public void Set(bool state)
     {
-        list.RemoveAll(t => t == null);
-        if (!state && group != 0 && !optionCanBeNone && mIsActive)
-        {
-            bool another = false;
-            foreach (UIToggle t in list)
-                if (t != this && t.group == group && t.mIsActive) another = true;
-            if (!another) return;
-        }
         if (mIsActive == state) return;
-        if (state && group != 0)
-            foreach (UIToggle t in list.ToArray())
-                if (t != this && t.group == group && t.mIsActive) t.Set(false);
         mIsActive = state;
         EventDelegate.Execute(onChange);
     }
@@ -43,7 +25,6 @@ public class UIProgressBar : UIWidget
 {
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public int numberOfSteps;
-    public UIWidget foregroundWidget;
     [SerializeField] float mValue = 1f;
 
     /// <summary>Clamped to 0..1, and to the steps when there are steps; a change runs onChange.</summary>

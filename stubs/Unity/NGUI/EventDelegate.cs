@@ -17,8 +17,6 @@ public class EventDelegate
         public UnityEngine.Object obj;
         public string field;
         public Parameter() { }
-        public Parameter(UnityEngine.Object obj) { this.obj = obj; }
-        public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
 
         public object value
         {
@@ -34,9 +32,6 @@ public class EventDelegate
     public EventDelegate() { }
     public EventDelegate(Callback call) { Set(call); }
     public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
-
-    public MonoBehaviour target { get { return mTarget; } }
-    public string methodName { get { return mMethodName; } }
 
     /// <summary>One per parameter of the target's method, as the inspector shows them.</summary>
     public Parameter[] parameters
@@ -103,10 +98,5 @@ public class EventDelegate
         EventDelegate added = new EventDelegate(callback);
         list.Add(added);
         return added;
-    }
-
-    public static void Add(List<EventDelegate> list, EventDelegate ev)
-    {
-        list.Add(ev);
     }
 }

@@ -31,11 +31,9 @@ public class UIButton : MonoBehaviour
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
     public string normalSprite = "";
-    public bool isEnabled = true;
 
     void OnClick()
     {
-        if (!isEnabled) return;
         EventDelegate.Execute(onClick);
     }
 }
