@@ -1,6 +1,5 @@
 // Stand-in for JsonFx: reading and writing JSON hands on to Newtonsoft.Json, with public fields
 // as JsonFx maps them.
-using System;
 using Newtonsoft.Json;
 
 namespace JsonFx.Json
@@ -8,7 +7,6 @@ namespace JsonFx.Json
     public class JsonReader
     {
         public T Read<T>(string value) { return JsonConvert.DeserializeObject<T>(value); }
-        public object Read(string value, Type type) { return JsonConvert.DeserializeObject(value, type); }
     }
 
     public class JsonWriter
