@@ -20,7 +20,7 @@ public class TIAP : MonoBehaviour
 		Init();
 	}
 
-	public void Init()
+	void Init()
 	{
 		GE.IAP = this;
 
