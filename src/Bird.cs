@@ -12,19 +12,20 @@ public class Bird : MonoBehaviour
 	{
 		long MoneyAdd = (long) (m_MoneyCoef * GE.Formulas.QuestAwardMoney(EQuestType.Charge, 1, 1));
 		int n = 0;
-		// Money is split into BILLION-sized chunks so each award entry fits the int cast. For
-		// example, 4.5e9 becomes two chunks of 2e9 plus 0.5e9. The full amount is still credited.
+		// Money is split into BILLION-sized chunks so the first award entry fits the int cast. For
+		// example, 4.5e9 becomes two chunks of 2e9 plus 0.5e9. The full amount is credited, and the
+		// chunks are added to the money entry.
 		if (MoneyAdd > BILLION)
 		{
 			n = (int) (MoneyAdd / BILLION);
 			MoneyAdd -= (long) n * BILLION;
 		}
-		GE.Player.Money += MoneyAdd;
-		GE.GUI.PanelTop.UpdateMoney(MoneyAdd);
+		GE.Player.Money += MoneyAdd + (long) n * BILLION;
+		GE.GUI.PanelTop.UpdateMoney(MoneyAdd + (long) n * BILLION);
 		GE.GUI.WindowCustomAward.AwardList.Add(3, (int)MoneyAdd);
 		for (int i = 0; i < n; i++)
 		{
-			GE.GUI.WindowCustomAward.AwardList.Add(3, BILLION);
+			GE.GUI.WindowCustomAward.AwardList[3] += BILLION;
 		}
 
 		if (m_ExpCoef > 0)

@@ -211,13 +211,14 @@ public class TFactory : TBaseGameObject
 		TFactoryGradeExemplar Exemplar;
 
 		// A factory can only produce resources at or below its own grade; asking for the current
-		// grade is ignored, with no save and no GUI refresh.
+		// grade, or a change while a completed batch waits to be sent, is ignored, with no save and
+		// no GUI refresh.
 		if (NewGrade > GradeFactory)
 		{
 			return;
 		}
 
-		if (NewGrade == GradeRes)
+		if (NewGrade == GradeRes || State == TFactoryState.Complete)
 		{
 			return;
 		}
@@ -577,6 +578,7 @@ public class TFactory : TBaseGameObject
 				FTime = 0f;
 				State = TFactoryState.Working;
 				Save ();
+				FTimeSaveX = 0;
 			}
 			break;
 		case TFactoryState.Charging :

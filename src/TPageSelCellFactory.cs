@@ -179,9 +179,9 @@ private bool m_Inited;
 		{
 			if (StoreRes > 0)
 			{
-				// Strict comparison: when the store holds exactly the amount needed, the else
-				// branch moves all of it and zeroes the store, which gives the same result.
-				if (StoreRes > UpgradeRes)
+				// A store holding the amount needed, or more, pays it in full here, behind the rank
+				// check.
+				if (StoreRes >= UpgradeRes)
 				{
                     // Counts the resource types still unpaid for this grade change. When this is
                     // the last unpaid one and the player's rank is below the next grade, the
@@ -594,7 +594,7 @@ private bool m_Inited;
 			// are shown along with the lock.
 			if (GE.Player.LicenseAutoSend > 0)
 			{
-				if (GE.Player.Money > UpgradeMoney)
+				if (GE.Player.Money >= UpgradeMoney)
 				{
 					AutoSendButLock.SetActive(false);
 				}
@@ -1207,7 +1207,7 @@ private bool m_Inited;
 			TimeLeft = Mathf.CeilToInt(PointsNeed / (float)PointsPerEnergyChargeLeftTime * GE.Map.Generator.ChargeSpeed);
 			
 			GE.Player.SpeedUpPoints -= PointsNeed;
-			GE.Map.SelCell.Factory.Energy += PointsPerEnergyChargeLeftTime * TimeLeft;
+			GE.Map.SelCell.Factory.Energy += TimeLeft;
 			
 			GE.QM.AddProgress(EQuestType.ForceFactoryWork, 1);
 		}

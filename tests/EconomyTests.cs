@@ -204,6 +204,11 @@ public class EconomyTests : GameScene
         SceneRunner.Wait(0.2f);
         Do(GE.Gameplay.StartChargeSelFactory);
         int points = GE.Player.SpeedUpPoints;
+        // Five points buy one second of charge: the generator's speed in energy.
+        GE.Player.SpeedUpPoints = 5;
+        GE.GUI.PageSelCellFactory.ButUseMaxPoint();
+        Assert.Equal(GE.Map.Generator.ChargeSpeed, f.Energy);
+        GE.Player.SpeedUpPoints = points - 5;
         Do(GE.GUI.PageSelCellFactory.ButUseMaxPoint);
         Assert.Equal(TFactoryState.Working, f.State);
         Assert.Equal(points - 10, GE.Player.SpeedUpPoints);
@@ -299,6 +304,14 @@ public class EconomyTests : GameScene
         Click("ResChangeRootList/But0/Background");
         Assert.Equal(0, f.GradeRes);
         Assert.Equal(1, f.GradeFactory);
+
+        // A completed batch waiting to be sent keeps its grade and stays complete.
+        f.State = TFactoryState.Complete;
+        f.Energy = 0;
+        Do(page.ShowResChangeWindow);
+        Click("ResChangeRootList/But1/Background");
+        Assert.Equal(TFactoryState.Complete, f.State);
+        Assert.Equal(0, f.GradeRes);
         Assert.Empty(Errors);
     }
 

@@ -196,6 +196,16 @@ public class QuestsTests : GameScene
         Do(window.ButOkClick);
         Assert.False(window.gameObject.activeSelf);
         Assert.Empty(window.AwardList);
+
+        // An award over two billion, from a top-grade factory's income, is paid and listed whole.
+        GE.Player.Factorys[0].GradeFactory = 9;
+        GE.Player.Factorys[0].ProduceAmount = 20;
+        SceneRunner.FindActive("BirdManager").GetComponent<BirdManager>().m_FTime = 0;
+        SceneRunner.Frame();
+        money = GE.Player.Money;
+        Do(() => SceneRunner.Send(SceneRunner.FindActive("Bird"), "OnClick"));
+        Assert.True(GE.Player.Money - money > 2000000000);
+        Assert.Equal(GE.Player.Money - money, window.AwardList[3]);
         Assert.Empty(Errors);
     }
 

@@ -238,6 +238,12 @@ public class ScreensTests : GameScene, IDisposable
         Logs.Clear();
         Restart();
         Assert.Contains(Logs, l => l.StartsWith("Android ") && l.EndsWith(".clearNotifications()"));
+
+        // An auto-send factory without auto-charge sends once and stops: no estimate, and no hang.
+        for (int grade = 0; grade < 9; grade++) GE.Map.Base.SetResAmount(grade, 0);
+        GE.Map.Base.RecalculateStore();
+        GE.Map.GetCell(3, 2).Factory.AutoCharge = false;
+        Assert.Equal(0, FactoriesHelper.CalculateSecondsToFullStorage());
         Assert.Empty(Errors);
     }
 
