@@ -275,11 +275,11 @@ public class AchievManager : MonoBehaviour
             return;
 
         // Save entries are matched by array index, not by type, so reordering m_AchievsData shifts
-        // saved progress onto other achievements. A missing key loads as -1.
+        // saved progress onto other achievements. A missing key loads as 0, as for a new game.
         for (int i = 0; i < this.m_Achievs.Length; i++)
         {
-            this.m_Achievs[i].m_Level = INI.GetValueInt(data, "Achiev_" + i + "_Level", -1);
-            this.m_Achievs[i].SetValue(INI.GetValueInt(data, "Achiev_" + i + "_Value", -1));
+            this.m_Achievs[i].m_Level = INI.GetValueInt(data, "Achiev_" + i + "_Level", 0);
+            this.m_Achievs[i].SetValue(INI.GetValueInt(data, "Achiev_" + i + "_Value", 0));
         }
     }
 

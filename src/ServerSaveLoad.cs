@@ -302,11 +302,11 @@ public static class ServerSaveLoad
 
         //FriendsInterplay
         string friendsInterplay_Frends = data.FriendsInterplay_Frends;
-        // An empty or null list keeps the current in-memory list rather than clearing it.
+        // An empty or null list clears the in-memory list, as the record holds no friends.
+        GE.FriendsInterplay.m_SpeedUpPointsFrendsList.Clear();
         if (!string.IsNullOrEmpty(friendsInterplay_Frends))
         {
             string[] slist = friendsInterplay_Frends.Split(';');
-            GE.FriendsInterplay.m_SpeedUpPointsFrendsList.Clear();
             foreach (string friend in slist)
                 GE.FriendsInterplay.m_SpeedUpPointsFrendsList.Add(friend);
         }
@@ -364,6 +364,7 @@ public static class ServerSaveLoad
         data.FreeLicenseDidShare = GE.Game.FreeLicenseDidShare;
         data.FreeLicenseFriends = GE.Game.FreeLicenseFriends;
         data.UseLuckCount = GE.Game.UseLuckCount;
+        data.SubBotsCount = GE.Game.m_SubBotsCount;
 
         data.QuestCompletedCount = GE.Game.m_QuestCompletedCount;
         data.GiveAllTicketsForInvitedFriends = GE.Game.GiveAllTicketsForInvitedFriends;
@@ -426,6 +427,7 @@ public static class ServerSaveLoad
         data.FacsFeatureProduceAmount = new int[24+1];
         data.FacsFeatureProduceAmountSteps = new int[24+1];
         data.FacsSpecUpgradeVolume = new int[24+1];
+        data.FacsIsIncProduction = new int[24+1];
         for (int i = 0; i < GE.Map.Cells.GetLength(0); i++)
         {
             for (int j = 0; j < GE.Map.Cells.GetLength(1); j++)
@@ -444,6 +446,7 @@ public static class ServerSaveLoad
                     data.FacsFeatureProduceAmount[k] = fac.FeatureProduceAmount.Level;
                     data.FacsFeatureProduceAmountSteps[k] = fac.FeatureProduceAmount.CurStep;
                     data.FacsSpecUpgradeVolume[k] = fac.SpecUpgradeVolume;
+                    data.FacsIsIncProduction[k] = fac.IsIncProduction ? 1 : 0;
                 }
                 k++;
             }

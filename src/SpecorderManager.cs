@@ -59,7 +59,7 @@ public class SpecorderManager : MonoBehaviour
 			spo.Status = (SpecorderStatus) INI.GetValueInt(IniData, "Order" + i + "Status", 0);
 			spo.FCooldownSecs = INI.GetValueInt(IniData, "Order" + i + "FCooldownSecs", 0);
 			spo.RewardMoney = INI.GetValueLong(IniData, "Order" + i + "RewardMoney", 0);
-			for (int j = 0; j < Orders.Length; j++)
+			for (int j = 0; j < spo.Reses.Length; j++)
 			{
 				// Keys look like "Order1_2Amount": order index, then resource slot.
 				spo.Reses[j].Amount = INI.GetValueInt(IniData, "Order" + i + "_" + j + "Amount", 0);
@@ -92,7 +92,7 @@ public class SpecorderManager : MonoBehaviour
 			spo.Status = (SpecorderStatus) INI.GetValueInt(IniData, "Order" + i + "Status", 0);
 			spo.FCooldownSecs = INI.GetValueInt(IniData, "Order" + i + "FCooldownSecs", 0);
 			spo.RewardMoney = INI.GetValueLong(IniData, "Order" + i + "RewardMoney", 0);
-			for (int j = 0; j < Orders.Length; j++)
+			for (int j = 0; j < spo.Reses.Length; j++)
 			{
 				spo.Reses[j].Amount = INI.GetValueInt(IniData, "Order" + i + "_" + j + "Amount", 0);
 				spo.Reses[j].AmountNeed = INI.GetValueInt(IniData, "Order" + i + "_" + j + "AmountNeed", 0);
@@ -144,7 +144,7 @@ public class SpecorderManager : MonoBehaviour
 			INI.SetValueInt(IniData, "Order" + i + "Status", ((int)spo.Status));
 			INI.SetValueInt(IniData, "Order" + i + "FCooldownSecs", spo.FCooldownSecs);			
 			INI.SetValueLong(IniData, "Order" + i + "RewardMoney", spo.RewardMoney);
-			for (int j = 0; j < Orders.Length; j++)
+			for (int j = 0; j < spo.Reses.Length; j++)
 			{
 				INI.SetValueInt(IniData, "Order" + i + "_" + j + "Amount", spo.Reses[j].Amount);
 				INI.SetValueInt(IniData, "Order" + i + "_" + j + "AmountNeed", spo.Reses[j].AmountNeed);
@@ -167,7 +167,7 @@ public class SpecorderManager : MonoBehaviour
 			INI.SetValueInt(IniData, "Order" + i + "Status", ((int)spo.Status));
 			INI.SetValueInt(IniData, "Order" + i + "FCooldownSecs", spo.FCooldownSecs);			
 			INI.SetValueLong(IniData, "Order" + i + "RewardMoney", spo.RewardMoney);
-			for (int j = 0; j < Orders.Length; j++)
+			for (int j = 0; j < spo.Reses.Length; j++)
 			{
 				INI.SetValueInt(IniData, "Order" + i + "_" + j + "Amount", spo.Reses[j].Amount);
 				INI.SetValueInt(IniData, "Order" + i + "_" + j + "AmountNeed", spo.Reses[j].AmountNeed);

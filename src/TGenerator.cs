@@ -81,6 +81,14 @@ public class TGenerator : TBaseGameObject
         FTime = INI.GetValueFloat(LINIHash, "FTime", 0);
         Level = INI.GetValueInt(LINIHash, "Level",0);
         SpecUpgradeVolume = INI.GetValueInt(LINIHash, "SpecUpgradeVolume", 0);
+
+        ChargeBonus = INI.GetValueInt(LINIHash, "ChargeBonus", 0);
+        for (int i = 0; i < Bonuses.Length; i++ )
+        {
+            Bonuses[i] = INI.GetValueInt(LINIHash, "Bonuses_" + i, 0);
+        }
+
+        // Stop saves at once, so it runs after the bonuses are loaded.
         // The charged factory is found by its cell, so the map cells and their factories must
         // already be loaded; Map.Load calls this after loading factories.
         if (IsBusy)
@@ -96,12 +104,6 @@ public class TGenerator : TBaseGameObject
             {
                 Stop();
             }
-        }
-
-        ChargeBonus = INI.GetValueInt(LINIHash, "ChargeBonus", 0);
-        for (int i = 0; i < Bonuses.Length; i++ )
-        {
-            Bonuses[i] = INI.GetValueInt(LINIHash, "Bonuses_" + i, 0);
         }
     }
 
@@ -122,6 +124,17 @@ public class TGenerator : TBaseGameObject
         FTime = INI.GetValueFloat(LINIHash, "FTime", 0);
         Level = INI.GetValueInt(LINIHash, "Level",0);
         SpecUpgradeVolume = INI.GetValueInt(LINIHash, "SpecUpgradeVolume", 0);
+
+        for (int i = 0; i < Bonuses.Length; i++ )
+        {
+            Bonuses[i] = INI.GetValueInt(LINIHash, "Bonuses_" + i, 0);
+        }
+        
+        // ChargeSpeed is not read back here; it is rebuilt from Level, bonuses and the special
+        // upgrade, so formula changes apply to old saves.
+        RecalculateChargeBonus();
+
+        // Stop saves at once, so it runs after the bonuses and the speed are loaded.
         if (IsBusy)
         {
             int FIDX = INI.GetValueInt(LINIHash, "FacIDX", 0);
@@ -134,15 +147,6 @@ public class TGenerator : TBaseGameObject
                 Stop();
             }
         }
-
-        for (int i = 0; i < Bonuses.Length; i++ )
-        {
-            Bonuses[i] = INI.GetValueInt(LINIHash, "Bonuses_" + i, 0);
-        }
-        
-        // ChargeSpeed is not read back here; it is rebuilt from Level, bonuses and the special
-        // upgrade, so formula changes apply to old saves.
-        RecalculateChargeBonus();
     }
     
     public void Load()

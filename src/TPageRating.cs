@@ -220,6 +220,8 @@ using System.Collections.Generic;
 
         public void ShowFriendsTop()
         {
+            // Rows and the highlight of an earlier list are cleared first.
+            HideItems();
             // Element 0's pos is the player's own server place; it stays if the player is not in
             // the list.
             UserPosInFriends = Int32.Parse(FriendsRatings[0].pos);
@@ -237,9 +239,8 @@ using System.Collections.Generic;
                 // custom sort.
                 Items[i].PosLab.text = i.ToString();
                 Items[i].NameLab.text = FriendsRatings[i].user_name;
-                // An empty rating leaves the previous Raiting in place, which then affects sort
-                // order.
-                if (!string.IsNullOrEmpty(FriendsRatings[i].rating)) Items[i].Raiting = Int32.Parse(FriendsRatings[i].rating);
+                // An empty rating sorts as 0.
+                Items[i].Raiting = string.IsNullOrEmpty(FriendsRatings[i].rating) ? 0 : Int32.Parse(FriendsRatings[i].rating);
                 Items[i].RatingLab.text = FriendsRatings[i].rating;
                 Items[i].UID = FriendsRatings[i].uid;
             }
@@ -260,7 +261,7 @@ using System.Collections.Generic;
 
             if (UserPosInFriends == 0 || UserPosInFriends > MaxPlayerPos)
             {
-                PlayerPosLab.text = " > " + UserPosInFriends.ToString();
+                PlayerPosLab.text = " > " + MaxPlayerPos.ToString();
             }
             else
             {
@@ -270,6 +271,7 @@ using System.Collections.Generic;
 
         public void ShowTotalTop()
         {
+            HideItems();
 
             // In the global list element 0 holds the player's own place and the ranked rows start
             // at 1, hence num = Length - 1 and k = j + 1.
@@ -304,7 +306,7 @@ using System.Collections.Generic;
 
             if (UserPosInTotal == 0 || UserPosInTotal > MaxPlayerPos)
             {
-                PlayerPosLab.text = " > " + UserPosInTotal.ToString();
+                PlayerPosLab.text = " > " + MaxPlayerPos.ToString();
             }
             else
             {

@@ -247,8 +247,8 @@ public class TPlayer : MonoBehaviour
         }
         // Загружаем всё.
         string tmp = INI.GetValue(myData, "LastRunDate", string.Empty);
-        // The date goes through the current culture's format, the same one DateTime.ToString()
-        // uses when saving.
+        // Saves write the date in the round-trip format, which DateTime.Parse reads the same in
+        // every culture; an older save's date is read in the current culture's format.
         if (tmp != string.Empty)
         {
             this.LastRunDate = DateTime.Parse(tmp);
@@ -451,7 +451,7 @@ public class TPlayer : MonoBehaviour
         Dictionary<string, string> myData = new Dictionary<string, string>();
         // Сохранение данных.
         LastRunDate = DateTime.Now;
-        myData["LastRunDate"] = LastRunDate.ToString();
+        myData["LastRunDate"] = LastRunDate.ToString("o");
         INI.SetValueInt(myData, "BoostValue", BoostValue);
         INI.SetValueInt(myData, "BuyedAutoCharge", BuyedAutoCharge);
         INI.SetValueInt(myData, "BuyedAutoSend", BuyedAutoSend);
@@ -492,7 +492,7 @@ public class TPlayer : MonoBehaviour
         // Сохранение данных.
         LastRunDate = DateTime.Now;
         // LastRunDate is stamped with the time of each save, not only at startup.
-        myData["LastRunDate"] = LastRunDate.ToString();
+        myData["LastRunDate"] = LastRunDate.ToString("o");
         INI.SetValueInt(myData, "BoostValue", BoostValue);
         INI.SetValueInt(myData, "BuyedAutoCharge", BuyedAutoCharge);
         INI.SetValueInt(myData, "BuyedAutoSend", BuyedAutoSend);

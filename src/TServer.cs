@@ -40,8 +40,8 @@ public class TServer : TBaseServer
 
     private void _GetUIDCallBack(WWW www)
         {
-	    // A failed request leaves the stored UID as it was.
-	    if (!string.IsNullOrEmpty(www.error))
+	    // A failed request, or one that answers no number, leaves the stored UID as it was.
+	    if (!string.IsNullOrEmpty(www.error) || !int.TryParse(www.text, out _))
 		    {
 		    GE.GUI.WindowShortMsg.ShowMessage(EMsgType.CouldNotConnectToServer);
 		    IsGettingUID = false;

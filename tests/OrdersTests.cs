@@ -61,6 +61,14 @@ public class OrdersTests : GameScene
         Assert.Equal(tickets - 1, GE.Player.Tickets);
         SceneRunner.Wait(1);
         Assert.Equal(SpecorderStatus.Enabled, order.Status);
+
+        // With two orders in the scene, each order's three resource slots are saved and loaded.
+        GE.Orders.Orders = new[] { GE.Orders.Orders[0], GE.Orders.Orders[1] };
+        GE.Orders.Orders[1].Reses[2].AmountNeed = 7;
+        GE.Orders.Save(true);
+        GE.Orders.Orders[1].Reses[2].AmountNeed = 0;
+        GE.Orders.Load();
+        Assert.Equal(7, GE.Orders.Orders[1].Reses[2].AmountNeed);
         Assert.Empty(Errors);
     }
 
@@ -152,6 +160,16 @@ public class OrdersTests : GameScene
         Assert.Equal(new[] { "2", "Menu/You", "3" }, new[] { second.PosLab.text, second.NameLab.text, second.RatingLab.text });
         Assert.True(second.Shine.activeSelf);
         Assert.Equal("2", page.PlayerPosLab.text);
+
+        // A new send has the list loaded again: the player now leads, and only their row shines.
+        GE.Player.AddRankCreations(0, 10);
+        Do(GE.Navigation.GoToRatingToSendPage);
+        Do(() => send.ButSendClick(0));
+        Do(GE.Navigation.GoToRatingPage);
+        SceneRunner.Wait(0.5f);
+        Assert.Equal(new[] { "1", "Menu/You", "13" }, new[] { first.PosLab.text, first.NameLab.text, first.RatingLab.text });
+        Assert.True(first.Shine.activeSelf);
+        Assert.False(second.Shine.activeSelf);
         Assert.Empty(Errors);
     }
 }

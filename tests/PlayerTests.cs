@@ -89,6 +89,18 @@ public class PlayerTests : GameScene
 
         Restart();
         Assert.Equal(1, GE.Achievs.m_Achievs[(int)AchievType.Amnekaza].m_Level);
+
+        // A save with no entry for an achievement, as one added later, starts it afresh.
+        Application.Quit();
+        int snake = (int)AchievType.Snake;
+        Dictionary<string, string> save = new JsonFx.Json.JsonReader().Read<Dictionary<string, string>>(PlayerPrefs.GetString("Achievs.save"));
+        save.Remove("Achiev_" + snake + "_Level");
+        save.Remove("Achiev_" + snake + "_Value");
+        PlayerPrefs.SetString("Achievs.save", new JsonFx.Json.JsonWriter().Write(save));
+        PlayerPrefs.Save();
+        Start();
+        Assert.Equal(0, GE.Achievs.m_Achievs[snake].m_Level);
+        Assert.Equal(0, GE.Achievs.m_Achievs[snake].GetValue());
         Assert.Empty(Errors);
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using JsonFx.Json;
 using UnityEngine;
@@ -79,6 +80,14 @@ public class SaveLoadTests : GameScene
         Assert.Equal(1, GE.Achievs.m_Achievs[2].m_Level);
         Assert.Equal(640, GE.Game2048.ScoreBest);
         Assert.Equal(17, GE.GameSnake.ScoreBest);
+
+        // A save written in one culture's date format loads in another.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Application.Quit();
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        try { Start(); } finally { CultureInfo.CurrentCulture = culture; }
+        Assert.InRange((DateTime.Now - GE.Player.LastRunDate).TotalMinutes, 0, 1);
         Assert.Empty(Errors);
     }
 

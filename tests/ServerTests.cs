@@ -58,6 +58,8 @@ public class ServerTests : PlayersScene
         PlayTutorial();
         SignIn();
         Assert.Equal("1", GE.Soc.UID);
+        GE.Game.m_SubBotsCount = 2;
+        GE.Map.GetCell(1, 2).Factory.IsIncProduction = true;
         LevelUp(2);
         long money = GE.Player.Money;
 
@@ -69,6 +71,8 @@ public class ServerTests : PlayersScene
         Assert.Equal("1", GE.Soc.UID);
         Assert.Equal(2, GE.Player.Level);
         Assert.Equal(money, GE.Player.Money);
+        Assert.Equal(2, GE.Game.m_SubBotsCount);
+        Assert.True(GE.Map.GetCell(1, 2).Factory.IsIncProduction);
         Assert.Equal("ShortMsg/GameWasLoadedFromServer", Message);
 
         // Another Facebook user gets a new uid, and nothing to load.
