@@ -176,11 +176,13 @@ public class TPageFriendsInterplay : TBasePage
 		
 		ListGenerated = true;
 		
-		// Old rows are destroyed before the new list is built.
+		// Old rows are destroyed before the new list is built, and detached at once, as Destroy
+		// waits for the end of the frame.
 		foreach(Transform item in RootList)
 		{
 			Destroy(item.gameObject);
 		}
+		RootList.DetachChildren();
 		
 		if(!ScrollView)
 		{
@@ -190,9 +192,10 @@ public class TPageFriendsInterplay : TBasePage
 		
 		FullFriendInfo[] friends = GE.GUI.PageSocial.Friends;
 		
-		// With no friends, FriendItems keeps its previous contents and nothing is sorted.
+		// With no friends, FriendItems is emptied and nothing is sorted.
 		if(friends==null || friends.Length==0)
 		{
+			FriendItems = new GUIItemFriendInterPlay[0];
 			return;
 		}
 		
@@ -328,6 +331,10 @@ public class TPageFriendsInterplay : TBasePage
 	public void UpdateNumbers()
 	{
 		// Places follow the grid's child order, so they are only correct after sorting.
+		if(Grid==null)
+		{
+			Grid = RootList.GetComponent<UIGrid>();
+		}
 		List<Transform> list = Grid.GetChildList();
 	
 		for(int i=0, count = list.Count; i<count; i++)

@@ -71,11 +71,12 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	void GenerateFriendsList() {
 		ListGenerated = true;
 		
-		// Destroy is deferred to the end of the frame, so old rows still count as children until
-		// then.
+		// Destroy is deferred to the end of the frame, so the old rows are detached at once, out of
+		// the new rows' sorting, numbering and count.
 		foreach (Transform child in RootList) {
 			Destroy(child.gameObject);
 		}
+		RootList.DetachChildren();
 
 		if (!ScrollView)
 			ScrollView = RootList.transform.parent.GetComponent<UIScrollView>();
@@ -172,6 +173,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	/// Places follow grid order, so this must run after sorting; place 1 is the first child.
 	/// </summary>
 	public void UpdateNumbers() {
+		if (Grid == null) Grid = RootList.GetComponent<UIGrid>();
 		List<Transform> childs = Grid.GetChildList();
 		int count = childs.Count;
 		for (int i = 0; i < count; i++) {

@@ -287,11 +287,11 @@ public class TPageSocial : TBasePage
 			{
 				if (vkIds != string.Empty)
 				{
-					vkIds += "," + Friends[i].SocNetID;
+					vkIds += "," + Friends[i].vk_id;
 				}
 				else
 				{
-					vkIds = Friends[i].SocNetID;
+					vkIds = Friends[i].vk_id;
 				}
 			}
 		}

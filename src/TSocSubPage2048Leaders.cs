@@ -82,6 +82,8 @@ public class TSocSubPage2048Leaders : TBasePage {
 		foreach (Transform child in RootList) {
 			Destroy (child.gameObject);
 		}
+		// Destroy waits for the end of the frame; detached, the old rows are out of the new sort.
+		RootList.DetachChildren();
 
 		if (!ScrollView) ScrollView = RootList.transform.parent.GetComponent<UIScrollView>();	
 		ScrollView.ResetPosition();	
@@ -169,6 +171,7 @@ public class TSocSubPage2048Leaders : TBasePage {
 	/// Numbers the rows 1..n in grid order, so it has to run after the sort.
 	/// </summary>
 	public void UpdateNumbers () {
+		if (Grid == null) Grid = RootList.GetComponent<UIGrid>();
 		List<Transform> VisibleItems = Grid.GetChildList();
 		int count = VisibleItems.Count;
 		for (int j=0; j<count; j++) {

@@ -244,6 +244,13 @@ public class FriendsBonusTests : SocialScene
         Assert.Equal("4", GE.GUI.PageFriendsInterplay.m_Counts.text);
         Assert.False(row.m_Button.activeSelf);
 
+        // The social page builds the lists again: the old rows leave them at once, out of the places.
+        GE.Navigation.GoToSocPage();
+        Assert.Equal(3, GE.GUI.PageFriendsInterplay.RootList.childCount);
+        SceneRunner.Frame();
+        Assert.Equal("2", Label(Social.SocSubPageLevelLeaders.FriendItems[Social.PlayerIndex], "Place"));
+        Assert.Equal("3", Label(Social.SocSubPage2048Leaders.FriendItems[Social.PlayerIndex], "Place"));
+
         Play("Alice", "2001");
         Do(GE.Navigation.GoBackFriendsInterplay);
         Assert.False(GE.GUI.PageFriendsInterplay.FriendItems.First(i => i.m_Index == bot).m_Button.activeSelf);

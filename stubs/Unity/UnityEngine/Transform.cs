@@ -23,6 +23,7 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
+        public void DetachChildren() { foreach (Transform child in new List<Transform>(children)) child.SetParent(null, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
