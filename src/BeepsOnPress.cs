@@ -24,9 +24,8 @@ public class BeepsOnPress : MonoBehaviour
 
     private void Update()
     {
-        // Repeats only after the timer has gone below zero, which takes one more frame after it
-        // reaches zero.
-        if (DoPlay && FTimeSoundDelay < 0)
+        // Repeats once the timer has run down to zero or below.
+        if (DoPlay && FTimeSoundDelay <= 0)
         {
             SoundSource.PlayOneShot(SoundClip);
             FTimeSoundDelay = TimeSoundDelay;
@@ -36,7 +35,7 @@ public class BeepsOnPress : MonoBehaviour
 
     public void OnValueChange()
     {
-        if (FTimeSoundDelay < 0)
+        if (FTimeSoundDelay <= 0)
         {
             SoundSource.PlayOneShot(SoundClip);
             FTimeSoundDelay = TimeSoundDelay;

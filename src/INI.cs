@@ -73,9 +73,10 @@ public static class INI {
             S = FileManager.StreamReaderInGameFolder(FileName);
         }
         if (S != null) {
+            using (S)
             while (!S.EndOfStream) {
                 // Each whole line is Base64-decoded before the comment and blank checks; an
-                // invalid Base64 line throws.
+                // invalid Base64 line throws, and the file is closed.
                 string Line = S.ReadLine().Trim();
 
                 if (UseBase64Encrypt)

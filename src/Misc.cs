@@ -81,14 +81,14 @@ public class Misc : MonoBehaviour
         }
         else if (Money < 1000000)  //K
         {
-            // The division is done in float, so large values can lose precision in the remainder
-            // digits.
+            // The division is done in float, so the remainder digits are taken from the whole
+            // amount.
             double OriginalValue = Money / 1000f;
 
             int Value = (int)OriginalValue;
             // Three fractional digits, with up to two trailing zeros trimmed. For example 1500
             // gives "500", then "5", so the result is "1.5K".
-            int Remainder = (int)((OriginalValue - Value) * 1000);
+            int Remainder = (int)(Money % 1000);
 
             string R = Remainder.ToString();
             if (Remainder < 10)
@@ -129,7 +129,7 @@ public class Misc : MonoBehaviour
             double OriginalValue = Money / 1000000f;
 
             int Value = (int)OriginalValue;
-            int Remainder = (int)((OriginalValue - Value) * 1000);
+            int Remainder = (int)(Money % 1000000 / 1000);
 
             string R = Remainder.ToString();
             if (Remainder < 10)
@@ -169,7 +169,7 @@ public class Misc : MonoBehaviour
             double OriginalValue = Money / 1000000000f;
 
             int Value = (int)OriginalValue;
-            int Remainder = (int)((OriginalValue - Value) * 1000);
+            int Remainder = (int)(Money % 1000000000 / 1000000);
 
             string R = Remainder.ToString();
             if (Remainder < 10)

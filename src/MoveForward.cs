@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Moves forward by m_Speed each frame, not scaled by time, and destroys itself after
-/// m_TimeToDestroy seconds.
+/// m_TimeToDestroy seconds when m_DoDestroy is set.
 /// </summary>
 public class MoveForward : MonoBehaviour {
 
@@ -15,9 +15,8 @@ public class MoveForward : MonoBehaviour {
 	void Update () 
 	{
 		m_Transrorm.Translate (Vector3.forward * m_Speed);
-		// When m_DoDestroy is false, the object is still destroyed after the timer runs out.
 		m_TimeToDestroy -= Time.deltaTime;
-		if (m_TimeToDestroy < 0)
+		if (m_DoDestroy && m_TimeToDestroy < 0)
 		{
 			Destroy (this.gameObject);
 		}

@@ -152,7 +152,8 @@ public class TPhotoDownloader : MonoBehaviour
 
     /// <summary>
     /// Makes at most two requests: first the chosen network, then the other network's URL if it is
-    /// set and untried. If both fail, the status stays as it was and no event fires.
+    /// set and untried. The status is InProgress while a request runs; if both fail, it is None
+    /// again and no event fires.
     /// </summary>
     private IEnumerator FDownload(string uid, PhotoDownloadData photoData, ESocNets socNet)
     {
@@ -186,6 +187,7 @@ public class TPhotoDownloader : MonoBehaviour
         }
         
         WWW www;
+        photoData.m_Status = PhotoDownloadStatus.InProgress;
         www = new WWW(System.Uri.EscapeUriString(_request));
         yield return www;
 
@@ -199,6 +201,7 @@ public class TPhotoDownloader : MonoBehaviour
         }
 
         // The fallback prefers the VK URL when both are untried.
+        photoData.m_Status = PhotoDownloadStatus.None;
         _request = string.Empty;
         if (!photoData.m_TryedVk && !String.IsNullOrEmpty(photoData.m_VkPhotoUrl))
         {
@@ -213,8 +216,10 @@ public class TPhotoDownloader : MonoBehaviour
         if (String.IsNullOrEmpty(_request))
             yield break;
 
+        photoData.m_Status = PhotoDownloadStatus.InProgress;
         www = new WWW(System.Uri.EscapeUriString(_request));
         yield return www;
+        photoData.m_Status = PhotoDownloadStatus.None;
         if (String.IsNullOrEmpty(www.error) && www.texture != null)
         {
             photoData.m_Texture = www.texture;

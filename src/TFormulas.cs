@@ -428,7 +428,7 @@ public class TFormulas : MonoBehaviour
 	{
 		long factoryIncome = GE.Player.FactoryIncome(1); // for 1 sec
 		
-		return factoryIncome+25*GE.Player.Level*GE.Player.Level;
+		return factoryIncome+25*Level*Level;
 	}
 	
 	public int NeedExpToLevelUp(int Level)

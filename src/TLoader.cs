@@ -40,7 +40,7 @@ public class TLoader : MonoBehaviour
 
 	void HandleLog(string logString, string stackTrace, LogType type)
 	{
-		LogInput.value += "Msg: " + logString + "StackTrace: " + stackTrace + "n/";
+		LogInput.value += "Msg: " + logString + "StackTrace: " + stackTrace + "\n";
 	}
 
 	void Awake()

@@ -518,10 +518,9 @@ public class TPageLuck : TBasePage
 
 
 
-		ButUseTicketLock.SetActive(GE.Player.Tickets < LabLuckUseTickets);
-		// Runs after the lock update, so tickets granted here do not unlock the button until the
-		// next Prepare.
+		// Runs before the lock update, so tickets granted here unlock the button at once.
 		NeedGetFreeTicketsForInvited();
+		ButUseTicketLock.SetActive(GE.Player.Tickets < LabLuckUseTickets);
 
 		LabTickets.text = GE.Player.Tickets.ToString();
 

@@ -68,8 +68,8 @@ public class TRenders: MonoBehaviour
 	#region Renders cells and cell objs
 	public void FullRecreateRendersCells()
 	{
-		// A map with zero or one cell skips the rebuild entirely.
-		if (GE.Map.Cells.Length > 1)
+		// A map with no cell skips the rebuild entirely.
+		if (GE.Map.Cells.Length > 0)
 			for (int x = 0; x < GE.Map.Cells.GetLength(0); x++)
 				for (int y = 0; y < GE.Map.Cells.GetLength(1); y++)
 					FullRecreateRendersFromCell(new Vector2Int(x, y));

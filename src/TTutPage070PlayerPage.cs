@@ -179,7 +179,7 @@ public class TTutPage070PlayerPage : TTutBasePage {
             Color c = ButUpgradeBackgrd.GetComponent<UISprite>().color;
             c.a = 0f;
             ButUpgradeBackgrd.GetComponent<UISprite>().color = c;
-            c = ButCommonBackgrd.GetComponent<UISprite>().color;
+            c = ButUpgradePatronBackgrd.GetComponent<UISprite>().color;
             c.a = 0f;
             ButUpgradePatronBackgrd.GetComponent<UISprite>().color = c;
             c = ButCommonBackgrd.GetComponent<UISprite>().color;

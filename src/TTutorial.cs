@@ -484,8 +484,9 @@ public class TTutPage040SellRes: TTutBasePage
 	{
 		if (CurText == 8)
 		{
-			// Unlike the other handlers, CurText is not advanced here.
 			GoToNextTutorialPage(50);
+			
+			CurText++;
 		}
 	}
 	

@@ -54,7 +54,7 @@ public class TWindowLvlUp : TBasePage
         GE.Player.ExpToLvlUp = GE.Formulas.NeedExpToLevelUp(GE.Player.Level + 1);
 
         // Money
-        // The base the window showed: LvlUpMoney reads the player's level, raised above.
+        // The base the window showed, for the level before the rise above.
         long RewardMoneyDef = VarMoneyDef;
         // Bonus percentages are applied to the base and truncated toward zero, matching
         // GenerateRewardsList; e.g. base 1000 with award 15 and boost 20 pays 150 + 200 = 1350 in
@@ -134,8 +134,8 @@ public class TWindowLvlUp : TBasePage
         // Update orders access
         GE.Orders.UpdateAccess();
 
-        // Level was already incremented, so this logs the level after the one just reached.
-        GE.GA.LogEvent("Player", "Level up", (GE.Player.Level + 1) + " level", 1);
+        // Level was already incremented, so this logs the level just reached.
+        GE.GA.LogEvent("Player", "Level up", GE.Player.Level + " level", 1);
 
 
         GE.GUI.UpdateButtonVisibleByLevel();
@@ -171,7 +171,7 @@ public class TWindowLvlUp : TBasePage
         AnimButOK.SetActive(true);
 
         AnimMoneyTotal.text = GE.Misc.ShortMoneyText(VarMoneyTotal);
-        AnimResAmount.text = "" + VarResAmount;
+        if (AnimResAmount != null) AnimResAmount.text = "" + VarResAmount;
     }
 
 
@@ -218,6 +218,7 @@ public class TWindowLvlUp : TBasePage
 
 
         // Build Res
+        VarResAmount = 0;
         if (GE.Player.AwardLvlUpResAmount.CurValue != 0)
         {
             Obj = NGUITools.AddChild(ItemsRoot, ItemPrefRes);
@@ -464,15 +465,15 @@ public class TWindowLvlUp : TBasePage
                     AnimTime = 0.4f;
 
                     AnimCurValue++;
-                    // The first tick already shows 1; with an amount of zero the label jumps
-                    // straight to 0 and the step advances.
+                    // The first tick already shows 1; with an amount of zero there is no resource
+                    // row, and the step advances.
                     if (AnimCurValue >= VarResAmount)
                     {
                         AnimCurValue = VarResAmount;
                         AnimTime = AnimTimeConst;
                         AnimStep++;
                     }
-                    AnimResAmount.text = "" + AnimCurValue;
+                    if (AnimResAmount != null) AnimResAmount.text = "" + AnimCurValue;
                 }
                 break;
 
