@@ -11,17 +11,17 @@ public class Bird : MonoBehaviour
 	protected virtual void OnClick()
 	{
 		long MoneyAdd = (long) (m_MoneyCoef * GE.Formulas.QuestAwardMoney(EQuestType.Charge, 1, 1));
+		GE.Player.Money += MoneyAdd;
+		GE.GUI.PanelTop.UpdateMoney(MoneyAdd);
 		int n = 0;
-		// Money is split into BILLION-sized chunks so the first award entry fits the int cast. For
-		// example, 4.5e9 becomes two chunks of 2e9 plus 0.5e9. The full amount is credited, and the
-		// chunks are added to the money entry.
+		// The full amount is credited above. For the award list it is split into BILLION-sized
+		// chunks so the first entry fits the int cast; for example, 4.5e9 becomes two chunks of 2e9
+		// plus 0.5e9, which the money entry adds up again.
 		if (MoneyAdd > BILLION)
 		{
 			n = (int) (MoneyAdd / BILLION);
 			MoneyAdd -= (long) n * BILLION;
 		}
-		GE.Player.Money += MoneyAdd + (long) n * BILLION;
-		GE.GUI.PanelTop.UpdateMoney(MoneyAdd + (long) n * BILLION);
 		GE.GUI.WindowCustomAward.AwardList.Add(3, (int)MoneyAdd);
 		for (int i = 0; i < n; i++)
 		{
