@@ -27,7 +27,7 @@ public class TPanelTop : TBasePage {
   }
 
 
-  public void LunchAddExp(long Value) {
+  public void LaunchAddExp(long Value) {
     GameObject L = (GameObject)GameObject.Instantiate(AddExpPref);
     L.GetComponent<UILabel>().text = "+" + Value;
     Transform LT = L.transform;
@@ -36,7 +36,7 @@ public class TPanelTop : TBasePage {
     L.GetComponent<TweenTransform>().PlayForward();
   }
 
-  public void LunchAddMoney(long Value) {
+  public void LaunchAddMoney(long Value) {
     GameObject L = (GameObject)GameObject.Instantiate(AddMoneyPref);
     L.GetComponent<UILabel>().text = "+" + GE.Misc.ShortMoneyText(Value);
     Transform LT = L.transform;
@@ -56,7 +56,7 @@ public class TPanelTop : TBasePage {
   /// </summary>
   public void UpdateMoney(long DeltaMoney, bool UseEffect = false) {
     if (DeltaMoney > 0) {
-      LunchAddMoney(DeltaMoney);
+      LaunchAddMoney(DeltaMoney);
     } else {
       FUpdateMoney();
     }

@@ -189,7 +189,7 @@ public class TPlayer : MonoBehaviour
             GE.Audio.PlaySound(GE.Audio.GUI_LvlUp);
         }
         // Отображаем эффект
-        GE.GUI.PanelTop.LunchAddExp(NewExp);
+        GE.GUI.PanelTop.LaunchAddExp(NewExp);
     }
     /// <summary>
     /// Each factory adds ProduceAmount * ResPrice(GradeFactory), or only the price when UseAmount
