@@ -84,7 +84,7 @@ public class TGUI : MonoBehaviour
 	/// Screens narrower than 1.4:1 (for example 4:3, about 1.33) shrink the wide pages to 90% so
 	/// they fit.
 	/// </summary>
-	public void CorrectForSquadScreen()
+	public void CorrectForSquareScreen()
 	{
 		if ((float)ContentWidget.width / (float)ContentWidget.height < 1.4f)
 		{

@@ -77,7 +77,7 @@ public class TLoader : MonoBehaviour
 		m_AchievManager.Init();
 		// The game starts only after every subsystem has finished Init.
 		GE.Game.StartGame();
-		GE.GUI.CorrectForSquadScreen();
+		GE.GUI.CorrectForSquareScreen();
 		// The frame counter shows only when the social UID is in the developer list, so this must
 		// run after Soc.Init.
 		m_FPS.SetActive(GE.Game.m_DeveloperUIDs.Contains(GE.Soc.UID));

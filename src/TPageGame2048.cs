@@ -413,7 +413,7 @@ public class TPageGame2048 : TBasePage {
 	}
 
 	public override void Prepare() {
-		GE.GUI.CorrectForSquadScreen();
+		GE.GUI.CorrectForSquareScreen();
 		
 		// The undo button is shown only while a previous move is stored.
 		RevertMoveShowButton.SetActive(GE.Game2048.Map.m_LastTilesListIndex>-1);		

@@ -98,7 +98,7 @@ public class TPageGameSnake:TBasePage
 		RootHideableObjs.SetActive(true); 
 	}
 	public override void Prepare(){
-		GE.GUI.CorrectForSquadScreen();
+		GE.GUI.CorrectForSquareScreen();
 		UpdateGameOver();
 		//Pause
 		PauseObj.SetActive(GE.GameSnake.IsPause);

@@ -523,7 +523,7 @@ private bool m_Inited;
 
 	public void Prepare(bool showUpgradeWindow = false)
 	{
-		GE.GUI.CorrectForSquadScreen();
+		GE.GUI.CorrectForSquareScreen();
 
 		GE.GUI.PanelFactory.ShowPage();
 		GE.GUI.PanelFactory.ButsRoot.SetActive(true);

@@ -88,7 +88,7 @@ public class TPanelFactoryInfo : TBasePage {
 
 
   public override void ShowPage() {
-    GE.GUI.CorrectForSquadScreen();
+    GE.GUI.CorrectForSquareScreen();
 
     gameObject.SetActive(true);
     PanelTween.gameObject.SetActive(true);
