@@ -96,9 +96,9 @@ public class TGUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Despite the name, true shows the listed cameras and false hides them.
+	/// True shows the listed cameras and false hides them.
 	/// </summary>
-	public void HideCamsVisible(bool Vis)
+	public void SetCamsVisible(bool Vis)
 	{
 		for (int i=0; i<CamsHide.Length; i++)
 		{
@@ -391,7 +391,7 @@ public class TGUI : MonoBehaviour
 			{
 				WindowQuestDescr.HidePage();
 				// The quest description window hid the cameras, so they are shown again on close.
-				GE.GUI.HideCamsVisible(true);
+				GE.GUI.SetCamsVisible(true);
 			}
             else if (GE.GUI.WindowAward2048.gameObject.activeSelf == true)
             {

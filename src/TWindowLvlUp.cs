@@ -103,7 +103,7 @@ public class TWindowLvlUp : TBasePage
         }
 
         HidePage();
-        GE.GUI.HideCamsVisible(true);
+        GE.GUI.SetCamsVisible(true);
 
         // Lvl up in form2 (Facttory price changed)
         if (GE.GUI.CurPage == TGuiPageType.SelCellFactory)
@@ -253,7 +253,7 @@ public class TWindowLvlUp : TBasePage
 
 
         // Hide visible text
-        GE.GUI.HideCamsVisible(false);
+        GE.GUI.SetCamsVisible(false);
 
         // Lvl
         base.gameObject.transform.FindChild("Window/Content/Level value").GetComponent<UILabel>().text = "" + (GE.Player.Level + 1);

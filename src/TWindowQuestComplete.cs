@@ -62,7 +62,7 @@ public class TWindowQuestComplete: TBasePage
         GE.QM.Save();
 
         HidePage();
-        GE.GUI.HideCamsVisible(true);
+        GE.GUI.SetCamsVisible(true);
 
         // Add new quest 
         if (GE.QM.QuestsCount < 3)
@@ -303,7 +303,7 @@ public class TWindowQuestComplete: TBasePage
     {
         // Shows this quest's rewards; always rebuilds, with no check against an already active
         // window.
-        GE.GUI.HideCamsVisible(false);
+        GE.GUI.SetCamsVisible(false);
         SelQuest = Quest;
         Prepare();
         base.gameObject.SetActive(true);

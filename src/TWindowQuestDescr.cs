@@ -30,7 +30,7 @@ public class TWindowQuestDescr : TBasePage
   //--------------------------------------------------------------
   {
     HidePage();
-    GE.GUI.HideCamsVisible(true);
+    GE.GUI.SetCamsVisible(true);
   }
   //--------------------------------------------------------------
   public void ButGoToBuyLuckClick()
@@ -38,7 +38,7 @@ public class TWindowQuestDescr : TBasePage
   {
     GE.Navigation.GoToLuckPage();
     HidePage();
-    GE.GUI.HideCamsVisible(true);
+    GE.GUI.SetCamsVisible(true);
   }
   //--------------------------------------------------------------
   public void ButRefuseClick()
@@ -57,7 +57,7 @@ public class TWindowQuestDescr : TBasePage
     GE.QM.DeleteQuest(Index);
 
     HidePage();
-    GE.GUI.HideCamsVisible(true);
+    GE.GUI.SetCamsVisible(true);
 
     //Если остался один квест - с вероятностью 75% добавить еще два
     if(GE.QM.QuestsCount == 1)
@@ -236,9 +236,9 @@ public class TWindowQuestDescr : TBasePage
   public void ShowQuestDescr(TQuest Quest)
   //--------------------------------------------------------------
   {
-    // Cameras are hidden before the window opens; every close path calls HideCamsVisible(true) to
+    // Cameras are hidden before the window opens; every close path calls SetCamsVisible(true) to
     // restore them.
-    GE.GUI.HideCamsVisible(false);
+    GE.GUI.SetCamsVisible(false);
 
     gameObject.SetActive(true);
 
