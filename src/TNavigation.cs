@@ -381,19 +381,19 @@ public class TNavigation : MonoBehaviour
             if ((GE.QM.HaveThisQuest(EQuestType.BuyCell) != null) && (GE.Player.BuyedCells >= 24))
                 GE.QM.AddProgress(EQuestType.BuyCell, 1, 0);
 
-            bool Upgraded = false;
-            // Upgraded ends up true when any factory is below LevelFireCount, so progress is added
-            // only when every factory has reached it.
+            bool NotAllUpgraded = false;
+            // NotAllUpgraded ends up true when any factory is below LevelFireCount, so progress is
+            // added only when every factory has reached it.
             for (int i = 0; i < GE.Player.Factorys.Length; i++)
             {
                 if (GE.Player.Factorys[i].Level < GE.Const.Factory.LevelFireCount)
                 {
-                    Upgraded = true;
+                    NotAllUpgraded = true;
                     break;
                 }
             }
 
-            if ((GE.QM.HaveThisQuest(EQuestType.UpgradeFactory) != null) && !Upgraded)
+            if ((GE.QM.HaveThisQuest(EQuestType.UpgradeFactory) != null) && !NotAllUpgraded)
                 GE.QM.AddProgress(EQuestType.UpgradeFactory, 2, 0); //макс 2 уровень
 
             GE.QM.CheckForCompleted();
