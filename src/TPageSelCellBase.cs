@@ -241,13 +241,13 @@ public class TPageSelCellBase : TBasePage
 
         // Volume after the next level = special-upgrade volume + buff volume + base capacity of
         // Level+1 + bonus; the label shows its gain over the current capacity.
-        int curLevelVolume = GE.Map.Base.GetSpecUpgradeVolumeValue(GE.Map.Base.SpecUpgradeVolume);
-        curLevelVolume += GE.Buffs.m_AddStorageVolume;
-        curLevelVolume += GE.Formulas.BaseCapacity(GE.Map.Base.Level + 1) + GE.Map.Base.StoreCapacityBonus;
+        int nextLevelVolume = GE.Map.Base.GetSpecUpgradeVolumeValue(GE.Map.Base.SpecUpgradeVolume);
+        nextLevelVolume += GE.Buffs.m_AddStorageVolume;
+        nextLevelVolume += GE.Formulas.BaseCapacity(GE.Map.Base.Level + 1) + GE.Map.Base.StoreCapacityBonus;
 
-        int nextLevelVol = curLevelVolume - GE.Map.Base.StoreCapacity;
+        int volumeGain = nextLevelVolume - GE.Map.Base.StoreCapacity;
 
-        NextLvlVolumeLabel.text = string.Format("+{0}", nextLevelVol);
+        NextLvlVolumeLabel.text = string.Format("+{0}", volumeGain);
 
         long upgradeCost = GE.Formulas.BaseUpgradeCost(GE.Map.Base.Level + 1);
         ButUpgradeCostLabel.text = GE.Misc.ShortMoneyText(upgradeCost);
