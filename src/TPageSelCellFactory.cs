@@ -187,13 +187,13 @@ private bool m_Inited;
                     // the last unpaid one and the player's rank is below the next grade, the
                     // method stops before taking anything from the store, so payment is never
                     // completed for a transformation the rank cannot yet allow.
-                    int SelResTypeCount = 0;
+                    int UnpaidResTypeCount = 0;
                     for (int i = 0; i <= Factory.GradeFactory; i++)
                     {
                         if (Factory.PaidTransRes[i] < GE.Formulas.FactoryTransformCostRes(Factory.GradeFactory, i))
-                            SelResTypeCount++;
+                            UnpaidResTypeCount++;
                     }
-                    if (SelResTypeCount < 2 && GE.Player.Rank < GE.Map.SelCell.Factory.GradeFactory + 1)
+                    if (UnpaidResTypeCount < 2 && GE.Player.Rank < GE.Map.SelCell.Factory.GradeFactory + 1)
                     {
                         // Increase max rank
                         GE.GameMsg.AddMsg(TMessage.IncreaseRank);
