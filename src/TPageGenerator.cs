@@ -181,8 +181,8 @@ public class TPageGenerator:TBasePage
 
         //Calculate additional generate speed. Buff value * ((the base value of the next level + the sum of the bonuses from the factory + bonus from special upgrade) apply a bonus if you receive from the mines
         int S = GE.Formulas.GeneratorChargeSpeed(GE.Map.Generator.Level+1)+GE.Map.Generator.ChargeBonus;
-        int result = GE.Map.Generator.GetSpecUpgradeVolumeValue(GE.Map.Generator.SpecUpgradeVolume);
-        S = (S + result)*_buffValue;
+        int specUpgradeValue = GE.Map.Generator.GetSpecUpgradeVolumeValue(GE.Map.Generator.SpecUpgradeVolume);
+        S = (S + specUpgradeValue)*_buffValue;
 		// The label shows the gain, not the total: the next-level speed with bonuses, minus the
 		// current speed. For example, (100 + 10 + 5) * 2 - 180 gives +50.
 		S -= GE.Map.Generator.ChargeSpeed;
