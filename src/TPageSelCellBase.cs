@@ -180,7 +180,7 @@ public class TPageSelCellBase : TBasePage
                 childT.FindChild("Money+").GetComponent<UILabel>().text = "+" + GE.Misc.ShortMoneyText(GE.Map.Base.GetResAmount(i) * GE.Formulas.ResPrice(i));
                 GameObject res = GE.Renders.CreateCompletedRes(i, childT.FindChild("PFXCenter").transform, new Vector3(0, 0, 0));
                 // The resource render goes on layer 12 so the list's camera draws it.
-                res.layer = 12;
+                res.layer = (int)ELayers.Particle12;
                 res.transform.localScale = new Vector3(1f, 1f, 1f);
 
                 // The tag tells the click handler which resource index this button sells.

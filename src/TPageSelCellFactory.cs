@@ -674,7 +674,7 @@ private bool m_Inited;
       // PFX
       GameObject Anim = GE.Renders.CreateCompletedRes(i, ((Component)tr.FindChild("PFXCenter")).transform, new Vector3(0, 0, 0));
       // Layer 12 and the small particle size make the resource effect fit inside the list button.
-      Anim.layer = 12;
+      Anim.layer = (int)ELayers.Particle12;
       Anim.transform.localScale = new Vector3(1, 1, 1);
       Anim.GetComponent<ParticleRenderer>().maxParticleSize = 0.2f;
       
@@ -987,7 +987,7 @@ private bool m_Inited;
 			}
 			
 			GameObject Anim = GE.Renders.CreateCompletedRes(Factory.GradeFactory, UpgradeCostResPFXRoot, new Vector3(0, 0, 0));
-			Anim.layer = 12;
+			Anim.layer = (int)ELayers.Particle12;
 			Anim.transform.localScale = new Vector3(1, 1, 1);
 			Anim.GetComponent<ParticleRenderer>().maxParticleSize = 0.3f;
 		}
@@ -1045,7 +1045,7 @@ private bool m_Inited;
 				root.FindChild("Shine anim").gameObject.SetActive(Factory.PaidTransRes[i] != CostRes);
 
 				GameObject Anim = GE.Renders.CreateCompletedRes(i, tr.FindChild("Button inc/PFX root").transform, new Vector3(0, 0, 0));
-				Anim.layer = 12;
+				Anim.layer = (int)ELayers.Particle12;
 				Anim.transform.localScale = new Vector3(1, 1, 1);
 				Anim.GetComponent<ParticleRenderer>().maxParticleSize = 0.3f;
 			}
