@@ -672,7 +672,7 @@ private bool m_Inited;
 			tr.localPosition = new Vector3(i * -1, 0, 0);
       
       // PFX
-      GameObject Anim = GE.Renders.CreateCompletedRes(i, ((Component)tr.FindChild("PFXCenter")).transform, new Vector3(0, 0, 0));
+      GameObject Anim = GE.Renders.CreateCompletedRes(i, tr.FindChild("PFXCenter").transform, new Vector3(0, 0, 0));
       // Layer 12 and the small particle size make the resource effect fit inside the list button.
       Anim.layer = (int)ELayers.Particle12;
       Anim.transform.localScale = new Vector3(1, 1, 1);
