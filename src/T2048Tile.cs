@@ -100,8 +100,8 @@ public class T2048Tile : TBaseGameObject
                     GE.Game2048.WasAward = 1;
                 }
 
-                int indexOfTotalMines = -1;
-                int indexOfTotalGener = -1;
+                int indexOfBaseBonus = -1;
+                int indexOfGeneratorBonus = -1;
                 // The first time a value is reached, it unlocks the Base bonus at index
                 // log2(value) - 8 (256 -> 0, 32768 -> 7). The second time, it unlocks the
                 // Generator bonus at the same index.
@@ -110,121 +110,121 @@ public class T2048Tile : TBaseGameObject
                     case 256:
                         if (GE.Map.Base.Bonuses[0] != 1)
                         {
-                            indexOfTotalMines = 0;
+                            indexOfBaseBonus = 0;
                             GE.GA.LogEvent("2048", "Awards", "Collect 256", 1);
                         }
                         else if (GE.Map.Generator.Bonuses[0] != 1)
                         {
-                            indexOfTotalGener = 0;
+                            indexOfGeneratorBonus = 0;
                             GE.GA.LogEvent("2048", "Awards", "Collect twice 256", 1);
                         }
                         break;
                     case 512:
                         if (GE.Map.Base.Bonuses[1] != 1)
                         {
-                            indexOfTotalMines = 1;
+                            indexOfBaseBonus = 1;
                             GE.GA.LogEvent("2048", "Awards", "Collect 512", 1);
                         }
                         else if (GE.Map.Generator.Bonuses[1] != 1)
                         {
-                            indexOfTotalGener = 1;
+                            indexOfGeneratorBonus = 1;
                             GE.GA.LogEvent("2048", "Awards", "Collect twice 512", 1);
                         }
                         break;
                     case 1024:
                         if (GE.Map.Base.Bonuses[2] != 1)
                         {
-                            indexOfTotalMines = 2;
+                            indexOfBaseBonus = 2;
                             GE.GA.LogEvent("2048", "Awards", "Collect 1024", 1);
                         }
                         else if (GE.Map.Generator.Bonuses[2] != 1)
                         {
-                            indexOfTotalGener = 2;
+                            indexOfGeneratorBonus = 2;
                             GE.GA.LogEvent("2048", "Awards", "Collect twice 1024", 1);
                         }
                         break;
                     case 2048:
                         if (GE.Map.Base.Bonuses[3] != 1)
                         {
-                            indexOfTotalMines = 3;
+                            indexOfBaseBonus = 3;
                             GE.GA.LogEvent("2048", "Awards", "Collect 2048", 1);
                         }
                         else if (GE.Map.Generator.Bonuses[3] != 1)
                         {
-                            indexOfTotalGener = 3;
+                            indexOfGeneratorBonus = 3;
                             GE.GA.LogEvent("2048", "Awards", "Collect twice 2048", 1);
                         }
                         break;
                     case 4096:
                         if (GE.Map.Base.Bonuses[4] != 1)
                         {
-                            indexOfTotalMines = 4;
+                            indexOfBaseBonus = 4;
                             GE.GA.LogEvent("2048", "Awards", "Collect 4096", 1);
                         }
                         else if (GE.Map.Generator.Bonuses[4] != 1)
                         {
-                            indexOfTotalGener = 4;
+                            indexOfGeneratorBonus = 4;
                             GE.GA.LogEvent("2048", "Awards", "Collect twice 4096", 1);
                         }
                         break;
                     case 8192:
                         if (GE.Map.Base.Bonuses[5] != 1)
                         {
-                            indexOfTotalMines = 5;
+                            indexOfBaseBonus = 5;
                             GE.GA.LogEvent("2048", "Awards", "Collect 8192", 1);
                         }
                         else if (GE.Map.Generator.Bonuses[5] != 1)
                         {
-                            indexOfTotalGener = 5;
+                            indexOfGeneratorBonus = 5;
                             GE.GA.LogEvent("2048", "Awards", "Collect twice 8192", 1);
                         }
                         break;
                     case 16384:
                         if (GE.Map.Base.Bonuses[6] != 1)
                         {
-                            indexOfTotalMines = 6;
+                            indexOfBaseBonus = 6;
                             GE.GA.LogEvent("2048", "Awards", "Collect 16384", 1);
                         }
                         else if (GE.Map.Generator.Bonuses[6] != 1)
                         {
-                            indexOfTotalGener = 6;
+                            indexOfGeneratorBonus = 6;
                             GE.GA.LogEvent("2048", "Awards", "Collect twice 16384", 1);
                         }
                         break;
                     case 32768:
                         if (GE.Map.Base.Bonuses[7] != 1)
                         {
-                            indexOfTotalMines = 7;
+                            indexOfBaseBonus = 7;
                             GE.GA.LogEvent("2048", "Awards", "Collect 32768", 1);
                         }
                         else if (GE.Map.Generator.Bonuses[7] != 1)
                         {
-                            indexOfTotalGener = 7;
+                            indexOfGeneratorBonus = 7;
                             GE.GA.LogEvent("2048", "Awards", "Collect twice 32768", 1);
                         }
                         break;
                 }
 
-                if (indexOfTotalMines > -1)
+                if (indexOfBaseBonus > -1)
                 {
-                    GE.Map.Base.Bonuses[indexOfTotalMines] = 1;
+                    GE.Map.Base.Bonuses[indexOfBaseBonus] = 1;
                     GE.Map.Base.RecalculateCapacityBonus();
                     GE.Map.Base.RecalculateStore();
                     GE.Map.Base.Save(false);
-                    GE.GUI.PageGame2048.ShowGetAwardWindow(true, indexOfTotalMines);
+                    GE.GUI.PageGame2048.ShowGetAwardWindow(true, indexOfBaseBonus);
                 }
 
-                if (indexOfTotalGener > -1)
+                if (indexOfGeneratorBonus > -1)
                 {
-                    GE.Map.Generator.Bonuses[indexOfTotalGener] = 1;
+                    GE.Map.Generator.Bonuses[indexOfGeneratorBonus] = 1;
                     GE.Map.Generator.RecalculateChargeBonus();
                     GE.Map.Generator.Save(false);
-                    GE.GUI.PageGame2048.ShowGetAwardWindow(false, indexOfTotalGener);
+                    GE.GUI.PageGame2048.ShowGetAwardWindow(false, indexOfGeneratorBonus);
                 }
 
                 // If this merge unlocked nothing new, one missing lower bonus may be granted
                 // instead.
-                if (indexOfTotalMines == -1 && indexOfTotalGener == -1)
+                if (indexOfBaseBonus == -1 && indexOfGeneratorBonus == -1)
                 {
                     CorrectBonuses();
                 }               
