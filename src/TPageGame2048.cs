@@ -21,7 +21,7 @@ public class TPageGame2048 : TBasePage {
 	public UITweener ScoreTween;
 	public UILabel ScoreBest;
 	//factory panel
-	string CachTimeLabel;
+	string CachedTimeLabel;
 	public UILabel ProduceTime;
 	public UISlider ProgressBar;
 	//use points panel
@@ -443,8 +443,8 @@ public class TPageGame2048 : TBasePage {
 			UsePointsLabOnePercents.text = "+"+GE.Gameplay.SecToMinSec(Mathf.RoundToInt(GE.Game2048.BoostFactoryDelta)); 
 			
 			// The total-time suffix is cached once per Prepare, and Update appends it every frame.
-			CachTimeLabel = " / "+GE.Gameplay.SecToMinSec(GE.Map.SelCell.Factory.ProduceTime);
-			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachTimeLabel;
+			CachedTimeLabel = " / "+GE.Gameplay.SecToMinSec(GE.Map.SelCell.Factory.ProduceTime);
+			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachedTimeLabel;
 			
 			// Progress is the ratio of elapsed to total time. For example, 150 of 600 gives 0.25.
 			ProgressBar.value = GE.Map.SelCell.Factory.FTime/GE.Map.SelCell.Factory.ProduceTime;
@@ -552,7 +552,7 @@ public class TPageGame2048 : TBasePage {
 		if (GE.Game2048.IsUsePointsState) {
 			PointsLabUse.text = GE.Player.SpeedUpPoints.ToString();			
 			
-			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachTimeLabel;			
+			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachedTimeLabel;			
 			ProgressBar.value = GE.Map.SelCell.Factory.FTime/GE.Map.SelCell.Factory.ProduceTime;
 			
 			int speedAmount = Mathf.CeilToInt((GE.Map.SelCell.Factory.ProduceTime-GE.Map.SelCell.Factory.FTime)/GE.Game2048.BoostFactoryDelta);

@@ -15,7 +15,7 @@ public class TPageGameSnake:TBasePage
 	public UILabel ScoreBest;
 	public UITweener ScoreTween;
 //--Fator
-	string CachTimeLabel;
+	string CachedTimeLabel;
 	public bool IsHaveFactory=true;
 	public UILabel ProduceTime;
 	public UISlider ProgressBar;
@@ -119,8 +119,8 @@ public class TPageGameSnake:TBasePage
 			// value.
 			if (GE.Game2048.BoostFactoryDelta<1) GE.Game2048.BoostFactoryDelta = 1;
 			UsePointsLabOnePercents.text = "+"+GE.Gameplay.SecToMinSec(Mathf.RoundToInt(GE.Game2048.BoostFactoryDelta));
-			CachTimeLabel = " / "+GE.Gameplay.SecToMinSec(GE.Map.SelCell.Factory.ProduceTime);
-			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachTimeLabel;
+			CachedTimeLabel = " / "+GE.Gameplay.SecToMinSec(GE.Map.SelCell.Factory.ProduceTime);
+			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachedTimeLabel;
 			// FTime/ProduceTime gives the fill fraction, for example 45 of 60 seconds gives a bar
 			// at 0.75.
 			ProgressBar.value = GE.Map.SelCell.Factory.FTime/GE.Map.SelCell.Factory.ProduceTime;
@@ -209,11 +209,11 @@ public class TPageGameSnake:TBasePage
 //
 	public void ButResetClick ()
 	{
-		int CachBest = GE.GameSnake.ScoreBest;
+		int CachedBest = GE.GameSnake.ScoreBest;
 		GE.GameSnake.ResetGame();
 		Prepare();
 		// Update the social score only when this round raised the best score.
-		if (GE.GameSnake.ScoreBest>CachBest) GE.Soc.UpdateScoreSnake();
+		if (GE.GameSnake.ScoreBest>CachedBest) GE.Soc.UpdateScoreSnake();
 	}
 //
 	public void ButSetStateCollectPoints()
@@ -300,7 +300,7 @@ public class TPageGameSnake:TBasePage
 			//Progress bar
 			PointsLabUse.text = GE.Player.SpeedUpPoints.ToString();
 			//Update info panel
-			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachTimeLabel;
+			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachedTimeLabel;
 			// Shows the same cap as ButUseMaxPoint: the points that would finish the current
 			// cycle, limited by the points held.
 			ProgressBar.value = GE.Map.SelCell.Factory.FTime/GE.Map.SelCell.Factory.ProduceTime;
