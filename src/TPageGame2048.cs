@@ -459,25 +459,25 @@ public class TPageGame2048 : TBasePage {
 	}
 	
 	void UpdateCurAwardsAmount() {
-		int ReceivedRewardsCout = 0;
+		int ReceivedRewardsCount = 0;
 		
 		// Only the leading run of received awards is counted. The loop stops at the first one not
 		// yet received, so an award received after a gap adds nothing.
 		foreach (int bonusValue in GE.Map.Base.Bonuses) {
-			if (bonusValue == 1) ReceivedRewardsCout++;
+			if (bonusValue == 1) ReceivedRewardsCount++;
 			else break;
 		}
 		
 		// The generator awards are counted the same way, from the start of their list up to the
 		// first gap.
 		foreach (int bonusValue in GE.Map.Generator.Bonuses) {
-			if (bonusValue == 1) ReceivedRewardsCout++;
+			if (bonusValue == 1) ReceivedRewardsCount++;
 			else break;
 		}
 		
 		int TotalRewards = GE.Map.Base.BonusesCount + GE.Map.Generator.BonusesCount;
 		
-		m_CurRewardsCout.text = string.Format("{0} / {1}", ReceivedRewardsCout, TotalRewards);
+		m_CurRewardsCout.text = string.Format("{0} / {1}", ReceivedRewardsCount, TotalRewards);
 	}
 
 	void Reset() {
