@@ -126,19 +126,19 @@ public class TPageGameSnake:TBasePage
 			ProgressBar.value = GE.Map.SelCell.Factory.FTime/GE.Map.SelCell.Factory.ProduceTime;
 		}
 		//Colors
-		Color FakeColor;
+		Color TilesColor;
 		if (IsHaveFactory)
-			FakeColor = GE.Const.Factory.Colors[GE.Map.SelCell.Factory.GradeRes];
-		else FakeColor = GE.Const.Factory.Colors[Random.Range(0,GE.Player.FactorysMaxGrade)];
+			TilesColor = GE.Const.Factory.Colors[GE.Map.SelCell.Factory.GradeRes];
+		else TilesColor = GE.Const.Factory.Colors[Random.Range(0,GE.Player.FactorysMaxGrade)];
 		// Without a factory the tile colour comes from a random grade in [0, FactorysMaxGrade),
 		// since Random.Range with ints excludes the upper bound.
-		if (!IsHaveFactory) FakeColor  = GE.Const.Factory.Colors[Random.Range(0,GE.Player.FactorysMaxGrade)];
+		if (!IsHaveFactory) TilesColor  = GE.Const.Factory.Colors[Random.Range(0,GE.Player.FactorysMaxGrade)];
 		for (int iY=0; iY<GE.GameSnake.MapSize; iY++) 
 		  for (int iX=0; iX<GE.GameSnake.MapSize; iX++) 
 		  {
 		    // Every tile is reset first, and Sync then lights only the snake and food tiles.
 		    Tiles[iX,iY].Reset();
-			Tiles[iX,iY].SetColor(FakeColor);					
+			Tiles[iX,iY].SetColor(TilesColor);					
 		  }
 		//Other
 		Sync();
