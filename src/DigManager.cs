@@ -95,7 +95,7 @@ public class DigManager : MonoBehaviour
 		}
 
 		//Money
-		long moneyAmount = (long)(GE.Formulas.QuestAwardMoney( EQuestType.Nothing, 1, 1 ) / 4);
+		long moneyAmount = GE.Formulas.QuestAwardMoney( EQuestType.Nothing, 1, 1 ) / 4;
 		for(int i=0; i<7; ++i)
 		{
 			for(int q=0; q<tryCount; ++q)

@@ -336,7 +336,7 @@ public class TSnakeGame : MonoBehaviour
 				GE.Map.SelCell.Factory.FTime = FactoryTime;
 				if (FactoryTime - GE.Map.SelCell.Factory.ProduceTime > GE.Game2048.BoostFactoryDelta)
 				{
-					GE.Player.SpeedUpPoints += (int)Mathf.FloorToInt( (FactoryTime - GE.Map.SelCell.Factory.ProduceTime) / GE.Game2048.BoostFactoryDelta );
+					GE.Player.SpeedUpPoints += Mathf.FloorToInt( (FactoryTime - GE.Map.SelCell.Factory.ProduceTime) / GE.Game2048.BoostFactoryDelta );
 				}
 			}
 			GE.GUI.PageGameSnake.BoostTween.ResetToBeginning();
