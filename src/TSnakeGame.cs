@@ -404,8 +404,7 @@ public class TSnakeGame : MonoBehaviour
 			}
 			// The new part takes the old tail cell, hidden earlier this tick, so it is shown again
 			// below.
-			TSnakePart SnakeHead = new TSnakePart() {X = endPosX, Y = endPosY};
-			Snake.Add(SnakeHead);	
+			Snake.Add(new TSnakePart() {X = endPosX, Y = endPosY});	
 			GenerateFood();
 			Score += 100;	
 			int k =  Snake.Count - 1;

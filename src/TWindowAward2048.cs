@@ -43,8 +43,7 @@ public class TWindowAward2048 : TBasePage
 			GameObject.Destroy(child.gameObject);
 		}
 
-		GameObject tempGameObject1 = NGUITools.AddChild(ItemsRoot, ItemPrefMoney);
-		Transform tempItem1 = tempGameObject1.transform;
+		Transform tempItem1 = NGUITools.AddChild(ItemsRoot, ItemPrefMoney).transform;
 		tempItem1.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 		// Base is three level-up payouts; for example a base of 1000 with a 15% player bonus and
 		// 10% boost gives 1000 + 150 + 100 = 1250.
@@ -60,8 +59,7 @@ public class TWindowAward2048 : TBasePage
 		Money = tempLvlUpMoney + Mathf.CeilToInt(tempLvlUpMoney * GE.Player.AwardLvlUpMoney.CurValue / 100.0f) + Mathf.CeilToInt(tempLvlUpMoney * GE.Player.BoostValue / 100.0f);
 		tempItem1.FindChild("Value").GetComponent<UILabel>().text = GE.Misc.ShortMoneyText(Money) + " ";
 		
-		GameObject tempGameObject2 = NGUITools.AddChild(ItemsRoot, ItemPrefExp);
-		Transform tempItem2 = tempGameObject2.transform;
+		Transform tempItem2 = NGUITools.AddChild(ItemsRoot, ItemPrefExp).transform;
 		tempItem2.localPosition = new Vector3(0.0f, -80.0f, 0.0f);
 		Exp = GE.Formulas.QuestAwardExp(EQuestType.Nothing, 1, 1);
 		tempItem2.FindChild("Value").GetComponent<UILabel>().text = Exp + " ";
