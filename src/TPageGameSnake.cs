@@ -15,7 +15,7 @@ public class TPageGameSnake:TBasePage
 	public UILabel ScoreBest;
 	public UITweener ScoreTween;
 //--Fator
-	string CachTimeLabel;
+	string CachedTimeLabel;
 	public bool IsHaveFactory=true;
 	public UILabel ProduceTime;
 	public UISlider ProgressBar;
@@ -119,26 +119,26 @@ public class TPageGameSnake:TBasePage
 			// value.
 			if (GE.Game2048.BoostFactoryDelta<1) GE.Game2048.BoostFactoryDelta = 1;
 			UsePointsLabOnePercents.text = "+"+GE.Gameplay.SecToMinSec(Mathf.RoundToInt(GE.Game2048.BoostFactoryDelta));
-			CachTimeLabel = " / "+GE.Gameplay.SecToMinSec(GE.Map.SelCell.Factory.ProduceTime);
-			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachTimeLabel;
+			CachedTimeLabel = " / "+GE.Gameplay.SecToMinSec(GE.Map.SelCell.Factory.ProduceTime);
+			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachedTimeLabel;
 			// FTime/ProduceTime gives the fill fraction, for example 45 of 60 seconds gives a bar
 			// at 0.75.
 			ProgressBar.value = GE.Map.SelCell.Factory.FTime/GE.Map.SelCell.Factory.ProduceTime;
 		}
 		//Colors
-		Color FakeColor;
+		Color TilesColor;
 		if (IsHaveFactory)
-			FakeColor = GE.Const.Factory.Colors[GE.Map.SelCell.Factory.GradeRes];
-		else FakeColor = GE.Const.Factory.Colors[Random.Range(0,GE.Player.FactorysMaxGrade)];
+			TilesColor = GE.Const.Factory.Colors[GE.Map.SelCell.Factory.GradeRes];
+		else TilesColor = GE.Const.Factory.Colors[Random.Range(0,GE.Player.FactorysMaxGrade)];
 		// Without a factory the tile colour comes from a random grade in [0, FactorysMaxGrade),
 		// since Random.Range with ints excludes the upper bound.
-		if (!IsHaveFactory) FakeColor  = GE.Const.Factory.Colors[Random.Range(0,GE.Player.FactorysMaxGrade)];
+		if (!IsHaveFactory) TilesColor  = GE.Const.Factory.Colors[Random.Range(0,GE.Player.FactorysMaxGrade)];
 		for (int iY=0; iY<GE.GameSnake.MapSize; iY++) 
 		  for (int iX=0; iX<GE.GameSnake.MapSize; iX++) 
 		  {
 		    // Every tile is reset first, and Sync then lights only the snake and food tiles.
 		    Tiles[iX,iY].Reset();
-			Tiles[iX,iY].SetColor(FakeColor);					
+			Tiles[iX,iY].SetColor(TilesColor);					
 		  }
 		//Other
 		Sync();
@@ -209,11 +209,11 @@ public class TPageGameSnake:TBasePage
 //
 	public void ButResetClick ()
 	{
-		int CachBest = GE.GameSnake.ScoreBest;
+		int CachedBest = GE.GameSnake.ScoreBest;
 		GE.GameSnake.ResetGame();
 		Prepare();
 		// Update the social score only when this round raised the best score.
-		if (GE.GameSnake.ScoreBest>CachBest) GE.Soc.UpdateScoreSnake();
+		if (GE.GameSnake.ScoreBest>CachedBest) GE.Soc.UpdateScoreSnake();
 	}
 //
 	public void ButSetStateCollectPoints()
@@ -300,7 +300,7 @@ public class TPageGameSnake:TBasePage
 			//Progress bar
 			PointsLabUse.text = GE.Player.SpeedUpPoints.ToString();
 			//Update info panel
-			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachTimeLabel;
+			ProduceTime.text = GE.Gameplay.SecToMinSec(Mathf.FloorToInt(GE.Map.SelCell.Factory.FTime))+CachedTimeLabel;
 			// Shows the same cap as ButUseMaxPoint: the points that would finish the current
 			// cycle, limited by the points held.
 			ProgressBar.value = GE.Map.SelCell.Factory.FTime/GE.Map.SelCell.Factory.ProduceTime;

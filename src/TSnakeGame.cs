@@ -336,7 +336,7 @@ public class TSnakeGame : MonoBehaviour
 				GE.Map.SelCell.Factory.FTime = FactoryTime;
 				if (FactoryTime - GE.Map.SelCell.Factory.ProduceTime > GE.Game2048.BoostFactoryDelta)
 				{
-					GE.Player.SpeedUpPoints += (int)Mathf.FloorToInt( (FactoryTime - GE.Map.SelCell.Factory.ProduceTime) / GE.Game2048.BoostFactoryDelta );
+					GE.Player.SpeedUpPoints += Mathf.FloorToInt( (FactoryTime - GE.Map.SelCell.Factory.ProduceTime) / GE.Game2048.BoostFactoryDelta );
 				}
 			}
 			GE.GUI.PageGameSnake.BoostTween.ResetToBeginning();
@@ -404,8 +404,7 @@ public class TSnakeGame : MonoBehaviour
 			}
 			// The new part takes the old tail cell, hidden earlier this tick, so it is shown again
 			// below.
-			TSnakePart SnakeHead = new TSnakePart() {X = endPosX, Y = endPosY};
-			Snake.Add(SnakeHead);	
+			Snake.Add(new TSnakePart() {X = endPosX, Y = endPosY});	
 			GenerateFood();
 			Score += 100;	
 			int k =  Snake.Count - 1;
