@@ -368,13 +368,13 @@ public class TBase : TBaseGameObject
 
 	#endregion
 
-	#region GetSpecUpgradeVolumeNexLevel
+	#region GetSpecUpgradeVolumeNextLevel
 
 	/// <summary>
 	/// Returns next level of spec upgrade
 	/// </summary>
 	/// <returns>Next level of storage volume spec upgrade</returns>
-	public int GetSpecUpgradeVolumeNexLevel()
+	public int GetSpecUpgradeVolumeNextLevel()
 	{
 		if (SpecUpgradeVolume >= SpecUpgradeVolumeMax) {return SpecUpgradeVolumeMax;}
 		return SpecUpgradeVolume + 1;

@@ -849,7 +849,7 @@ public class TFactory : TBaseGameObject
     }
 
     // Для выбора увеличения эффективности резофабрики
-    public int GetSpecUpgradeVolumeNexLevel()
+    public int GetSpecUpgradeVolumeNextLevel()
     {
         if (SpecUpgradeVolume >= SpecUpgradeVolumeMax)
             return SpecUpgradeVolumeMax;

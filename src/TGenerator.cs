@@ -320,7 +320,7 @@ public class TGenerator : TBaseGameObject
         return 20;
     }
 
-    public int GetSpecUpgradeVolumeNexLevel()
+    public int GetSpecUpgradeVolumeNextLevel()
     {
         if (SpecUpgradeVolume >= SpecUpgradeVolumeMax) return SpecUpgradeVolumeMax;
         return SpecUpgradeVolume + 1;

@@ -145,7 +145,7 @@ public class TPageGenerator:TBasePage
 			SpecUpgradeLevelBuyed.gameObject.SetActive(true);
 			SpecUpgradeIconNotBuyed.SetActive(false);
 			SpecUpgradeLevelNotBuyed.gameObject.SetActive(false);
-			SpecUpgradeLevelBuyed.text = GE.Map.Generator.GetSpecUpgradeVolumeNexLevel().ToString();
+			SpecUpgradeLevelBuyed.text = GE.Map.Generator.GetSpecUpgradeVolumeNextLevel().ToString();
 		}
 		else
 		{
@@ -153,7 +153,7 @@ public class TPageGenerator:TBasePage
 			SpecUpgradeLevelBuyed.gameObject.SetActive(false);
 			SpecUpgradeIconNotBuyed.SetActive(true);
 			SpecUpgradeLevelNotBuyed.gameObject.SetActive(true);
-			SpecUpgradeLevelNotBuyed.text = GE.Map.Generator.GetSpecUpgradeVolumeNexLevel().ToString();
+			SpecUpgradeLevelNotBuyed.text = GE.Map.Generator.GetSpecUpgradeVolumeNextLevel().ToString();
 		}
 		UpdateInfoPanel();
 

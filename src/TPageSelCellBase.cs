@@ -202,11 +202,11 @@ public class TPageSelCellBase : TBasePage
         SpecUpgradeLevelNotBuyed.gameObject.SetActive(!StorageUpgradeIsBuyed);
         if (StorageUpgradeIsBuyed)
         {
-            SpecUpgradeLevelBuyed.text = GE.Map.Base.GetSpecUpgradeVolumeNexLevel().ToString();
+            SpecUpgradeLevelBuyed.text = GE.Map.Base.GetSpecUpgradeVolumeNextLevel().ToString();
         }
         else
         {
-            SpecUpgradeLevelNotBuyed.text = GE.Map.Base.GetSpecUpgradeVolumeNexLevel().ToString();
+            SpecUpgradeLevelNotBuyed.text = GE.Map.Base.GetSpecUpgradeVolumeNextLevel().ToString();
         }
 
         /*

@@ -615,7 +615,7 @@ private bool m_Inited;
 
 	public void PrepareInfoUpgradeIncProd()
 	{	
-		IncProdLevel.text = (GE.Map.SelCell.Factory.GetSpecUpgradeVolumeNexLevel()).ToString();
+		IncProdLevel.text = (GE.Map.SelCell.Factory.GetSpecUpgradeVolumeNextLevel()).ToString();
 		IncProdTotalValue.text = "+" + GE.Map.SelCell.Factory.GetSpecUpgradeVolumeValue(GE.Map.SelCell.Factory.SpecUpgradeVolume).ToString();
 		
 		// At the volume cap the bonus shows as bought, and its cost and lock are hidden.

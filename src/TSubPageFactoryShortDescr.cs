@@ -98,7 +98,7 @@ public class TSubPageFactoryShortDescr : MonoBehaviour
 			// label colour both follow this flag.
 			bool isBuyedAll = GE.Map.SelCell.Factory.SpecUpgradeVolume >= TFactory.SpecUpgradeVolumeMax;
 			IncProductionPic.normalSprite = isBuyedAll ? "Inc production buyed" : "Inc production";
-			IncProductionLevel.text = GE.Map.SelCell.Factory.GetSpecUpgradeVolumeNexLevel().ToString();
+			IncProductionLevel.text = GE.Map.SelCell.Factory.GetSpecUpgradeVolumeNextLevel().ToString();
 			if (isBuyedAll)
 				IncProductionLevel.color = new Color(0.81960785f, 0.93333334f, 0.972549f);
 			else
