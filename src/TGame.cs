@@ -453,7 +453,7 @@ public class TGame : MonoBehaviour
         }
     }
     //--------------------------------------------------------------------------
-    public void FLoadVesion1()
+    public void FLoadVersion1()
     {
         if (Version <= 1)
         {
@@ -501,7 +501,7 @@ public class TGame : MonoBehaviour
                 var Data = new Dictionary<string, string>();
                 if(INI.LoadFromFile(Data, "Game.save", true))
                 {
-                    FLoadVesion1();
+                    FLoadVersion1();
                 }
             }
         }
@@ -889,7 +889,7 @@ public class TGame : MonoBehaviour
         GE.GUI.WindowCustomAward.ShowPage();
     }
     //-------------------------------------------------------------------------
-	public void AdsCompendationIfNeed()
+	public void AdsCompensationIfNeed()
 	{
 			// This is granted once; the AdsCompendation flag is saved so it never repeats.
 			if(GE.Player.NetReklami == 13 && !AdsCompendation)

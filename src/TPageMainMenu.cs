@@ -102,7 +102,7 @@ public class TPageMainMenu : TBasePage
 	public void ButtonToGame_Click()
 	{
 		GE.Navigation.StartPlay();
-		GE.Game.AdsCompendationIfNeed();
+		GE.Game.AdsCompensationIfNeed();
 
 		// "0" is treated as no social account, so server awards are requested only for a real UID.
 		if (GE.Soc.UID != "0")

@@ -273,7 +273,7 @@ public class ScreensTests : GameScene, IDisposable
         Assert.True(GE.GUI.WindowCustomAward.gameObject.activeSelf);
 
         Do(GE.GUI.WindowCustomAward.ButOkClick);
-        Do(GE.Game.AdsCompendationIfNeed);
+        Do(GE.Game.AdsCompensationIfNeed);
         Assert.Equal(tickets + 2, GE.Player.Tickets);
         Assert.False(GE.GUI.WindowCustomAward.gameObject.activeSelf);
         Assert.Empty(Errors);
