@@ -520,8 +520,8 @@ public class TPlayer : MonoBehaviour
         this.SkillProduceTime.Save(myData);
         this.SkillProduceAmount.Save(myData);
         // Сохранение всё
-        JsonWriter writter = new JsonWriter();
-        string data = writter.Write(myData);
+        JsonWriter writer = new JsonWriter();
+        string data = writer.Write(myData);
 
         PlayerPrefs.SetString(FileName, data);
         this.FDoSave = false;
@@ -611,20 +611,20 @@ public class TPlayer : MonoBehaviour
     /// Сколько игрок может потратить сетов в данный момент
     /// </summary>
     /// <returns></returns>
-    public int CanByLicensesCount()
+    public int CanBuyLicensesCount()
     {
-        int CanBy = 0;
+        int CanBuy = 0;
         for (int i = 0; i < this.Factorys.Length; ++i)
         {
             if (this.Factorys[i].AutoSendRes)
             {
-                CanBy += 1;
+                CanBuy += 1;
             }
         }
-        CanBy += GE.Player.LicenseAutoSend;
+        CanBuy += GE.Player.LicenseAutoSend;
         // The result is 24 minus the factories with AutoSendRes and the bought licenses. For
         // example, 3 such factories and 5 licenses give 16. It can go below zero.
-        CanBy = 24 - CanBy;
-        return CanBy;
+        CanBuy = 24 - CanBuy;
+        return CanBuy;
     }
 }
