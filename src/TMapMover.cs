@@ -56,7 +56,7 @@ public class TMapMover : MonoBehaviour
 		}
 	}
 	
-	private void ZoomMultyTouch()
+	private void ZoomMultiTouch()
 	{
 		// dist/len between points
 		float deltaZoom;
@@ -125,7 +125,7 @@ public class TMapMover : MonoBehaviour
 		
 		if (DoZoom)
 		{
-			ZoomMultyTouch ();
+			ZoomMultiTouch ();
 		}
 		else if (DoMove)
 		{
