@@ -13,7 +13,7 @@ public class FactoryShort
     public int x, y;
 }
 
-public class GeneratoryShort
+public class GeneratorShort
 {
     public int ChargeSpeed = 1;
     public bool IsBusy;
@@ -24,7 +24,7 @@ public class FactoriesHelper
 {
     public static bool m_InProgress = false;
     public static FactoryShort[] m_Factories;
-    public static GeneratoryShort m_Generator;
+    public static GeneratorShort m_Generator;
 
     /// <summary>
     /// Simulates copies of the factories and generator event by event until the resources sent home
@@ -36,14 +36,14 @@ public class FactoriesHelper
         if (m_InProgress) return 0;
         if (GE.Game.IsFirstRun) return 0;
         if (!GE.Game.TutorialCompleted) return 0;
-        int BaseFreeSpaseAmount = GE.Map.Base.StoreFreeSpace;
-        if(BaseFreeSpaseAmount <= 0) return 0;
+        int BaseFreeSpaceAmount = GE.Map.Base.StoreFreeSpace;
+        if(BaseFreeSpaceAmount <= 0) return 0;
 
 
         bool HaveAutoSendRes = false;
-        foreach (var VARIABLE in GE.Player.Factorys)
+        foreach (var Fac in GE.Player.Factorys)
         {
-            if(VARIABLE.AutoSendRes == true)
+            if(Fac.AutoSendRes == true)
             {
                 HaveAutoSendRes = true;
                 break;
@@ -54,7 +54,7 @@ public class FactoriesHelper
         if(HaveAutoSendRes == false) return 0;
 
 
-        m_Generator = new GeneratoryShort();
+        m_Generator = new GeneratorShort();
         m_Generator.IsBusy = GE.Map.Generator.IsBusy;
         m_Generator.ChargeSpeed = GE.Map.Generator.ChargeSpeed;
         if (GE.Map.Generator.Factory != null)
@@ -87,13 +87,13 @@ public class FactoriesHelper
             m_Factories[i] = CloneFac;
         }
 
-        int Money = 0;
+        int SentAmount = 0;
         float MinTimeGlobal = 0;
-        bool GameOver = true;
+        bool StoreNotFull = true;
         bool FirstPass = true;
         // Each pass jumps to the earliest finish of a charge or a production run. Idle factories
         // count as int.MaxValue, so a pass with nothing running moves a very large step.
-        while (GameOver)
+        while (StoreNotFull)
         {
             float MinTime = int.MaxValue;
             foreach(var Fac in m_Factories)
@@ -157,7 +157,7 @@ public class FactoriesHelper
                 }
                 else if(Fac.State == TFactoryState.Complete)
                 {
-                    Money += CalculateAmnekonsStepComplete(Fac);
+                    SentAmount += CalculateAmnekonsStepComplete(Fac);
                     // Auto-send finished; it may claim the generator within the same step.
                     if (Fac.State == TFactoryState.NeedEnergy)
                     {
@@ -177,7 +177,7 @@ public class FactoriesHelper
                     CalculateAmnekonsStepWorking(Fac, MinTime);
                     if (Fac.State == TFactoryState.Complete)
                     {
-                        Money += CalculateAmnekonsStepComplete(Fac);
+                        SentAmount += CalculateAmnekonsStepComplete(Fac);
                         if (Fac.State == TFactoryState.NeedEnergy)
                         {
                             CalculateAmnekonsStepNeedEnergy(Fac);
@@ -188,10 +188,10 @@ public class FactoriesHelper
             
             MinTimeGlobal += MinTime;
 
-            // Money adds up produced amounts; the loop ends once they cover the free space.
-            if (Money >= BaseFreeSpaseAmount)
+            // SentAmount adds up produced amounts; the loop ends once they cover the free space.
+            if (SentAmount >= BaseFreeSpaceAmount)
             {
-                GameOver = false;
+                StoreNotFull = false;
             }
         }
 
