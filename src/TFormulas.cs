@@ -351,9 +351,9 @@ public class TFormulas : MonoBehaviour
 			r = 5*LvlUpMoney(GE.Player.Level+1);	
 			break;
 		case GainType.SpeedUpPoits:
-				int factoryGrade = 1200;
+				int basePoints = 1200;
 				// 3600 to 4800 inclusive.
-				r = Random.Range(factoryGrade*3, factoryGrade*4 + 1);
+				r = Random.Range(basePoints*3, basePoints*4 + 1);
 			break;
 		case GainType.Reses:			
 			// calc by Grade and Player.ActiveFactorys			
