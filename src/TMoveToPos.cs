@@ -3,7 +3,7 @@ using UnityEngine;
 public class TMoveToPos : MonoBehaviour
 {
     #region Fields
-    private Transform SelfPos;
+    private Transform SelfTransform;
     public Vector3 TargetPos;
     public bool HideOnFinished = true;
     #endregion
@@ -15,7 +15,7 @@ public class TMoveToPos : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        SelfPos = gameObject.transform;
+        SelfTransform = gameObject.transform;
         enabled = false;
     }
 
@@ -27,13 +27,13 @@ public class TMoveToPos : MonoBehaviour
     void Update()
     {
         float Speed = GE.Game2048.TileSpeed*Time.deltaTime;
-        SelfPos.localPosition = Vector3.MoveTowards(SelfPos.localPosition, TargetPos, Speed);
-        if (SelfPos.localPosition == TargetPos)
+        SelfTransform.localPosition = Vector3.MoveTowards(SelfTransform.localPosition, TargetPos, Speed);
+        if (SelfTransform.localPosition == TargetPos)
         {
             // Parenting back to PoolRoot is what makes GetTileFromPool treat the visual as free
             // again.
             if(HideOnFinished)
-                SelfPos.parent = GE.Game2048.Map.PoolRoot;
+                SelfTransform.parent = GE.Game2048.Map.PoolRoot;
             enabled = false;
         }
     }   
