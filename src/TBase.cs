@@ -236,7 +236,7 @@ public class TBase : TBaseGameObject
 	{
 		// Older game versions read the INI file format, and newer ones read JSON from PlayerPrefs;
 		// saving always writes JSON.
-		if (GE.Game.Version < 3) {
+		if (GE.Game.Version < TGame.NewVersion) {
 			FLoad2("Base.save");
 		} else {
 			FLoad3("Base.save");

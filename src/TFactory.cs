@@ -405,7 +405,7 @@ public class TFactory : TBaseGameObject
 	{
 		// Saves from game versions below 3 are read from the INI file format; newer ones are read
 		// as JSON from PlayerPrefs. Save always writes the newer format.
-		if(GE.Game.Version <3) {
+		if(GE.Game.Version < TGame.NewVersion) {
 			FLoad2("Factory");
 		} else {
 			FLoad3("Factory");

@@ -151,7 +151,7 @@ public class TGenerator : TBaseGameObject
     
     public void Load()
     {
-        if(GE.Game.Version < 3)
+        if(GE.Game.Version < TGame.NewVersion)
         {
             FLoad2("Generator.save");
         }

@@ -105,7 +105,7 @@ public class TMap : MonoBehaviour
         {
             LoadVersion0("Map.save");
         }
-        else if(GE.Game.Version < 3)
+        else if(GE.Game.Version < TGame.NewVersion)
         {
             LoadVersion1("Map.save");
         }

@@ -371,7 +371,7 @@ public class TPlayer : MonoBehaviour
     {
         // Versions before 3 read the INI file. Saving always writes the JSON version into
         // PlayerPrefs, so the next load after a version change reads from there.
-        if (GE.Game.Version < 3)
+        if (GE.Game.Version < TGame.NewVersion)
         {
             this.FLoad2("Player.save");
         } else
