@@ -779,7 +779,7 @@ public class TGame : MonoBehaviour
             return;
         }
         // This timer is only counted down in Update.
-        FSaveGameTime = 5;
+        FSaveGameTime = GE.Const.SaveDelay;
         Save();
 		GE.Buffs.Save(false);
         GE.Map.Save(false);
@@ -801,7 +801,7 @@ public class TGame : MonoBehaviour
         {
             return;
         }
-        FSaveGameTime = 5;
+        FSaveGameTime = GE.Const.SaveDelay;
         Save();
         // The true flag is passed through to each subsystem's save, unlike the false passed in
         // SaveGame.

@@ -111,7 +111,7 @@ public class TGameplay : MonoBehaviour
                             // (2, 2), which the comment marks as the base.
                             if (m_TrySendResCount > 2)
                             {
-                                CellClick(new Vector2Int(2, 2)); //Base
+                                CellClick(new Vector2Int(GE.Const.CellCenter, GE.Const.CellCenter)); //Base
                             }
                         }
                         else
