@@ -330,7 +330,7 @@ public class TFactory : TBaseGameObject
 		S = PlayerPrefs.GetString (FileName + "/Factory" + IDCell.x + "_" + IDCell.y + ".save", string.Empty);
 		if(S == string.Empty) return;
 		JsonFx.Json.JsonReader reader = new JsonFx.Json.JsonReader();
-		SL = (Dictionary<string, string>)reader.Read<Dictionary<string, string>>(S);
+		SL = reader.Read<Dictionary<string, string>>(S);
 		if(SL == null)
 			return;
 		

@@ -79,7 +79,7 @@ public class TFormulas : MonoBehaviour
 		
 		// From the eighth cell on: 1,500,000·2^(n−4), so n = 7 costs 12,000,000, then doubled
 		// again at 18 and 24.
-		long Res = 1500000 * (long)GE.Misc.Pow(2, cellBuyed - 4);
+		long Res = 1500000 * GE.Misc.Pow(2, cellBuyed - 4);
 		
 		if (GE.Player.BuyedCells>=18)
 			Res *= 2;

@@ -320,7 +320,7 @@ public class TGame : MonoBehaviour
                 Fac.State = TFactoryState.NeedEnergy;
 				Fac.FeatureProduceTime.IncStep();
 				Fac.FeatureProduceAmount.IncStep();
-				GE.QM.AddProgress(EQuestType.SendXCountYGrade, Fac.ProduceAmount, (int)Fac.GradeRes);
+				GE.QM.AddProgress(EQuestType.SendXCountYGrade, Fac.ProduceAmount, Fac.GradeRes);
 				GE.QM.AddProgress(EQuestType.SendRes, Fac.ProduceAmount, 0);
             }
         }
