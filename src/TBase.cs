@@ -42,8 +42,7 @@ public class TBase : TBaseGameObject
 		get
 		{
 			// Throws on a null or malformed field; Init or a load must run first.
-			int R = int.Parse(B64X.Decode (FLevel));
-			return R;
+			return int.Parse(B64X.Decode (FLevel));
 		}
 		set { FLevel = B64X.Encode (value.ToString ()); }
 	}
@@ -52,8 +51,7 @@ public class TBase : TBaseGameObject
 	{
 		get
 		{
-			int R = int.Parse (B64X.Decode (FStoreCapacity));
-			return R;
+			return int.Parse (B64X.Decode (FStoreCapacity));
 		}
 		set { FStoreCapacity = B64X.Encode (value.ToString ()); }
 	}
@@ -62,8 +60,7 @@ public class TBase : TBaseGameObject
 	{
 		get
 		{
-			int R = int.Parse (B64X.Decode (FStoreFreeSpace));
-			return R;
+			return int.Parse (B64X.Decode (FStoreFreeSpace));
 		}
 		set { FStoreFreeSpace = B64X.Encode (value.ToString ()); }
 	}
@@ -76,8 +73,7 @@ public class TBase : TBaseGameObject
 	{
 		get
 		{
-			int R = int.Parse (B64X.Decode (FSpecUpgradeVolume));
-			return R;
+			return int.Parse (B64X.Decode (FSpecUpgradeVolume));
 		}
 		set { FSpecUpgradeVolume = B64X.Encode (value.ToString()); }
 	}
@@ -103,8 +99,7 @@ public class TBase : TBaseGameObject
 
 	public int GetResAmount(int index)
 	{
-		int R = int.Parse (B64X.Decode(FResAmount[index]));
-		return R;
+		return int.Parse (B64X.Decode(FResAmount[index]));
 	}
 
 	#endregion

@@ -84,8 +84,7 @@ public class TFactory : TBaseGameObject
             // Throws if FProduceAmount is null or not a valid encoded integer, so the setter must
             // run before the first read; the constructor sets SpecResAmount and SpecUpgradeVolume
             // but not ProduceAmount.
-            int result = int.Parse(B64X.Decode(FProduceAmount));
- 			return result;
+            return int.Parse(B64X.Decode(FProduceAmount));
 		}
 		set 
         {
@@ -102,8 +101,7 @@ public class TFactory : TBaseGameObject
 	{
 		get 
         { 
-            int result = int.Parse(B64X.Decode(FSpecResAmount));
-			return result;
+            return int.Parse(B64X.Decode(FSpecResAmount));
 		}
 		set 
         {
@@ -120,8 +118,7 @@ public class TFactory : TBaseGameObject
         {
             // Unlike the other two encoded properties, the setter below does not clamp, so a
             // negative level round-trips unchanged.
-            int result = int.Parse(B64X.Decode(FSpecUpgradeVolume));
-            return result;
+            return int.Parse(B64X.Decode(FSpecUpgradeVolume));
         }
         set
         {

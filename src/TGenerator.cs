@@ -12,8 +12,7 @@ public class TGenerator : TBaseGameObject
     /// </summary>
     public int SpecUpgradeVolume {
         get{
-            int result = Int32.Parse(B64X.Decode(FSpecUpgradeVolume));
-            return result;           
+            return Int32.Parse(B64X.Decode(FSpecUpgradeVolume));
         }
         set {
             FSpecUpgradeVolume = B64X.Encode(value.ToString());

@@ -119,8 +119,7 @@ public class TPlayer : MonoBehaviour
     /// GE.Const.Factory.ResTypeCount in Init.
     /// </summary>
     public int GetRankCreations(int index) {
-        int result = int.Parse(B64X.Decode(this.FRankCreations[index]));
-        return result;
+        return int.Parse(B64X.Decode(this.FRankCreations[index]));
     }
 
     public void SetRankCreations(int index, int value) {
