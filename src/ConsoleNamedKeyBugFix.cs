@@ -10,7 +10,6 @@ public class ConsoleNamedKeyBugFix : MonoBehaviour
 	{
 		var controlName = gameObject.GetHashCode().ToString();
 		GUI.SetNextControlName(controlName);
-		var r = new Rect(0, 0, 0, 0);
-		GUI.TextField(r, string.Empty, 0);
+		GUI.TextField(new Rect(0, 0, 0, 0), string.Empty, 0);
 	}
 }

@@ -9,8 +9,7 @@ public static class FileManager {
     public static StreamReader StreamReaderInGameFolder(string FileName) {
         string FullPath = Application.dataPath + "/" + FileName;
         if (File.Exists(FullPath)) {
-            StreamReader S = new StreamReader(FullPath);
-            return S;
+            return new StreamReader(FullPath);
         } else
             return null;
     }
@@ -18,8 +17,7 @@ public static class FileManager {
     public static StreamReader StreamReaderInPersistentFolder(string FileName) {
         string FullPath = Application.persistentDataPath + "/" + FileName;
         if (File.Exists(FullPath)) {
-            StreamReader S = new StreamReader(FullPath);
-            return S;
+            return new StreamReader(FullPath);
         } else
             return null;
     }
@@ -27,15 +25,13 @@ public static class FileManager {
     public static StreamWriter StreamWriterInGameFolder(string FileName) {
         string FullPath = Application.dataPath + "/" + FileName;
         Directory.CreateDirectory(Path.GetDirectoryName(FullPath));
-        StreamWriter S = new StreamWriter(FullPath);
-        return S;
+        return new StreamWriter(FullPath);
     }
 
     public static StreamWriter StreamWriterInPersistentFolder(string FileName) {
         string FullPath = Application.persistentDataPath + "/" + FileName;
         Directory.CreateDirectory(Path.GetDirectoryName(FullPath));
-        StreamWriter S = new StreamWriter(FullPath);
-        return S;
+        return new StreamWriter(FullPath);
     }
 
     /// <summary>

@@ -308,9 +308,7 @@ public class TFormulas : MonoBehaviour
 			return 0;
 		
 		// Grade 4 paid in grade 1 with 3 cells bought: 15 + 15 + 20 = 50.
-		int res = 5 * GE.Player.BuyedCells + 5 * (Grade-ResGrade) + 10 * (Mathf.FloorToInt((float)Grade/2.0f));
-		
-		return res;
+		return 5 * GE.Player.BuyedCells + 5 * (Grade-ResGrade) + 10 * (Mathf.FloorToInt((float)Grade/2.0f));
 	}
 	
 	public long FactoryUpgradeCost(int Grade, int Level = 0)
@@ -433,10 +431,8 @@ public class TFormulas : MonoBehaviour
 	
 	public int NeedExpToLevelUp(int Level)
 	{
-		int level = Level;
-		
 		// Level 0 needs 50, level 3 needs 500.
-		return  level*level*50+50;
+		return  Level*Level*50+50;
 	}
 	
 	// Fill value
@@ -578,9 +574,7 @@ public class TFormulas : MonoBehaviour
 	public long ResPrice(int Grade)
 	{
 		// 10^Grade: grade 9 is worth 1,000,000,000.
-		long price = GE.Misc.Pow(10, Grade);
-		
-		return price;
+		return GE.Misc.Pow(10, Grade);
 	}
 	
 	public int SpeedUpPointsFrom2048(int tileValue)
@@ -594,7 +588,6 @@ public class TFormulas : MonoBehaviour
 
 	public int SpeedUpPointsFromSnake(int snakeLength)
 	{
-		int res = snakeLength;
-		return res;
+		return snakeLength;
 	}
 }

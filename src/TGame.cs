@@ -112,7 +112,6 @@ public class TGame : MonoBehaviour
                 return;
             }
             var reader = new JsonReader();
-            Data = null;
             Data = reader.Read<Dictionary<string,string>>(strGameProgress);
             if (Data == null)
             {
