@@ -13,11 +13,6 @@ public class TCell : TBaseGameObject
 
 	public bool FullRecreateRenders;
 
-	/// <summary>
-	/// Not used by the code here.
-	/// </summary>
-	private static Dictionary<string, int> cc;
-
 	#region LoadVersion0
 
 	public void LoadVersion0()
