@@ -84,8 +84,7 @@ public class TFactory : TBaseGameObject
             // Throws if FProduceAmount is null or not a valid encoded integer, so the setter must
             // run before the first read; the constructor sets SpecResAmount and SpecUpgradeVolume
             // but not ProduceAmount.
-            int result = int.Parse(B64X.Decode(FProduceAmount));
- 			return result;
+            return int.Parse(B64X.Decode(FProduceAmount));
 		}
 		set 
         {
@@ -102,8 +101,7 @@ public class TFactory : TBaseGameObject
 	{
 		get 
         { 
-            int result = int.Parse(B64X.Decode(FSpecResAmount));
-			return result;
+            return int.Parse(B64X.Decode(FSpecResAmount));
 		}
 		set 
         {
@@ -120,8 +118,7 @@ public class TFactory : TBaseGameObject
         {
             // Unlike the other two encoded properties, the setter below does not clamp, so a
             // negative level round-trips unchanged.
-            int result = int.Parse(B64X.Decode(FSpecUpgradeVolume));
-            return result;
+            return int.Parse(B64X.Decode(FSpecUpgradeVolume));
         }
         set
         {
@@ -330,7 +327,7 @@ public class TFactory : TBaseGameObject
 		S = PlayerPrefs.GetString (FileName + "/Factory" + IDCell.x + "_" + IDCell.y + ".save", string.Empty);
 		if(S == string.Empty) return;
 		JsonFx.Json.JsonReader reader = new JsonFx.Json.JsonReader();
-		SL = (Dictionary<string, string>)reader.Read<Dictionary<string, string>>(S);
+		SL = reader.Read<Dictionary<string, string>>(S);
 		if(SL == null)
 			return;
 		
@@ -405,7 +402,7 @@ public class TFactory : TBaseGameObject
 	{
 		// Saves from game versions below 3 are read from the INI file format; newer ones are read
 		// as JSON from PlayerPrefs. Save always writes the newer format.
-		if(GE.Game.Version <3) {
+		if(GE.Game.Version < TGame.NewVersion) {
 			FLoad2("Factory");
 		} else {
 			FLoad3("Factory");
@@ -849,7 +846,7 @@ public class TFactory : TBaseGameObject
     }
 
     // Для выбора увеличения эффективности резофабрики
-    public int GetSpecUpgradeVolumeNexLevel()
+    public int GetSpecUpgradeVolumeNextLevel()
     {
         if (SpecUpgradeVolume >= SpecUpgradeVolumeMax)
             return SpecUpgradeVolumeMax;

@@ -79,7 +79,7 @@ public class TFormulas : MonoBehaviour
 		
 		// From the eighth cell on: 1,500,000·2^(n−4), so n = 7 costs 12,000,000, then doubled
 		// again at 18 and 24.
-		long Res = 1500000 * (long)GE.Misc.Pow(2, cellBuyed - 4);
+		long Res = 1500000 * GE.Misc.Pow(2, cellBuyed - 4);
 		
 		if (GE.Player.BuyedCells>=18)
 			Res *= 2;
@@ -308,9 +308,7 @@ public class TFormulas : MonoBehaviour
 			return 0;
 		
 		// Grade 4 paid in grade 1 with 3 cells bought: 15 + 15 + 20 = 50.
-		int res = 5 * GE.Player.BuyedCells + 5 * (Grade-ResGrade) + 10 * (Mathf.FloorToInt((float)Grade/2.0f));
-		
-		return res;
+		return 5 * GE.Player.BuyedCells + 5 * (Grade-ResGrade) + 10 * (Mathf.FloorToInt((float)Grade/2.0f));
 	}
 	
 	public long FactoryUpgradeCost(int Grade, int Level = 0)
@@ -351,9 +349,9 @@ public class TFormulas : MonoBehaviour
 			r = 5*LvlUpMoney(GE.Player.Level+1);	
 			break;
 		case GainType.SpeedUpPoits:
-				int factoryGrade = 1200;
+				int basePoints = 1200;
 				// 3600 to 4800 inclusive.
-				r = Random.Range(factoryGrade*3, factoryGrade*4 + 1);
+				r = Random.Range(basePoints*3, basePoints*4 + 1);
 			break;
 		case GainType.Reses:			
 			// calc by Grade and Player.ActiveFactorys			
@@ -433,10 +431,8 @@ public class TFormulas : MonoBehaviour
 	
 	public int NeedExpToLevelUp(int Level)
 	{
-		int level = Level;
-		
 		// Level 0 needs 50, level 3 needs 500.
-		return  level*level*50+50;
+		return  Level*Level*50+50;
 	}
 	
 	// Fill value
@@ -578,9 +574,7 @@ public class TFormulas : MonoBehaviour
 	public long ResPrice(int Grade)
 	{
 		// 10^Grade: grade 9 is worth 1,000,000,000.
-		long price = GE.Misc.Pow(10, Grade);
-		
-		return price;
+		return GE.Misc.Pow(10, Grade);
 	}
 	
 	public int SpeedUpPointsFrom2048(int tileValue)
@@ -594,7 +588,6 @@ public class TFormulas : MonoBehaviour
 
 	public int SpeedUpPointsFromSnake(int snakeLength)
 	{
-		int res = snakeLength;
-		return res;
+		return snakeLength;
 	}
 }

@@ -112,7 +112,6 @@ public class TGame : MonoBehaviour
                 return;
             }
             var reader = new JsonReader();
-            Data = null;
             Data = reader.Read<Dictionary<string,string>>(strGameProgress);
             if (Data == null)
             {
@@ -320,7 +319,7 @@ public class TGame : MonoBehaviour
                 Fac.State = TFactoryState.NeedEnergy;
 				Fac.FeatureProduceTime.IncStep();
 				Fac.FeatureProduceAmount.IncStep();
-				GE.QM.AddProgress(EQuestType.SendXCountYGrade, Fac.ProduceAmount, (int)Fac.GradeRes);
+				GE.QM.AddProgress(EQuestType.SendXCountYGrade, Fac.ProduceAmount, Fac.GradeRes);
 				GE.QM.AddProgress(EQuestType.SendRes, Fac.ProduceAmount, 0);
             }
         }
@@ -453,7 +452,7 @@ public class TGame : MonoBehaviour
         }
     }
     //--------------------------------------------------------------------------
-    public void FLoadVesion1()
+    public void FLoadVersion1()
     {
         if (Version <= 1)
         {
@@ -501,7 +500,7 @@ public class TGame : MonoBehaviour
                 var Data = new Dictionary<string, string>();
                 if(INI.LoadFromFile(Data, "Game.save", true))
                 {
-                    FLoadVesion1();
+                    FLoadVersion1();
                 }
             }
         }
@@ -779,7 +778,7 @@ public class TGame : MonoBehaviour
             return;
         }
         // This timer is only counted down in Update.
-        FSaveGameTime = 5;
+        FSaveGameTime = GE.Const.SaveDelay;
         Save();
 		GE.Buffs.Save(false);
         GE.Map.Save(false);
@@ -801,7 +800,7 @@ public class TGame : MonoBehaviour
         {
             return;
         }
-        FSaveGameTime = 5;
+        FSaveGameTime = GE.Const.SaveDelay;
         Save();
         // The true flag is passed through to each subsystem's save, unlike the false passed in
         // SaveGame.
@@ -889,7 +888,7 @@ public class TGame : MonoBehaviour
         GE.GUI.WindowCustomAward.ShowPage();
     }
     //-------------------------------------------------------------------------
-	public void AdsCompendationIfNeed()
+	public void AdsCompensationIfNeed()
 	{
 			// This is granted once; the AdsCompendation flag is saved so it never repeats.
 			if(GE.Player.NetReklami == 13 && !AdsCompendation)

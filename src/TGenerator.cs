@@ -12,8 +12,7 @@ public class TGenerator : TBaseGameObject
     /// </summary>
     public int SpecUpgradeVolume {
         get{
-            int result = Int32.Parse(B64X.Decode(FSpecUpgradeVolume));
-            return result;           
+            return Int32.Parse(B64X.Decode(FSpecUpgradeVolume));
         }
         set {
             FSpecUpgradeVolume = B64X.Encode(value.ToString());
@@ -151,7 +150,7 @@ public class TGenerator : TBaseGameObject
     
     public void Load()
     {
-        if(GE.Game.Version < 3)
+        if(GE.Game.Version < TGame.NewVersion)
         {
             FLoad2("Generator.save");
         }
@@ -320,7 +319,7 @@ public class TGenerator : TBaseGameObject
         return 20;
     }
 
-    public int GetSpecUpgradeVolumeNexLevel()
+    public int GetSpecUpgradeVolumeNextLevel()
     {
         if (SpecUpgradeVolume >= SpecUpgradeVolumeMax) return SpecUpgradeVolumeMax;
         return SpecUpgradeVolume + 1;

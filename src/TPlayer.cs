@@ -119,8 +119,7 @@ public class TPlayer : MonoBehaviour
     /// GE.Const.Factory.ResTypeCount in Init.
     /// </summary>
     public int GetRankCreations(int index) {
-        int result = int.Parse(B64X.Decode(this.FRankCreations[index]));
-        return result;
+        return int.Parse(B64X.Decode(this.FRankCreations[index]));
     }
 
     public void SetRankCreations(int index, int value) {
@@ -371,7 +370,7 @@ public class TPlayer : MonoBehaviour
     {
         // Versions before 3 read the INI file. Saving always writes the JSON version into
         // PlayerPrefs, so the next load after a version change reads from there.
-        if (GE.Game.Version < 3)
+        if (GE.Game.Version < TGame.NewVersion)
         {
             this.FLoad2("Player.save");
         } else
@@ -520,8 +519,8 @@ public class TPlayer : MonoBehaviour
         this.SkillProduceTime.Save(myData);
         this.SkillProduceAmount.Save(myData);
         // Сохранение всё
-        JsonWriter writter = new JsonWriter();
-        string data = writter.Write(myData);
+        JsonWriter writer = new JsonWriter();
+        string data = writer.Write(myData);
 
         PlayerPrefs.SetString(FileName, data);
         this.FDoSave = false;
@@ -611,20 +610,20 @@ public class TPlayer : MonoBehaviour
     /// Сколько игрок может потратить сетов в данный момент
     /// </summary>
     /// <returns></returns>
-    public int CanByLicensesCount()
+    public int CanBuyLicensesCount()
     {
-        int CanBy = 0;
+        int CanBuy = 0;
         for (int i = 0; i < this.Factorys.Length; ++i)
         {
             if (this.Factorys[i].AutoSendRes)
             {
-                CanBy += 1;
+                CanBuy += 1;
             }
         }
-        CanBy += GE.Player.LicenseAutoSend;
+        CanBuy += GE.Player.LicenseAutoSend;
         // The result is 24 minus the factories with AutoSendRes and the bought licenses. For
         // example, 3 such factories and 5 licenses give 16. It can go below zero.
-        CanBy = 24 - CanBy;
-        return CanBy;
+        CanBuy = 24 - CanBuy;
+        return CanBuy;
     }
 }
