@@ -274,9 +274,9 @@ public class FBSocNetwork : TBaseSocNetwork
                 TSocUserInfo Friend = Friends[i];
                 Friend.SocID = (string)user["id"];
                 var name = (string)user["name"];
-                // The whole name goes into FirstName and LalstName is cleared, so the checks below
+                // The whole name goes into FirstName and LastName is cleared, so the checks below
                 // test just that text.
-                if (!string.IsNullOrEmpty(name)) { Friend.FirstName = name; Friend.LalstName = string.Empty; }
+                if (!string.IsNullOrEmpty(name)) { Friend.FirstName = name; Friend.LastName = string.Empty; }
                 var PictureData = (Dictionary<string, object>)user["picture"];
                 var urlData = (Dictionary<string, object>)PictureData["data"];
                 Friend.Photo = (string)urlData["url"];
@@ -293,21 +293,21 @@ public class FBSocNetwork : TBaseSocNetwork
                     for (int j = 0; j < Count; j++)
                     {
                         // A friend with no name keeps whatever name the page already shows.
-                        string Name = Friends[j].FirstName + Friends[j].LalstName;
+                        string Name = Friends[j].FirstName + Friends[j].LastName;
                         if (!string.IsNullOrEmpty(Name)) GE.GUI.PageSocial.UpdateName(Friends[j], "2");
                     }
                     break;
                 case EFriendsLists.InvitedFriends:
                     for (int j = 0; j < Count; j++)
                     {
-                        string Name = Friends[j].FirstName + Friends[j].LalstName;
+                        string Name = Friends[j].FirstName + Friends[j].LastName;
                         if (!string.IsNullOrEmpty(Name)) GE.GUI.PageSocial.SubPageConfirmRequests.UpdateName(Friends[j], "2");
                     }
                     break;
                 case EFriendsLists.InRequests:
                     for (int j = 0; j < Count; j++)
                     {
-                        string Name = Friends[j].FirstName + Friends[j].LalstName;
+                        string Name = Friends[j].FirstName + Friends[j].LastName;
                         if (!string.IsNullOrEmpty(Name)) GE.GUI.PageSocial.SubPageInRequests.UpdateName(Friends[j], "2");
                     }
                     break;

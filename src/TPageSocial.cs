@@ -455,14 +455,14 @@ public class TPageSocial : TBasePage
 				//Если это не я
 				if (item.UID != GE.Soc.UID)
 				{
-					Friends[i].Name = userInfo.FirstName + " " + userInfo.LalstName;
+					Friends[i].Name = userInfo.FirstName + " " + userInfo.LastName;
 					SocSubPageLevelLeaders.UpdateName(i);
 					SocSubPage2048Leaders.UpdateName(i);
 					GE.GUI.PageFriendsInterplay.UpdateName(i);
 				}
 				else if (string.IsNullOrEmpty(GE.Soc.UserName) || GE.Soc.UserName.Length < 2)
 				{
-					string name = userInfo.FirstName + " " + userInfo.LalstName;
+					string name = userInfo.FirstName + " " + userInfo.LastName;
 					// Rejects a lone space, which is what two empty name parts would produce.
 					if (name.Length > 1)
 					{

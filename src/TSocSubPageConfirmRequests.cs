@@ -234,7 +234,7 @@ public class TSocSubPageConfirmRequests : TBasePage {
 					// row with that id is renamed; fb rows get only the first name.
 					if (Requests[i].vk_id != userInfo.SocID) continue;
 					else {
-						RootItem.FindChild("Name").GetComponent<UILabel>().text = userInfo.FirstName + " " + userInfo.LalstName;
+						RootItem.FindChild("Name").GetComponent<UILabel>().text = userInfo.FirstName + " " + userInfo.LastName;
 						break;
 					}
 				

@@ -279,7 +279,7 @@ public class TSocSubPageInRequests : TBasePage {
 		for (int i=0; i<ItemsCount; i++) {
 			Transform RootItem = RootList.GetChild(i);
 			if (Requests[i].owner_socnet != socNet || Requests[i].owner_soc_userid != userInfo.SocID) continue;
-			RootItem.FindChild("Name").GetComponent<UILabel>().text = userInfo.FirstName + " " + userInfo.LalstName;
+			RootItem.FindChild("Name").GetComponent<UILabel>().text = userInfo.FirstName + " " + userInfo.LastName;
 			break;
 		}
 	}

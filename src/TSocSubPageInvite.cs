@@ -56,7 +56,7 @@ public class TSocSubPageInvite : TBasePage {
  		
 		// The name and photo are kept so the success callback can add the outgoing-request row
 		// without a new lookup.
-		string FriendName = Friends[SelFriendIndex].FirstName + " " + Friends[SelFriendIndex].LalstName;
+		string FriendName = Friends[SelFriendIndex].FirstName + " " + Friends[SelFriendIndex].LastName;
 		
 		InProgressUserInfo = new JsonRequestsToFriends {
 			soc_userid = Friends[SelFriendIndex].SocID,
@@ -248,7 +248,7 @@ public class TSocSubPageInvite : TBasePage {
 			Transform newItemTransform = newItem.transform;
 			newItemTransform.localPosition = new Vector3(0f, i + 20, 0f);
 			
-			newItemTransform.FindChild("Name").GetComponent<UILabel>().text = Friends[i].FirstName + " " + Friends[i].LalstName;
+			newItemTransform.FindChild("Name").GetComponent<UILabel>().text = Friends[i].FirstName + " " + Friends[i].LastName;
 			
 			newItem.GetComponent<TTagInt>().TagInt = i;
 			

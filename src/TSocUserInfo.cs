@@ -6,6 +6,6 @@ public struct TSocUserInfo
 {
     public string SocID;
     public string FirstName;
-    public string LalstName;
+    public string LastName;
     public string Photo;
 }

@@ -234,7 +234,7 @@ public class TVkSocNetwork : TBaseSocNetwork
 		{
 			Result[i].SocID = Users[i].id.ToString();
 			Result[i].FirstName = Users[i].first_name;
-			Result[i].LalstName = Users[i].last_name;
+			Result[i].LastName = Users[i].last_name;
 			Result[i].Photo = Users[i].photo_100;
 		}
 		return Result;
