@@ -324,10 +324,10 @@ public class TServer : TBaseServer
     {
         Dictionary<string, string> sendData = new Dictionary<string, string>();
         sendData.Add("uid", GE.Soc.UID);
-        SendRequest("game/get_last_news_date.php", sendData, _GetLasrNewsDateCallBack);
+        SendRequest("game/get_last_news_date.php", sendData, _GetLastNewsDateCallBack);
     }
 
-    private void _GetLasrNewsDateCallBack(WWW www)
+    private void _GetLastNewsDateCallBack(WWW www)
     {       
         if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
         {
@@ -408,10 +408,10 @@ public class TServer : TBaseServer
         GE.GUI.PageSocial.SubPageInvite.SuccessSendRequestToInviteCallBack(www.text);
         }
 
-    public void DelRequestFromFriends(string SocNetID, string SocUserID, string EnemyID)
+    public void DelRequestFromFriends(string SocNetID, string SocUserID, string SenderUID)
         {
         Dictionary<string, string> sendData = new Dictionary<string, string>();
-        sendData.Add("uid", EnemyID);
+        sendData.Add("uid", SenderUID);
         sendData.Add("soc_net", SocNetID);
         sendData.Add("soc_user_id", SocUserID);
         SendRequest("game/del_friend_request.php", sendData, _DelRequestFromFriendsCallBack);
@@ -479,17 +479,17 @@ public class TServer : TBaseServer
         GE.GUI.PageSocial.SubPageInRequests.SuccessConfirmRequestFromFriendsCallBack(www.text);
         }
 
-    public void ConfirmIvitedFriend(string friend_uid, string friend_socnet, string friend_soc_userid)
+    public void ConfirmInvitedFriend(string friend_uid, string friend_socnet, string friend_soc_userid)
         {
         Dictionary<string, string> sendData = new Dictionary<string, string>();
         sendData.Add("my_uid", GE.Soc.UID);
         sendData.Add("friend_uid", friend_uid);
         sendData.Add("friend_socnet", friend_socnet);
         sendData.Add("friend_soc_userid", friend_soc_userid);
-        SendRequest("game/confirm_that_we_are_added.php", sendData, _ConfirmIvitedFriendCallBack);
+        SendRequest("game/confirm_that_we_are_added.php", sendData, _ConfirmInvitedFriendCallBack);
         }
 
-    private void _ConfirmIvitedFriendCallBack(WWW www)
+    private void _ConfirmInvitedFriendCallBack(WWW www)
         {
         GE.GUI.PageSocial.SubPageConfirmRequests.SuccessConfirmThatFriendAddedCallBack(www.text);
         }

@@ -49,10 +49,10 @@ public class TSocSubPageConfirmRequests : TBasePage {
 		
 		if (Requests[index].vk_id != "0") {
 			Lock.SetActive(true);
-			GE.Server.ConfirmIvitedFriend(Requests[index].uid, "1", Requests[index].vk_id);
+			GE.Server.ConfirmInvitedFriend(Requests[index].uid, "1", Requests[index].vk_id);
 		} else if (Requests[index].fb_id != "0") {
 			Lock.SetActive(true);
-			GE.Server.ConfirmIvitedFriend(Requests[index].uid, "2", Requests[index].fb_id);
+			GE.Server.ConfirmInvitedFriend(Requests[index].uid, "2", Requests[index].fb_id);
 		}
 	}
 
