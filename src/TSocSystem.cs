@@ -65,9 +65,9 @@ public class TSocSystem : MonoBehaviour
         return false;
     }
 
-    public void AddSocNetToServer(string SocType, string SocUerID)
+    public void AddSocNetToServer(string SocNetID, string SocUserID)
     {
-        GE.Server.GetUID(SocType, SocUerID);
+        GE.Server.GetUID(SocNetID, SocUserID);
     }
 
     public void LoadUID()
