@@ -24,7 +24,7 @@ public class FriendsInterplay : MonoBehaviour
 		GE.FriendsInterplay = this;
 	}
 
-	public bool IfFrendSpeedUpPointsUsed(string friendId)
+	public bool IsFriendSpeedUpPointsUsed(string friendId)
 	{
 		foreach(string id in m_SpeedUpPointsFrendsList)
 		{
@@ -49,22 +49,22 @@ public class FriendsInterplay : MonoBehaviour
 
     public int GetSpeedUpPointsAmount(int level)
     {
-        float buffAmmount = (float)GE.Buffs.m_FriendsSpeedUpCoef/100f;
+        float buffAmount = (float)GE.Buffs.m_FriendsSpeedUpCoef/100f;
         // Example: a level 10 friend gives 20 points; with the buff at 120 that becomes
         // round(1.2*20) = 24.
         int fromFriendWithLevel = 2*level;
 
-        int result = Mathf.RoundToInt(buffAmmount*fromFriendWithLevel);
+        int result = Mathf.RoundToInt(buffAmount*fromFriendWithLevel);
         return result;
     }
 
 	public void Load()
 	{
-		string SpeedUpPointsFrendsList = PlayerPrefs.GetString( "FriendsInterplay_Frends", null );
-		if(!String.IsNullOrEmpty(SpeedUpPointsFrendsList))
+		string SpeedUpPointsFriendsList = PlayerPrefs.GetString( "FriendsInterplay_Frends", null );
+		if(!String.IsNullOrEmpty(SpeedUpPointsFriendsList))
 		{
 			// This reverses the ";" join in Save, so ids must not contain ';'.
-			string[] ids = SpeedUpPointsFrendsList.Split(new []{';'});
+			string[] ids = SpeedUpPointsFriendsList.Split(new []{';'});
 			m_SpeedUpPointsFrendsList.Clear();
 			foreach(string id in ids)
 			{
@@ -111,12 +111,12 @@ public class FriendsInterplay : MonoBehaviour
 
 		PlayerPrefs.SetInt( "FriendsInterplay_IsNewDay", IsNewDay );
 
-		string[] Frends = new string[m_SpeedUpPointsFrendsList.Count];
+		string[] Friends = new string[m_SpeedUpPointsFrendsList.Count];
 		for(int i=0; i<m_SpeedUpPointsFrendsList.Count; ++i)
 		{
-			Frends[i] = m_SpeedUpPointsFrendsList[i];
+			Friends[i] = m_SpeedUpPointsFrendsList[i];
 		}
-		string FrendsString = string.Join( ";", Frends );
+		string FrendsString = string.Join( ";", Friends );
 		PlayerPrefs.SetString( "FriendsInterplay_Frends",  FrendsString);
 		PlayerPrefs.SetInt( "FriendsInterplay_Count", m_Counts );
 

@@ -96,7 +96,7 @@ public class TPageFriendsInterplay : TBasePage
 			
 			// The claim button is hidden once points from this friend were used, and always for
 			// the player's own entry.
-			item.m_Button.SetActive(!GE.FriendsInterplay.IfFrendSpeedUpPointsUsed(UID) && UID!=GE.Soc.UID);
+			item.m_Button.SetActive(!GE.FriendsInterplay.IsFriendSpeedUpPointsUsed(UID) && UID!=GE.Soc.UID);
 		
 			if(item.m_Button.activeSelf)
 			{
