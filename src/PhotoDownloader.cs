@@ -26,8 +26,8 @@ public class PhotoDownloadData
     public PhotoDownloadStatus m_Status;
     public Texture m_Texture;
 
-    public bool m_TryedVk = false;
-    public bool m_TryedFb = false;
+    public bool m_TriedVk = false;
+    public bool m_TriedFb = false;
 
     public string m_VkPhotoUrl;
     public string m_FbPhotoUrl;
@@ -140,7 +140,7 @@ public class TPhotoDownloader : MonoBehaviour
         }
 
         // Once the Facebook URL has been tried for this uid, it is not built or requested again.
-        if (photoData.m_TryedFb)
+        if (photoData.m_TriedFb)
             return;
 
         // Square 100×100 picture for the given Facebook id.
@@ -161,21 +161,21 @@ public class TPhotoDownloader : MonoBehaviour
         switch (socNet)
         {
             case ESocNets.vk:
-                if (photoData.m_TryedVk)
+                if (photoData.m_TriedVk)
                 {
                     Debug.LogError("This soc net already used");
                     yield break;
                 }
-                photoData.m_TryedVk = true;
+                photoData.m_TriedVk = true;
                 _request = photoData.m_VkPhotoUrl;
                 break;
             case ESocNets.fb:
-                if (photoData.m_TryedFb)
+                if (photoData.m_TriedFb)
                 {
                     Debug.LogError("This soc net already used");
                     yield break;
                 }
-                photoData.m_TryedFb = true;
+                photoData.m_TriedFb = true;
                 _request = photoData.m_FbPhotoUrl;
                 break;
         }
@@ -203,14 +203,14 @@ public class TPhotoDownloader : MonoBehaviour
         // The fallback prefers the VK URL when both are untried.
         photoData.m_Status = PhotoDownloadStatus.None;
         _request = string.Empty;
-        if (!photoData.m_TryedVk && !String.IsNullOrEmpty(photoData.m_VkPhotoUrl))
+        if (!photoData.m_TriedVk && !String.IsNullOrEmpty(photoData.m_VkPhotoUrl))
         {
-            photoData.m_TryedVk = true;
+            photoData.m_TriedVk = true;
             _request = photoData.m_VkPhotoUrl;
         }
-        else if (!photoData.m_TryedFb && !String.IsNullOrEmpty(photoData.m_FbPhotoUrl))
+        else if (!photoData.m_TriedFb && !String.IsNullOrEmpty(photoData.m_FbPhotoUrl))
         {
-            photoData.m_TryedFb = true;
+            photoData.m_TriedFb = true;
             _request = photoData.m_FbPhotoUrl;
         }
         if (String.IsNullOrEmpty(_request))
