@@ -53,8 +53,8 @@ public class TPageFriendsInterplay : TBasePage
 		if(ListGenerated)
 		{
 			// Place numbers are refreshed after a short delay so the grid has repositioned first;
-			// the wait is half a second despite the name.
-			StartCoroutine(UpdatePlacesAfter1Sec());	
+			// the wait is half a second.
+			StartCoroutine(UpdatePlacesAfterHalfSec());	
 		}
 	}
 	
@@ -345,7 +345,7 @@ public class TPageFriendsInterplay : TBasePage
 	}
 	
 	
-	private IEnumerator UpdatePlacesAfter1Sec()
+	private IEnumerator UpdatePlacesAfterHalfSec()
 	{
 		yield return new WaitForSeconds(0.5f);
 		

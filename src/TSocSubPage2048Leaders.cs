@@ -33,7 +33,7 @@ public class TSocSubPage2048Leaders : TBasePage {
 
 	void OnEnable () {
 		if (ListGenerated) {
-			StartCoroutine(UpdatePlacesAfter1Sec());
+			StartCoroutine(UpdatePlacesAfterHalfSec());
 		}
 	}
 
@@ -183,10 +183,10 @@ public class TSocSubPage2048Leaders : TBasePage {
 
 
 	/// <summary>
-	/// Waits half a second despite the name, giving the grid time to settle before places are
+	/// Waits half a second, giving the grid time to settle before places are
 	/// renumbered.
 	/// </summary>
-	IEnumerator UpdatePlacesAfter1Sec () {
+	IEnumerator UpdatePlacesAfterHalfSec () {
 		yield return new WaitForSeconds(0.5f);
 		UpdateNumbers();
 	}

@@ -27,7 +27,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	/// </summary>
 	void OnEnable() {
 		if (ListGenerated)
-			StartCoroutine(UpdatePlacesAfter1Sec());
+			StartCoroutine(UpdatePlacesAfterHalfSec());
 	}
 
 	public void ShowFriends() {
@@ -182,7 +182,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 		}
 	}
 
-	IEnumerator UpdatePlacesAfter1Sec() {
+	IEnumerator UpdatePlacesAfterHalfSec() {
 		yield return new WaitForSeconds(0.5f);
 		UpdateNumbers();
 	}
