@@ -285,15 +285,15 @@ public class TPageFriendsInterplay : TBasePage
     /// Sorts rows by the numeric text of their "1 Value" child, highest first; that text must parse
     /// as an int or this throws.
     /// </summary>
-    public int onCustomSortSortByLevel(Transform a, Transform b)
+    public int SortByLevel(Transform a, Transform b)
     {
-        var aPrice = int.Parse(a.FindChild("1 Value").GetComponent<UILabel>().text);
-        var bPrice = int.Parse(b.FindChild("1 Value").GetComponent<UILabel>().text);
-        if(aPrice > bPrice)
+        var aLevel = int.Parse(a.FindChild("1 Value").GetComponent<UILabel>().text);
+        var bLevel = int.Parse(b.FindChild("1 Value").GetComponent<UILabel>().text);
+        if(aLevel > bLevel)
         {
             return -1;
         }
-        if(aPrice < bPrice)
+        if(aLevel < bLevel)
         {
             return +1;
         }
@@ -307,7 +307,7 @@ public class TPageFriendsInterplay : TBasePage
 			Grid = RootList.GetComponent<UIGrid>();
 		}
 		
-		Grid.onCustomSort = onCustomSortSortByLevel;
+		Grid.onCustomSort = SortByLevel;
 
         Grid.Reposition();
 		

@@ -135,7 +135,7 @@ public class TSocSubPage2048Leaders : TBasePage {
 	/// Parses the score label back into an int, so the label must hold a plain integer. Returns -1
 	/// when a is higher, so the highest score comes first; for example 120 and 80 give -1.
 	/// </summary>
-	public int onCustomSortSortByLevel (Transform a, Transform b) {
+	public int SortByScore (Transform a, Transform b) {
 		int A = int.Parse(a.FindChild("1 Value").GetComponent<UILabel>().text);
 		int B = int.Parse(b.FindChild("1 Value").GetComponent<UILabel>().text);		
 
@@ -155,7 +155,7 @@ public class TSocSubPage2048Leaders : TBasePage {
 
 	public void SortLeaderboard () {
 		if (Grid == null) Grid = RootList.GetComponent<UIGrid>();
-		Grid.onCustomSort = onCustomSortSortByLevel;
+		Grid.onCustomSort = SortByScore;
 		Grid.Reposition();
 		ScrollView.ResetPosition();
 		Grid.enabled = true;

@@ -132,7 +132,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	/// Sorts by the level text on each row, descending, so the label must hold a plain integer or
 	/// int.Parse throws.
 	/// </summary>
-	public int onCustomSortSortByLevel(Transform a, Transform b) {
+	public int SortByLevel(Transform a, Transform b) {
 		int iA = int.Parse(a.FindChild("1 Value").GetComponent<UILabel>().text);
 		int iB = int.Parse(b.FindChild("1 Value").GetComponent<UILabel>().text);
 		
@@ -157,7 +157,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	public void SortLeaderboard() {
 		if (Grid == null) Grid = RootList.GetComponent<UIGrid>();
 		
-		Grid.onCustomSort = onCustomSortSortByLevel;
+		Grid.onCustomSort = SortByLevel;
 		Grid.Reposition();
 		ScrollView.ResetPosition();
 		Grid.enabled = true;
