@@ -136,12 +136,12 @@ public class TPageFriendsInterplay : TBasePage
 	{
 		// The array grows by one and the existing items are copied over; the new item goes last.
 		int length = FriendItems.Length + 1;
-		GUIItemFriendInterPlay[] newList = FriendItems;
+		GUIItemFriendInterPlay[] oldList = FriendItems;
 		FriendItems = new GUIItemFriendInterPlay[length];
 		
-		for(int i=0; i<newList.Length; i++)
+		for(int i=0; i<oldList.Length; i++)
 		{
-			FriendItems[i] = newList[i];
+			FriendItems[i] = oldList[i];
 		}
 		
 		GameObject newObject = NGUITools.AddChild(RootList.gameObject, PrefListItem);

@@ -49,9 +49,9 @@ public class TSocSubPage2048Leaders : TBasePage {
 	public void AddNewFriendItem (FullFriendInfo friendInfo) {
 		// Grows the array by one and copies the old entries, so FriendItems[i] still matches the
 		// friend index used by PhotoLoaded and UpdateName.
-		int NewIndex = FriendItems.Length+1;
+		int NewLength = FriendItems.Length+1;
 		Transform[] BufferArray = FriendItems;
-		FriendItems = new Transform[NewIndex];
+		FriendItems = new Transform[NewLength];
 		for (int i=0; i<BufferArray.Length; i++) FriendItems[i] = BufferArray[i];
 
 		GameObject newItem = NGUITools.AddChild(RootList.gameObject, PrefListItem);
@@ -69,7 +69,7 @@ public class TSocSubPage2048Leaders : TBasePage {
 		newItemTransform.FindChild("SocNets/vk").gameObject.SetActive(friendInfo.vk_id != "0");
 		newItemTransform.FindChild("SocNets/fb").gameObject.SetActive(friendInfo.fb_id != "0");
 
-		FriendItems[NewIndex-1] = newItemTransform;
+		FriendItems[NewLength-1] = newItemTransform;
 	}
 
 

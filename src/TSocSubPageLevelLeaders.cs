@@ -40,9 +40,9 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	/// numbered here.
 	/// </summary>
 	public void AddNewFriendItem(FullFriendInfo friendInfo) {
-		int newPos = FriendItems.Length + 1;
+		int newLength = FriendItems.Length + 1;
 		Transform[] oldFriendItems = FriendItems;
-		FriendItems = new Transform[newPos];
+		FriendItems = new Transform[newLength];
 		
 		for (int i = 0; i < oldFriendItems.Length; i++) {
 			FriendItems[i] = oldFriendItems[i];
@@ -61,7 +61,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 		xform.FindChild("SocNets/vk").gameObject.SetActive(friendInfo.vk_id != "0");
 		xform.FindChild("SocNets/fb").gameObject.SetActive(friendInfo.fb_id != "0");
 		
-		FriendItems[newPos - 1] = xform;
+		FriendItems[newLength - 1] = xform;
 	}
 
 	/// <summary>
