@@ -149,11 +149,11 @@ public class TPageSocial : TBasePage
 		int count = GE.Game.m_SubBotsCount;
 		// Bot UIDs are negative so they never collide with server UIDs: -2 and -3 are the fixed
 		// bots, then -4 and below. For example, count 2 gives UID "-5", level 200 and score 28200.
-		int freindIndex = -3 - count;
+		int botUID = -3 - count;
 
 		Friends[Last] = new FullFriendInfo
 		{
-			UID =  freindIndex.ToString(),
+			UID =  botUID.ToString(),
 			Name = m_BotNames[count - 1],
 			Level = 100 + 50 * count,
 			Score2048 = 26200 + 1000 * count
@@ -246,11 +246,11 @@ public class TPageSocial : TBasePage
 			index++;
 
 			int count = j;
-			int freindIndex = -3 - count;
+			int botUID = -3 - count;
 
 			Friends[index] = new FullFriendInfo
 			{
-				UID = freindIndex.ToString(),
+				UID = botUID.ToString(),
 				Level = 100 + 50 * count,
 				Score2048 = 26200 + 1000 * count,
 				Name = m_BotNames[count - 1]
