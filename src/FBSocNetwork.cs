@@ -330,13 +330,12 @@ public class FBSocNetwork : TBaseSocNetwork
         string AppMessage = LocalizationManager.GetTermTranslation("In app purchase/Amneka short descr");
         string pic = "http://games.example/amneka/pictures/picture_for_fb.jpg";
 
-        string descr = AppMessage;
         FB.Feed(  //== Refer Facebook SDK == //
                             string.Empty,
                             GE.Soc.ApplicationLink,
                             AppName,
                             AppName,
-                            descr,
+                            AppMessage,
                             pic,
                             string.Empty,
                             string.Empty,

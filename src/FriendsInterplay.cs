@@ -54,8 +54,7 @@ public class FriendsInterplay : MonoBehaviour
         // round(1.2*20) = 24.
         int fromFriendWithLevel = 2*level;
 
-        int result = Mathf.RoundToInt(buffAmount*fromFriendWithLevel);
-        return result;
+        return Mathf.RoundToInt(buffAmount*fromFriendWithLevel);
     }
 
 	public void Load()
@@ -116,8 +115,7 @@ public class FriendsInterplay : MonoBehaviour
 		{
 			Friends[i] = m_SpeedUpPointsFrendsList[i];
 		}
-		string FrendsString = string.Join( ";", Friends );
-		PlayerPrefs.SetString( "FriendsInterplay_Frends",  FrendsString);
+		PlayerPrefs.SetString( "FriendsInterplay_Frends", string.Join( ";", Friends ));
 		PlayerPrefs.SetInt( "FriendsInterplay_Count", m_Counts );
 
 	}

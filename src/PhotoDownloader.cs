@@ -246,9 +246,8 @@ public class TPhotoDownloader : MonoBehaviour
 
     private IEnumerator FDownload(string PhotoUrl, EFriendsLists FriendsList, string Index, string Validation)
     {
-        string _request = PhotoUrl;
         WWW www;
-        www = new WWW(System.Uri.EscapeUriString(_request));
+        www = new WWW(System.Uri.EscapeUriString(PhotoUrl));
         yield return www;
         TPhotoDownloaderArgs PhotoData = new TPhotoDownloaderArgs();
         PhotoData.FriendsList = FriendsList;

@@ -320,8 +320,7 @@ public static class ServerSaveLoad
         // does not reset.
         if (GE.FriendsInterplay.IsNewDay == 0)
         {
-            int day = DateTime.Now.Day;
-            if (day != GE.Game.LastRunDay)
+            if (DateTime.Now.Day != GE.Game.LastRunDay)
             {
                 GE.FriendsInterplay.Reset();
             }
@@ -517,8 +516,7 @@ public static class ServerSaveLoad
         for (int i = 0; i < GE.FriendsInterplay.m_SpeedUpPointsFrendsList.Count; i++)
             strings[i] = GE.FriendsInterplay.m_SpeedUpPointsFrendsList[i];
         // Friends are joined with ';', so an entry containing ';' splits into several on load.
-        string friendsInterplay_Frends = String.Join(";", strings);
-        data.FriendsInterplay_Frends = friendsInterplay_Frends;
+        data.FriendsInterplay_Frends = String.Join(";", strings);
 
         data.FriendsInterplay_Count = GE.FriendsInterplay.m_Counts;
 
