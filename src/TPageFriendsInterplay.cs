@@ -209,7 +209,7 @@ public class TPageFriendsInterplay : TBasePage
 			GUIItemFriendInterPlay Item = newObject.GetComponent<GUIItemFriendInterPlay>();
 			
 			Transform t = Item.transform;
-			t.localPosition = new Vector3(0.0f, (float)(1.0f*i + 20 ) , 0.0f);
+			t.localPosition = new Vector3(0.0f, 1.0f*i + 20 , 0.0f);
 			
 			Item.m_Level.text = friends[i].Level.ToString();
 			Item.m_FriendName.text = friends[i].Name;
