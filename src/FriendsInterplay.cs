@@ -86,7 +86,7 @@ public class FriendsInterplay : MonoBehaviour
 
 		m_Counts = PlayerPrefs.GetInt( "FriendsInterplay_Count", m_MaxCounts );
 
-        ExclPointForButLuck.SetActive(IsNewDay == 1 && GE.Player.Level >= 20);
+        ExclPointForButLuck.SetActive(IsNewDay == 1 && GE.Player.Level >= NEED_LEVEL);
 
 		// Reset clears the used-friends list and restores the count, then saves with IsNewDay set
 		// to 0.
