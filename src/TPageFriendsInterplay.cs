@@ -149,7 +149,7 @@ public class TPageFriendsInterplay : TBasePage
 		
 		Transform t = Item.transform;
 		// Position is temporary; SortFriends repositions the grid.
-		t.localPosition = new Vector3(0.0f, -1*10.0f , 0.0f);
+		t.localPosition = new Vector3(0.0f, -10.0f , 0.0f);
 		
 		Item.m_Level.text = friendInfo.Level.ToString();
 		Item.m_FriendName.text = friendInfo.Name;
