@@ -53,8 +53,8 @@ public class TPageFriendsInterplay : TBasePage
 		if(ListGenerated)
 		{
 			// Place numbers are refreshed after a short delay so the grid has repositioned first;
-			// the wait is half a second despite the name.
-			StartCoroutine(UpdatePlacesAfter1Sec());	
+			// the wait is half a second.
+			StartCoroutine(UpdatePlacesAfterHalfSec());	
 		}
 	}
 	
@@ -96,7 +96,7 @@ public class TPageFriendsInterplay : TBasePage
 			
 			// The claim button is hidden once points from this friend were used, and always for
 			// the player's own entry.
-			item.m_Button.SetActive(!GE.FriendsInterplay.IfFrendSpeedUpPointsUsed(UID) && UID!=GE.Soc.UID);
+			item.m_Button.SetActive(!GE.FriendsInterplay.IsFriendSpeedUpPointsUsed(UID) && UID!=GE.Soc.UID);
 		
 			if(item.m_Button.activeSelf)
 			{
@@ -136,12 +136,12 @@ public class TPageFriendsInterplay : TBasePage
 	{
 		// The array grows by one and the existing items are copied over; the new item goes last.
 		int length = FriendItems.Length + 1;
-		GUIItemFriendInterPlay[] newList = FriendItems;
+		GUIItemFriendInterPlay[] oldList = FriendItems;
 		FriendItems = new GUIItemFriendInterPlay[length];
 		
-		for(int i=0; i<newList.Length; i++)
+		for(int i=0; i<oldList.Length; i++)
 		{
-			FriendItems[i] = newList[i];
+			FriendItems[i] = oldList[i];
 		}
 		
 		GameObject newObject = NGUITools.AddChild(RootList.gameObject, PrefListItem);
@@ -149,7 +149,7 @@ public class TPageFriendsInterplay : TBasePage
 		
 		Transform t = Item.transform;
 		// Position is temporary; SortFriends repositions the grid.
-		t.localPosition = new Vector3(0.0f, -1*10.0f , 0.0f);
+		t.localPosition = new Vector3(0.0f, -10.0f , 0.0f);
 		
 		Item.m_Level.text = friendInfo.Level.ToString();
 		Item.m_FriendName.text = friendInfo.Name;
@@ -209,7 +209,7 @@ public class TPageFriendsInterplay : TBasePage
 			GUIItemFriendInterPlay Item = newObject.GetComponent<GUIItemFriendInterPlay>();
 			
 			Transform t = Item.transform;
-			t.localPosition = new Vector3(0.0f, (float)(1.0f*i + 20 ) , 0.0f);
+			t.localPosition = new Vector3(0.0f, 1.0f*i + 20 , 0.0f);
 			
 			Item.m_Level.text = friends[i].Level.ToString();
 			Item.m_FriendName.text = friends[i].Name;
@@ -285,15 +285,15 @@ public class TPageFriendsInterplay : TBasePage
     /// Sorts rows by the numeric text of their "1 Value" child, highest first; that text must parse
     /// as an int or this throws.
     /// </summary>
-    public int onCustomSortSortByLevel(Transform a, Transform b)
+    public int SortByLevel(Transform a, Transform b)
     {
-        var aPrice = int.Parse(a.FindChild("1 Value").GetComponent<UILabel>().text);
-        var bPrice = int.Parse(b.FindChild("1 Value").GetComponent<UILabel>().text);
-        if(aPrice > bPrice)
+        var aLevel = int.Parse(a.FindChild("1 Value").GetComponent<UILabel>().text);
+        var bLevel = int.Parse(b.FindChild("1 Value").GetComponent<UILabel>().text);
+        if(aLevel > bLevel)
         {
             return -1;
         }
-        if(aPrice < bPrice)
+        if(aLevel < bLevel)
         {
             return +1;
         }
@@ -307,7 +307,7 @@ public class TPageFriendsInterplay : TBasePage
 			Grid = RootList.GetComponent<UIGrid>();
 		}
 		
-		Grid.onCustomSort = onCustomSortSortByLevel;
+		Grid.onCustomSort = SortByLevel;
 
         Grid.Reposition();
 		
@@ -345,7 +345,7 @@ public class TPageFriendsInterplay : TBasePage
 	}
 	
 	
-	private IEnumerator UpdatePlacesAfter1Sec()
+	private IEnumerator UpdatePlacesAfterHalfSec()
 	{
 		yield return new WaitForSeconds(0.5f);
 		

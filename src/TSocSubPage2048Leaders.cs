@@ -33,7 +33,7 @@ public class TSocSubPage2048Leaders : TBasePage {
 
 	void OnEnable () {
 		if (ListGenerated) {
-			StartCoroutine(UpdatePlacesAfter1Sec());
+			StartCoroutine(UpdatePlacesAfterHalfSec());
 		}
 	}
 
@@ -49,9 +49,9 @@ public class TSocSubPage2048Leaders : TBasePage {
 	public void AddNewFriendItem (FullFriendInfo friendInfo) {
 		// Grows the array by one and copies the old entries, so FriendItems[i] still matches the
 		// friend index used by PhotoLoaded and UpdateName.
-		int NewIndex = FriendItems.Length+1;
+		int NewLength = FriendItems.Length+1;
 		Transform[] BufferArray = FriendItems;
-		FriendItems = new Transform[NewIndex];
+		FriendItems = new Transform[NewLength];
 		for (int i=0; i<BufferArray.Length; i++) FriendItems[i] = BufferArray[i];
 
 		GameObject newItem = NGUITools.AddChild(RootList.gameObject, PrefListItem);
@@ -69,7 +69,7 @@ public class TSocSubPage2048Leaders : TBasePage {
 		newItemTransform.FindChild("SocNets/vk").gameObject.SetActive(friendInfo.vk_id != "0");
 		newItemTransform.FindChild("SocNets/fb").gameObject.SetActive(friendInfo.fb_id != "0");
 
-		FriendItems[NewIndex-1] = newItemTransform;
+		FriendItems[NewLength-1] = newItemTransform;
 	}
 
 
@@ -135,7 +135,7 @@ public class TSocSubPage2048Leaders : TBasePage {
 	/// Parses the score label back into an int, so the label must hold a plain integer. Returns -1
 	/// when a is higher, so the highest score comes first; for example 120 and 80 give -1.
 	/// </summary>
-	public int onCustomSortSortByLevel (Transform a, Transform b) {
+	public int SortByScore (Transform a, Transform b) {
 		int A = int.Parse(a.FindChild("1 Value").GetComponent<UILabel>().text);
 		int B = int.Parse(b.FindChild("1 Value").GetComponent<UILabel>().text);		
 
@@ -155,7 +155,7 @@ public class TSocSubPage2048Leaders : TBasePage {
 
 	public void SortLeaderboard () {
 		if (Grid == null) Grid = RootList.GetComponent<UIGrid>();
-		Grid.onCustomSort = onCustomSortSortByLevel;
+		Grid.onCustomSort = SortByScore;
 		Grid.Reposition();
 		ScrollView.ResetPosition();
 		Grid.enabled = true;
@@ -183,10 +183,10 @@ public class TSocSubPage2048Leaders : TBasePage {
 
 
 	/// <summary>
-	/// Waits half a second despite the name, giving the grid time to settle before places are
+	/// Waits half a second, giving the grid time to settle before places are
 	/// renumbered.
 	/// </summary>
-	IEnumerator UpdatePlacesAfter1Sec () {
+	IEnumerator UpdatePlacesAfterHalfSec () {
 		yield return new WaitForSeconds(0.5f);
 		UpdateNumbers();
 	}

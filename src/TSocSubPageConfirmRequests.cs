@@ -49,10 +49,10 @@ public class TSocSubPageConfirmRequests : TBasePage {
 		
 		if (Requests[index].vk_id != "0") {
 			Lock.SetActive(true);
-			GE.Server.ConfirmIvitedFriend(Requests[index].uid, "1", Requests[index].vk_id);
+			GE.Server.ConfirmInvitedFriend(Requests[index].uid, "1", Requests[index].vk_id);
 		} else if (Requests[index].fb_id != "0") {
 			Lock.SetActive(true);
-			GE.Server.ConfirmIvitedFriend(Requests[index].uid, "2", Requests[index].fb_id);
+			GE.Server.ConfirmInvitedFriend(Requests[index].uid, "2", Requests[index].fb_id);
 		}
 	}
 
@@ -234,7 +234,7 @@ public class TSocSubPageConfirmRequests : TBasePage {
 					// row with that id is renamed; fb rows get only the first name.
 					if (Requests[i].vk_id != userInfo.SocID) continue;
 					else {
-						RootItem.FindChild("Name").GetComponent<UILabel>().text = userInfo.FirstName + " " + userInfo.LalstName;
+						RootItem.FindChild("Name").GetComponent<UILabel>().text = userInfo.FirstName + " " + userInfo.LastName;
 						break;
 					}
 				

@@ -27,7 +27,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	/// </summary>
 	void OnEnable() {
 		if (ListGenerated)
-			StartCoroutine(UpdatePlacesAfter1Sec());
+			StartCoroutine(UpdatePlacesAfterHalfSec());
 	}
 
 	public void ShowFriends() {
@@ -40,9 +40,9 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	/// numbered here.
 	/// </summary>
 	public void AddNewFriendItem(FullFriendInfo friendInfo) {
-		int newPos = FriendItems.Length + 1;
+		int newLength = FriendItems.Length + 1;
 		Transform[] oldFriendItems = FriendItems;
-		FriendItems = new Transform[newPos];
+		FriendItems = new Transform[newLength];
 		
 		for (int i = 0; i < oldFriendItems.Length; i++) {
 			FriendItems[i] = oldFriendItems[i];
@@ -61,7 +61,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 		xform.FindChild("SocNets/vk").gameObject.SetActive(friendInfo.vk_id != "0");
 		xform.FindChild("SocNets/fb").gameObject.SetActive(friendInfo.fb_id != "0");
 		
-		FriendItems[newPos - 1] = xform;
+		FriendItems[newLength - 1] = xform;
 	}
 
 	/// <summary>
@@ -132,7 +132,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	/// Sorts by the level text on each row, descending, so the label must hold a plain integer or
 	/// int.Parse throws.
 	/// </summary>
-	public int onCustomSortSortByLevel(Transform a, Transform b) {
+	public int SortByLevel(Transform a, Transform b) {
 		int iA = int.Parse(a.FindChild("1 Value").GetComponent<UILabel>().text);
 		int iB = int.Parse(b.FindChild("1 Value").GetComponent<UILabel>().text);
 		
@@ -157,7 +157,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 	public void SortLeaderboard() {
 		if (Grid == null) Grid = RootList.GetComponent<UIGrid>();
 		
-		Grid.onCustomSort = onCustomSortSortByLevel;
+		Grid.onCustomSort = SortByLevel;
 		Grid.Reposition();
 		ScrollView.ResetPosition();
 		Grid.enabled = true;
@@ -182,7 +182,7 @@ public class TSocSubPageLevelLeaders : TBasePage {
 		}
 	}
 
-	IEnumerator UpdatePlacesAfter1Sec() {
+	IEnumerator UpdatePlacesAfterHalfSec() {
 		yield return new WaitForSeconds(0.5f);
 		UpdateNumbers();
 	}
