@@ -3,7 +3,7 @@ using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Special orders, the rank page and the ratings (issue 12).</summary>
+/// <summary>Special orders, the rank page and the ratings.</summary>
 public class OrdersTests : GameScene
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Quests, experience and level-up, the reward windows and the birds (issue 9).</summary>
+/// <summary>Quests, experience and level-up, the reward windows and the birds.</summary>
 public class QuestsTests : GameScene
 {
     /// <summary>A quest of that type, far from done, in the next free slot.</summary>
