@@ -55,7 +55,7 @@ public class TQuestManager : MonoBehaviour
 		TQuest result = null;
 		// 9 is the size of the Quests array allocated in Init, so one more quest would write past
 		// its end.
-		if (QuestsCount == 9)
+		if (QuestsCount == MaxQuestsCountOverflow)
 			return null;
 		// BuyAutoCharge comes before any other quest whenever it is not active and some factory
 		// lacks auto charge or a BuyCell quest is active. It counts as limited.
@@ -633,7 +633,7 @@ public class TQuestManager : MonoBehaviour
 	{
 		GE.QM = this;
 		// The size matches the cap of 9 checked in AddNewQuest.
-		Quests = new TQuest[9];
+		Quests = new TQuest[MaxQuestsCountOverflow];
 	}
 
 	private void FLoad2(string FileName)
