@@ -164,8 +164,8 @@ public class BuffManager : MonoBehaviour
 		}
 
 		for (int i=0; i<m_Buffs.Length; ++i) {
-			m_Buffs[i].FTime = (int)INI.GetValueInt(ini, "Buff_"+i+"_Time", -1);
-			m_Buffs[i].m_Enable = (bool)(m_Buffs[i].FTime > 0);
+			m_Buffs[i].FTime = INI.GetValueInt(ini, "Buff_"+i+"_Time", -1);
+			m_Buffs[i].m_Enable = m_Buffs[i].FTime > 0;
 		}
 
 		RefreshBuffValues();

@@ -140,7 +140,7 @@ public class Specorder : TBaseGameObject
 		// amount.
 		if (GE.Player.HaveFactoryWithActiveGrade(Reses[1].Grade) && ( UnityEngine.Random.Range(0, 100) < 50))
 		{
-			Reses[1].AmountNeed = (int)(curResAmount / UnityEngine.Random.Range(2, 8));
+			Reses[1].AmountNeed = curResAmount / UnityEngine.Random.Range(2, 8);
 		}
 		Reses[2].AmountNeed = 0;
 		// calc reward money 

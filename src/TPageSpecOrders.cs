@@ -288,7 +288,7 @@ public class TPageSpecOrders : TBasePage {
       // The shown reward includes the buff coefficient, while the crossed-out value is the base
       // reward divided by 5, e.g. 1000 shows 200.
       LabRewardValue.text = GE.Misc.ShortMoneyText(Order.RewardMoney * GE.Buffs.m_SpecOrderCoef);
-      LabRewardOldValue.text = GE.Misc.ShortMoneyText((long)Order.RewardMoney / 5);
+      LabRewardOldValue.text = GE.Misc.ShortMoneyText(Order.RewardMoney / 5);
 
       for (int i = 0; i < ItemsPFX.Length; i++) {
         int cur = Order.Reses[i].Amount;

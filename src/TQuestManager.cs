@@ -225,7 +225,7 @@ public class TQuestManager : MonoBehaviour
 			{
 				if (factory.State == TFactoryState.Complete)
 				{
-					result.ValueNeed += (long)factory.ProduceAmount * (long)GE.Formulas.ResPrice(factory.GradeRes);
+					result.ValueNeed += (long)factory.ProduceAmount * GE.Formulas.ResPrice(factory.GradeRes);
 				}
 			}
 			result.ValueNeed += GE.Player.Factorys.Length * 4 * GE.Formulas.ResPrice(GE.Player.FactorysMaxGrade);
@@ -373,7 +373,7 @@ public class TQuestManager : MonoBehaviour
 				int num2 = (int)(money / num);
 				if (num2 >= 5)
 				{
-					tquest.ValueNeed = (long)2;
+					tquest.ValueNeed = 2;
 				}
 				return tquest;
 			}
@@ -384,7 +384,7 @@ public class TQuestManager : MonoBehaviour
 				int num3 = (int)(factoryIncome / num);
 				if (num3 >= 5)
 				{
-					tquest2.ValueNeed = (long)2;
+					tquest2.ValueNeed = 2;
 				}
 				return tquest2;
 			}

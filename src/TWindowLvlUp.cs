@@ -334,7 +334,7 @@ public class TWindowLvlUp : TBasePage
                     // Counts up in about 40 fixed steps; the +1 keeps the step at least 1 so small
                     // or zero amounts still finish, e.g. 1000 / 40 + 1 = 26, reaching 1000 in 39
                     // ticks.
-                    AnimSpeed = (long)VarMoneyDef / 40 + 1;
+                    AnimSpeed = VarMoneyDef / 40 + 1;
                     AnimCurValue = 0;
                 }
                 break;
@@ -381,7 +381,7 @@ public class TWindowLvlUp : TBasePage
                     // Target is the running value plus the player bonus, so counting continues
                     // from where the base count stopped.
                     VarMoneyWithPlayer = AnimCurValue + VarMoneyPlayer;
-                    AnimSpeed = (long)VarMoneyPlayer / 40 + 1;
+                    AnimSpeed = VarMoneyPlayer / 40 + 1;
                 }
                 break;
 
@@ -425,7 +425,7 @@ public class TWindowLvlUp : TBasePage
                 {
                     AnimStep++;
 
-                    AnimSpeed = (long)VarMoneyBoost / 40 + 1;
+                    AnimSpeed = VarMoneyBoost / 40 + 1;
                 }
                 break;
 

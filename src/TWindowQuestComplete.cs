@@ -351,7 +351,7 @@ public class TWindowQuestComplete: TBasePage
                 {
                     AnimStep++;
 
-                    AnimSpeed = (long)VarMoneyDef / 40 + 1;
+                    AnimSpeed = VarMoneyDef / 40 + 1;
                     AnimCurValue = 0;
                 }
                 break;
@@ -396,7 +396,7 @@ public class TWindowQuestComplete: TBasePage
                     AnimStep++;
 
                     VarMoneyWithPlayer = AnimCurValue + VarMoneyPlayer;
-                    AnimSpeed = (long)VarMoneyPlayer / 40 + 1;
+                    AnimSpeed = VarMoneyPlayer / 40 + 1;
                 }
                 break;
 
@@ -440,7 +440,7 @@ public class TWindowQuestComplete: TBasePage
                 {
                     AnimStep++;
 
-                    AnimSpeed = (long)VarMoneyBoost / 40 + 1;
+                    AnimSpeed = VarMoneyBoost / 40 + 1;
                 }
                 break;
 
