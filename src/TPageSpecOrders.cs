@@ -297,7 +297,7 @@ public class TPageSpecOrders : TBasePage {
         ItemsPFX[i].gameObject.SetActive(!(need == 0));
         ItemsPFX[i].LabAmount.text = cur + " / " + need;
         ItemsPFX[i].PFX.material = GE.Const.ResMaterials[Order.Reses[i].Grade];
-        ItemsPFX[i].PFX.gameObject.layer = 12;
+        ItemsPFX[i].PFX.gameObject.layer = (int)ELayers.Particle12;
         // The bring button shows while the order is open, or while it is in progress and this
         // resource is not yet complete.
         if (Order.Status == SpecorderStatus.Enabled || (Order.Status == SpecorderStatus.InProgres && need != cur)) {

@@ -41,7 +41,7 @@ public class TPlayerSubPageCommon : MonoBehaviour
             GameObject g = GE.Renders.CreateCompletedRes(i, F.FindChild("Container/PFXCenter").transform, new Vector3(0, 0, 0));
             // Layer 12 is checked again in UpdateAll to detect lost layers; change both places
             // together.
-            g.layer = 12; //Ами ресы внутри HUD-a TPlayerPage
+            g.layer = (int)ELayers.Particle12; //Ами ресы внутри HUD-a TPlayerPage
             g.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
         }        
     }
@@ -109,7 +109,7 @@ public class TPlayerSubPageCommon : MonoBehaviour
 
         // Reads only the first child's spawned object by its "(Clone)" name; renaming the prefab
         // or emptying RootList makes this lookup fail.
-        if (RootList.transform.GetChild(0).FindChild("Container/PFXCenter/CompletedRes(Clone)").gameObject.layer != 12)
+        if (RootList.transform.GetChild(0).FindChild("Container/PFXCenter/CompletedRes(Clone)").gameObject.layer != (int)ELayers.Particle12)
         {
             GenerateFactoryList();
             Debug.Log("Сбились слои у PFX в PlayerPage");
