@@ -364,7 +364,7 @@ public class AchievManager : MonoBehaviour
         {
             int dig = GE.Map.Base.Bonuses[i];
 
-            if (dig == 1)
+            if (dig == (int)TBuffState.ON)
             {
                 switch (i)
                 {

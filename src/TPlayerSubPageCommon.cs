@@ -82,9 +82,9 @@ public class TPlayerSubPageCommon : MonoBehaviour
         int RewardsCount = GE.Map.Base.Bonuses.Length + GE.Map.Generator.Bonuses.Length; //Макс бонусов на карте
         int RewardsGeted = 0; //Текущее кол-во полученных бонусов
         for (int i = 0; i < GE.Map.Base.Bonuses.Length; i++)
-            if (GE.Map.Base.Bonuses[i] == 1) RewardsGeted++;
+            if (GE.Map.Base.Bonuses[i] == (int)TBuffState.ON) RewardsGeted++;
         for (int i = 0; i < GE.Map.Generator.Bonuses.Length; i++)
-            if (GE.Map.Generator.Bonuses[i] == 1) RewardsGeted++;
+            if (GE.Map.Generator.Bonuses[i] == (int)TBuffState.ON) RewardsGeted++;
 
         Rewards2048Lab.text = RewardsGeted + " / " + RewardsCount;
 
