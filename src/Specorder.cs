@@ -29,7 +29,7 @@ public class Specorder : TBaseGameObject
 	/// </summary>
 	public SpecorderResItem[] Reses;  // 0 - curent level resourse; 1 - prev level resourse; 2 - prev level - 1 resourse 
 	
-	public void AcseptOrder()
+	public void AcceptOrder()
 	{
 		// Only an Enabled order can be accepted.
 		if (Status != SpecorderStatus.Enabled)

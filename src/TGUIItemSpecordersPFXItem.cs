@@ -18,7 +18,7 @@ public class TGUIItemSpecordersPFXItem : MonoBehaviour
         {
             // An order that is only Enabled gets accepted first, so bringing resources also starts
             // it.
-            order.AcseptOrder();
+            order.AcceptOrder();
         }
 
         order.BringRes(OrderResIndex);

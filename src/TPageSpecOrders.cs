@@ -181,7 +181,7 @@ public class TPageSpecOrders : TBasePage {
 
 
   public void ButClickAcseptOrder() {
-    GE.Orders.Orders[ActiveItemIndex].AcseptOrder();
+    GE.Orders.Orders[ActiveItemIndex].AcceptOrder();
   }
 
   public void ButClickCancelOrder() {
