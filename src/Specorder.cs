@@ -89,7 +89,7 @@ public class Specorder : TBaseGameObject
 	}
 
 	/// <summary>
-	/// Works from any status. Brought resources are not returned, and GenerateOder later zeroes
+	/// Works from any status. Brought resources are not returned, and GenerateOrder later zeroes
 	/// Amount.
 	/// </summary>
 	public void CancelOrder()
@@ -101,7 +101,7 @@ public class Specorder : TBaseGameObject
 		GE.GA.LogEvent("Player", "Spec orders", "CancelOrder",1);
 	}
 
-	public void GenerateOder()
+	public void GenerateOrder()
 	{
 		Status = SpecorderStatus.Enabled;
 		SpecorderResItem sr;
@@ -192,7 +192,7 @@ public class Specorder : TBaseGameObject
 			FCooldownSecs--;
 			if (FCooldownSecs < 0)
 			{
-				GenerateOder();
+				GenerateOrder();
 			}
 		}
 	}

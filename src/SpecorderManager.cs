@@ -224,7 +224,7 @@ public class SpecorderManager : MonoBehaviour
 			{
 				if (GE.Player.Level >= so.NeedLevel)
 				{				
-					so.GenerateOder();
+					so.GenerateOrder();
 				} 			
 			}
 		}
