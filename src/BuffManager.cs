@@ -19,11 +19,11 @@ public class BuffManager : MonoBehaviour
 	public void Init()
 	{
 		GE.Buffs = this;
-		CreateBufs ();
+		CreateBuffs ();
 		RefreshBuffValues ();
 	}
 
-	public void CreateBufs()
+	public void CreateBuffs()
 	{
 		// Array index equals the BuffType value; Load and Save key their entries by that index.
 		m_Buffs = new Buff[(int)BuffType.Max];
