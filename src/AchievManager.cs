@@ -114,15 +114,15 @@ public class AchievManager : MonoBehaviour
     /// <summary>
     /// Проверяет, не достигнуто ли следующей цели.
     /// </summary>
-    public void CheckProgress(AchievType achievTyp)
+    public void CheckProgress(AchievType achievType)
     {
-        if (!this.m_CachedAchievs.ContainsKey(achievTyp))
+        if (!this.m_CachedAchievs.ContainsKey(achievType))
         {
-            Debug.LogError("m_CachedAchievs not contain " + achievTyp);
+            Debug.LogError("m_CachedAchievs not contain " + achievType);
             return;
         }
 
-        Achiev achiev = this.m_CachedAchievs[achievTyp];
+        Achiev achiev = this.m_CachedAchievs[achievType];
 
         if (achiev.m_Level == MAX_LEVEL)
         {
