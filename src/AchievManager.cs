@@ -362,9 +362,9 @@ public class AchievManager : MonoBehaviour
         // flags at 1 and 4 give 4096.
         for (int i = 0; i < GE.Map.Base.Bonuses.Length; i++)
         {
-            int dig = GE.Map.Base.Bonuses[i];
+            int bonus = GE.Map.Base.Bonuses[i];
 
-            if (dig == (int)TBuffState.ON)
+            if (bonus == (int)TBuffState.ON)
             {
                 switch (i)
                 {
