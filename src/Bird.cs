@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Bird : MonoBehaviour
 {
-	const int BILLION = 2000000000;
+	const int TWO_BILLION = 2000000000;
 
 	public float m_MoneyCoef = 0.75f;
 	public float m_ExpCoef = 0.5f;
@@ -14,18 +14,18 @@ public class Bird : MonoBehaviour
 		GE.Player.Money += MoneyAdd;
 		GE.GUI.PanelTop.UpdateMoney(MoneyAdd);
 		int n = 0;
-		// The full amount is credited above. For the award list it is split into BILLION-sized
+		// The full amount is credited above. For the award list it is split into TWO_BILLION-sized
 		// chunks so the first entry fits the int cast; for example, 4.5e9 becomes two chunks of 2e9
 		// plus 0.5e9, which the money entry adds up again.
-		if (MoneyAdd > BILLION)
+		if (MoneyAdd > TWO_BILLION)
 		{
-			n = (int) (MoneyAdd / BILLION);
-			MoneyAdd -= (long) n * BILLION;
+			n = (int) (MoneyAdd / TWO_BILLION);
+			MoneyAdd -= (long) n * TWO_BILLION;
 		}
 		GE.GUI.WindowCustomAward.AwardList.Add(3, (int)MoneyAdd);
 		for (int i = 0; i < n; i++)
 		{
-			GE.GUI.WindowCustomAward.AwardList[3] += BILLION;
+			GE.GUI.WindowCustomAward.AwardList[3] += TWO_BILLION;
 		}
 
 		if (m_ExpCoef > 0)
