@@ -93,9 +93,9 @@ public class TGUIItemBuyLuck : MonoBehaviour
             string captionPiece = I2.Loc.LocalizationManager.GetTermTranslation("Menu/freeExc");
 
             // With Amount 50 and AmountFree 15 the title reads "(35 + 15 free)".
-            int chanse = Amount - AmountFree;
+            int paidAmount = Amount - AmountFree;
 
-            LabTittle.text = string.Format("({0} + {1} {2})", chanse, AmountFree, captionPiece);    
+            LabTittle.text = string.Format("({0} + {1} {2})", paidAmount, AmountFree, captionPiece);    
         }
         else
         {
