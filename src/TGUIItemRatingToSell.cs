@@ -20,12 +20,12 @@ public class TGUIItemRatingToSell : MonoBehaviour
 
     public void SetContent()
     {
-        // A rank of 0 means the player owns none, so the slider and its labels are hidden and
+        // A count of 0 means the player owns none, so the slider and its labels are hidden and
         // UseAmount becomes 0.
-        int playerRank = GE.Player.GetRankCreations(ID);
+        int ownedCount = GE.Player.GetRankCreations(ID);
 
         // если особь отсутствует, то блокируем слайдер, выключаем лейблы, блокируем активацию
-        if (playerRank == 0)
+        if (ownedCount == 0)
         {
             UseAmount = 0;
             MaxAmountLab.gameObject.SetActive(false);
@@ -36,7 +36,7 @@ public class TGUIItemRatingToSell : MonoBehaviour
         else
         {
             // то активируем
-            UseAmount = playerRank;
+            UseAmount = ownedCount;
 
             // включаем лейблы
             MaxAmountLab.gameObject.SetActive(true);
@@ -45,11 +45,11 @@ public class TGUIItemRatingToSell : MonoBehaviour
             
             // выставляем максимум на чипе
 
-            MaxAmountLab.text = playerRank.ToString();
+            MaxAmountLab.text = ownedCount.ToString();
 
             // перестраиваем событие от слайдера на себя
             SliderAmount.onChange.Clear();
-            SliderAmount.numberOfSteps = playerRank;
+            SliderAmount.numberOfSteps = ownedCount;
             // Starts at the maximum, so all owned creatures are selected at first.
             SliderAmount.value = 1;
 
@@ -61,13 +61,13 @@ public class TGUIItemRatingToSell : MonoBehaviour
 
     void Refresh()
     {
-        int playerRank = GE.Player.GetRankCreations(ID);
-        if (playerRank > 0)
+        int ownedCount = GE.Player.GetRankCreations(ID);
+        if (ownedCount > 0)
         {
-            // The value is rounded up and clamped, so at least one is always used; rank 5 at 0.3
+            // The value is rounded up and clamped, so at least one is always used; 5 owned at 0.3
             // gives ceil 1.5, which is 2.
-            UseAmount = Mathf.CeilToInt(playerRank * SliderAmount.value);
-            UseAmount = Mathf.Clamp(UseAmount, 1, playerRank);    
+            UseAmount = Mathf.CeilToInt(ownedCount * SliderAmount.value);
+            UseAmount = Mathf.Clamp(UseAmount, 1, ownedCount);    
         }
 
         CountLab.text = UseAmount.ToString();
