@@ -379,8 +379,7 @@ public class TPageRank : TBasePage
         for (int i = 0; i < LabAmount.Length; i++)
         {
             UILabel label = LabAmount[i];
-            rank = GE.Player.GetRankCreations(i);
-            label.text = rank.ToString();
+            label.text = GE.Player.GetRankCreations(i).ToString();
             // Only tiers up to one above the current rank are shown, e.g. rank 2 shows buttons
             // 0..2.
             Buts[i].SetActive(i < GE.Player.Rank + 1);
