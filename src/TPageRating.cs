@@ -230,8 +230,7 @@ using System.Collections.Generic;
             Grid.sorting = UIGrid.Sorting.Custom;
             int num = FriendsRatings.Length;
             if (num > ItemsCount) num = ItemsCount;
-            string ver;
-            ver = GE.Soc.UID;
+            string ownUid = GE.Soc.UID;
             for (int i = 0; i < num; i++)
             {
                 Items[i].gameObject.SetActive(true);
@@ -250,7 +249,7 @@ using System.Collections.Generic;
             UpdateNumbers();
             for (int i = 0; i < num; i++)
             {
-                if (Items[i].UID == ver)
+                if (Items[i].UID == ownUid)
                 {
                     // Reads the number UpdateNumbers wrote, so this must run after it.
                     UserPosInFriends = Int32.Parse(Items[i].PosLab.text);
@@ -281,7 +280,7 @@ using System.Collections.Generic;
             Grid.sorting = UIGrid.Sorting.None;
             int num = TotalRatings.Length - 1;
             if (num > ItemsCount) num = ItemsCount;
-            string ver = GE.Soc.UID;
+            string ownUid = GE.Soc.UID;
             for (int j = 0; j < num; j++)
             {
                 int k = j + 1;
@@ -296,7 +295,7 @@ using System.Collections.Generic;
 
             for (int i = 0; i < num; i++)
             {
-                if (Items[i].UID == ver)
+                if (Items[i].UID == ownUid)
                 {
                     UserPosInTotal = Int32.Parse(Items[i].PosLab.text);
                     Items[i].NameLab.text = I2.Loc.LocalizationManager.GetTermTranslation("Menu/You");
