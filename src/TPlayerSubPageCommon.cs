@@ -80,13 +80,13 @@ public class TPlayerSubPageCommon : MonoBehaviour
         // Max counts every slot in both bonus arrays; only entries equal to 1 count as collected,
         // so any other value counts as not collected.
         int RewardsCount = GE.Map.Base.Bonuses.Length + GE.Map.Generator.Bonuses.Length; //Макс бонусов на карте
-        int RewardsGeted = 0; //Текущее кол-во полученных бонусов
+        int RewardsCollected = 0; //Текущее кол-во полученных бонусов
         for (int i = 0; i < GE.Map.Base.Bonuses.Length; i++)
-            if (GE.Map.Base.Bonuses[i] == (int)TBuffState.ON) RewardsGeted++;
+            if (GE.Map.Base.Bonuses[i] == (int)TBuffState.ON) RewardsCollected++;
         for (int i = 0; i < GE.Map.Generator.Bonuses.Length; i++)
-            if (GE.Map.Generator.Bonuses[i] == (int)TBuffState.ON) RewardsGeted++;
+            if (GE.Map.Generator.Bonuses[i] == (int)TBuffState.ON) RewardsCollected++;
 
-        Rewards2048Lab.text = RewardsGeted + " / " + RewardsCount;
+        Rewards2048Lab.text = RewardsCollected + " / " + RewardsCount;
 
         Score2048Lab.text = GE.Game2048.ScoreBest.ToString();        
         // FactorysMaxGrade indexes ColorsText and Colors directly and must stay within both
