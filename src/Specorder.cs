@@ -113,16 +113,16 @@ public class Specorder : TBaseGameObject
 			sr.Grade = GE.Player.FactorysMaxGrade - i;
 		}
 		long MoneyAward = GE.Formulas.QuestAwardMoney(EQuestType.Charge, 1, 1);
-		float ff = 1f;
+		float factor = 1f;
 		switch (Index)
 		{
-			case 0:	ff = 0.9f; break;
-			case 1:	ff = 1.2f; break;
-			case 2:	ff = 1.5f; break; 
+			case 0:	factor = 0.9f; break;
+			case 1:	factor = 1.2f; break;
+			case 2:	factor = 1.5f; break; 
 		}
 
 		// Example: base 1000 with Index 1 gives 1000 * 1.2 / 5 = 240.
-		MoneyAward = (long) (MoneyAward * ff / 5);
+		MoneyAward = (long) (MoneyAward * factor / 5);
 		
 		int curResAmount = (int) (MoneyAward / GE.Formulas.ResPrice(Reses[0].Grade));
 		// The int Range excludes its max. A count of 24 becomes 22 or 23, and a count of 0 stays
