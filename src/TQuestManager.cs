@@ -73,8 +73,7 @@ public class TQuestManager : MonoBehaviour
 			// always filled.
 			if (LimitedQuests < 2)
 			{
-				int num = UnityEngine.Random.Range(0, 100);
-				if (num < 75)
+				if (UnityEngine.Random.Range(0, 100) < 75)
 				{
 					result = FAddLimitedQuest();
 					if (result == null)
@@ -87,8 +86,7 @@ public class TQuestManager : MonoBehaviour
 			}
 			else if (LimitedQuests == 2)
 			{
-				int num = UnityEngine.Random.Range(0, 100);
-				if (num < 50)
+				if (UnityEngine.Random.Range(0, 100) < 50)
 				{
 					result = FAddLimitedQuest();
 					if (result == null)
@@ -370,8 +368,7 @@ public class TQuestManager : MonoBehaviour
 				LimitedQuests++;
 				TQuest tquest = FAddQuest(EQuestType.UpgradeGenerator);
 				// Someone who can afford five upgrades or more must make two.
-				int num2 = (int)(money / num);
-				if (num2 >= 5)
+				if ((int)(money / num) >= 5)
 				{
 					tquest.ValueNeed = 2;
 				}
@@ -381,8 +378,7 @@ public class TQuestManager : MonoBehaviour
 			{
 				LimitedQuests++;
 				TQuest tquest2 = FAddQuest(EQuestType.UpgradeGenerator);
-				int num3 = (int)(factoryIncome / num);
-				if (num3 >= 5)
+				if ((int)(factoryIncome / num) >= 5)
 				{
 					tquest2.ValueNeed = 2;
 				}
@@ -401,8 +397,7 @@ public class TQuestManager : MonoBehaviour
 			{
 				LimitedQuests++;
 				TQuest tquest3 = FAddQuest(EQuestType.UpgradeBase);
-				int num2 = (int)(money / num);
-				if (num2 >= 5)
+				if ((int)(money / num) >= 5)
 				{
 					tquest3.ValueNeed = UnityEngine.Random.Range(2, 3);
 				}
@@ -412,8 +407,7 @@ public class TQuestManager : MonoBehaviour
 			{
 				LimitedQuests++;
 				TQuest tquest4 = FAddQuest(EQuestType.UpgradeBase);
-				int num3 = (int)(factoryIncome / num);
-				if (num3 >= 5)
+				if ((int)(factoryIncome / num) >= 5)
 				{
 					tquest4.ValueNeed = UnityEngine.Random.Range(2, 3);
 				}
@@ -446,8 +440,7 @@ public class TQuestManager : MonoBehaviour
 				{
 					LimitedQuests++;
 					TQuest tquest5 = FAddQuest(EQuestType.UpgradeFactory);
-					int num2 = (int)(money / num);
-					if (num2 >= 5)
+					if ((int)(money / num) >= 5)
 					{
 						tquest5.ValueNeed = UnityEngine.Random.Range(2, 3);
 					}
@@ -457,8 +450,7 @@ public class TQuestManager : MonoBehaviour
 				{
 					LimitedQuests++;
 					TQuest tquest6 = FAddQuest(EQuestType.UpgradeFactory);
-					int num3 = (int)(factoryIncome / num);
-					if (num3 >= 5)
+					if ((int)(factoryIncome / num) >= 5)
 					{
 						tquest6.ValueNeed = UnityEngine.Random.Range(2, 3);
 					}
@@ -498,8 +490,7 @@ public class TQuestManager : MonoBehaviour
 		EQuestType questType = EQuestType.ForceFactoryWork;
 		for (int i = 0; i < 3; i++)
 		{
-			int num = UnityEngine.Random.Range(10, 16);
-			switch (num)
+			switch (UnityEngine.Random.Range(10, 16))
 			{
 			case 10:
 				questType = EQuestType.BuyCell;
@@ -535,8 +526,7 @@ public class TQuestManager : MonoBehaviour
 		EQuestType questType = EQuestType.ForceFactoryWork;
 		for (int i = 0; i < 5; i++)
 		{
-			int num = UnityEngine.Random.Range(0, 5);
-			switch (num)
+			switch (UnityEngine.Random.Range(0, 5))
 			{
 			case 0:
 				questType = EQuestType.Charge;
