@@ -117,13 +117,13 @@ public class TQuestManager : MonoBehaviour
 	/// </summary>
 	public void AddProgress(EQuestType QuestType, long Value1, int Value2 = 0)
 	{
-		bool flag = false;
+		bool changed = false;
 		for (int i = 0; i < QuestsCount; i++)
 		{
 			if (Quests[i].AddProgress(QuestType, Value1, Value2))
-				flag = true;
+				changed = true;
 		}
-		if (flag)
+		if (changed)
 		{
 			Save();
 			// The completion window is not opened over another quest-complete or level-up window.
@@ -213,12 +213,12 @@ public class TQuestManager : MonoBehaviour
 			break;
 		case EQuestType.SellRes:
 		{
-			long num = GE.Player.FactoryIncome(1, true);
+			long income = GE.Player.FactoryIncome(1, true);
 			// The fraction rises with level. At level 20 it lies between 0.35 and 0.75 of
 			// FactoryIncome(1, true). To that are added the value of output from finished
 			// factories, 4 units of the top grade per factory, and the resources stored at the
 			// base at current prices.
-			result.ValueNeed = (long)(UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * num);
+			result.ValueNeed = (long)(UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * income);
 			foreach (TFactory factory in GE.Player.Factorys)
 			{
 				if (factory.State == TFactoryState.Complete)
@@ -235,35 +235,35 @@ public class TQuestManager : MonoBehaviour
 		}
 		case EQuestType.SendXCountYGrade:
 		{
-			Vector2Int vector2Int = GE.Player.MinMaxGrade();
+			Vector2Int minMaxGrade = GE.Player.MinMaxGrade();
 			// The upper bound is +1 because the int Range excludes it, so the maximum grade can be
 			// picked. If no factory reaches the chosen grade, the minimum grade is used so the
 			// quest stays reachable.
-			result.ValueSub = UnityEngine.Random.Range(vector2Int.x, vector2Int.y + 1);
-			bool flag = false;
+			result.ValueSub = UnityEngine.Random.Range(minMaxGrade.x, minMaxGrade.y + 1);
+			bool gradeReached = false;
 			foreach (TFactory factory in GE.Player.Factorys)
 			{
 				if (factory.GradeFactory >= result.ValueSub)
 				{
-					flag = true;
+					gradeReached = true;
 				}
 			}
-			if (!flag)
-				result.ValueSub = vector2Int.x;
-			int num2 = 0;
+			if (!gradeReached)
+				result.ValueSub = minMaxGrade.x;
+			int produceAmount = 0;
 			foreach (TFactory factory in GE.Player.Factorys)
 			{
 				if (factory.GradeFactory >= result.ValueSub)
 				{
-					num2 += factory.ProduceAmount;
+					produceAmount += factory.ProduceAmount;
 				}
 			}
 			// Example: 6 factories, level 20 and 40 units from qualifying factories, at factor
 			// 0.5, give 10 + 30 + 20 = 60. Below level 5 the formula is 6*3 + 20 = 38. Output of
 			// finished factories of that grade is added after either formula.
-			result.ValueNeed = 10 + GE.Player.Factorys.Length * 5 + (long)(UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * num2);
+			result.ValueNeed = 10 + GE.Player.Factorys.Length * 5 + (long)(UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * produceAmount);
 			if (GE.Player.Level < 5)
-				result.ValueNeed = GE.Player.Factorys.Length * 3 + (long)(UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * num2);
+				result.ValueNeed = GE.Player.Factorys.Length * 3 + (long)(UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * produceAmount);
 			foreach (TFactory factory in GE.Player.Factorys)
 			{
 				if (factory.State == TFactoryState.Complete && factory.GradeRes == result.ValueSub)
@@ -275,16 +275,16 @@ public class TQuestManager : MonoBehaviour
 		}
 		case EQuestType.SendRes:
 		{
-			int num2 = 0;
+			int produceAmount = 0;
 			foreach (TFactory factory in GE.Player.Factorys)
 			{
-				num2 += factory.ProduceAmount;
+				produceAmount += factory.ProduceAmount;
 			}
 			// Like SendXCountYGrade, but it counts output from all factories and adds a random
 			// 15..24 from level 5 up.
-			result.ValueNeed = GE.Player.Factorys.Length * 5 + (long)UnityEngine.Random.Range(15, 25) +(long)( UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * num2);
+			result.ValueNeed = GE.Player.Factorys.Length * 5 + (long)UnityEngine.Random.Range(15, 25) +(long)( UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * produceAmount);
 			if (GE.Player.Level < 5)
-				result.ValueNeed = GE.Player.Factorys.Length * 5 + (long)(UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * num2);
+				result.ValueNeed = GE.Player.Factorys.Length * 5 + (long)(UnityEngine.Random.Range(0.25f+0.005f*GE.Player.Level, 0.65f+0.005f*GE.Player.Level) * produceAmount);
 			foreach (TFactory factory in GE.Player.Factorys)
 			{
 				if (factory.State == TFactoryState.Complete)
@@ -315,13 +315,13 @@ public class TQuestManager : MonoBehaviour
 		if (!WasQuestBuyCell && HaveThisQuest(EQuestType.BuyCell) == null && GE.Player.BuyedCells < 24)
 		{
 			WasQuestBuyCell = true;
-			long num = GE.Formulas.CellPrice();
-			if ((double)money > (double)num * 0.75)
+			long cost = GE.Formulas.CellPrice();
+			if ((double)money > (double)cost * 0.75)
 			{
 				LimitedQuests++;
 				return FAddQuest(EQuestType.BuyCell);
 			}
-			if (factoryIncome > num)
+			if (factoryIncome > cost)
 			{
 				LimitedQuests++;
 				return FAddQuest(EQuestType.BuyCell);
@@ -362,27 +362,27 @@ public class TQuestManager : MonoBehaviour
 		if (!WasQuestUpgradeGenerator && HaveThisQuest(EQuestType.UpgradeGenerator) == null)
 		{
 			WasQuestUpgradeGenerator = true;
-			long num = GE.Formulas.GeneratorUpgradeCost(GE.Map.Generator.Level + 1);
-			if ((double)money > (double)num * 0.8)
+			long cost = GE.Formulas.GeneratorUpgradeCost(GE.Map.Generator.Level + 1);
+			if ((double)money > (double)cost * 0.8)
 			{
 				LimitedQuests++;
-				TQuest tquest = FAddQuest(EQuestType.UpgradeGenerator);
+				TQuest quest = FAddQuest(EQuestType.UpgradeGenerator);
 				// Someone who can afford five upgrades or more must make two.
-				if ((int)(money / num) >= 5)
+				if ((int)(money / cost) >= 5)
 				{
-					tquest.ValueNeed = 2;
+					quest.ValueNeed = 2;
 				}
-				return tquest;
+				return quest;
 			}
-			if (factoryIncome > num)
+			if (factoryIncome > cost)
 			{
 				LimitedQuests++;
-				TQuest tquest2 = FAddQuest(EQuestType.UpgradeGenerator);
-				if ((int)(factoryIncome / num) >= 5)
+				TQuest quest = FAddQuest(EQuestType.UpgradeGenerator);
+				if ((int)(factoryIncome / cost) >= 5)
 				{
-					tquest2.ValueNeed = 2;
+					quest.ValueNeed = 2;
 				}
-				return tquest2;
+				return quest;
 			}
 		}
 		else
@@ -392,26 +392,26 @@ public class TQuestManager : MonoBehaviour
 		if (!WasQuestUpgradeBase && HaveThisQuest(EQuestType.UpgradeBase) == null)
 		{
 			WasQuestUpgradeBase = true;
-			long num = GE.Formulas.BaseUpgradeCost(GE.Map.Base.Level + 1);
-			if ((double)money > (double)num * 0.5)
+			long cost = GE.Formulas.BaseUpgradeCost(GE.Map.Base.Level + 1);
+			if ((double)money > (double)cost * 0.5)
 			{
 				LimitedQuests++;
-				TQuest tquest3 = FAddQuest(EQuestType.UpgradeBase);
-				if ((int)(money / num) >= 5)
+				TQuest quest = FAddQuest(EQuestType.UpgradeBase);
+				if ((int)(money / cost) >= 5)
 				{
-					tquest3.ValueNeed = UnityEngine.Random.Range(2, 3);
+					quest.ValueNeed = UnityEngine.Random.Range(2, 3);
 				}
-				return tquest3;
+				return quest;
 			}
-			if (factoryIncome > num)
+			if (factoryIncome > cost)
 			{
 				LimitedQuests++;
-				TQuest tquest4 = FAddQuest(EQuestType.UpgradeBase);
-				if ((int)(factoryIncome / num) >= 5)
+				TQuest quest = FAddQuest(EQuestType.UpgradeBase);
+				if ((int)(factoryIncome / cost) >= 5)
 				{
-					tquest4.ValueNeed = UnityEngine.Random.Range(2, 3);
+					quest.ValueNeed = UnityEngine.Random.Range(2, 3);
 				}
-				return tquest4;
+				return quest;
 			}
 		}
 		else
@@ -421,40 +421,40 @@ public class TQuestManager : MonoBehaviour
 		if (!WasQuestUpgradeFactory && HaveThisQuest(EQuestType.UpgradeFactory) == null)
 		{
 			WasQuestUpgradeFactory = true;
-			bool flag = false;
+			bool canUpgrade = false;
 			for (int i = 0; i < GE.Player.Factorys.Length; i++)
 			{
 				// The quest is offered only if some factory is still below LevelFireCount.
 				if (GE.Player.Factorys[i].Level < GE.Const.Factory.LevelFireCount)
 				{
-					flag = true;
+					canUpgrade = true;
 					break;
 				}
 			}
-			if (flag)
+			if (canUpgrade)
 			{
-				Vector2Int vector2Int = GE.Player.MinFactoryGrade();
+				Vector2Int gradeAndLevel = GE.Player.MinFactoryGrade();
 				// The cost is based on the next level of the factory returned by MinFactoryGrade.
-				long num = GE.Formulas.FactoryUpgradeCost(vector2Int.x, vector2Int.y + 1);
-				if ((double)money > (double)num * 0.5)
+				long cost = GE.Formulas.FactoryUpgradeCost(gradeAndLevel.x, gradeAndLevel.y + 1);
+				if ((double)money > (double)cost * 0.5)
 				{
 					LimitedQuests++;
-					TQuest tquest5 = FAddQuest(EQuestType.UpgradeFactory);
-					if ((int)(money / num) >= 5)
+					TQuest quest = FAddQuest(EQuestType.UpgradeFactory);
+					if ((int)(money / cost) >= 5)
 					{
-						tquest5.ValueNeed = UnityEngine.Random.Range(2, 3);
+						quest.ValueNeed = UnityEngine.Random.Range(2, 3);
 					}
-					return tquest5;
+					return quest;
 				}
-				if (factoryIncome > num)
+				if (factoryIncome > cost)
 				{
 					LimitedQuests++;
-					TQuest tquest6 = FAddQuest(EQuestType.UpgradeFactory);
-					if ((int)(factoryIncome / num) >= 5)
+					TQuest quest = FAddQuest(EQuestType.UpgradeFactory);
+					if ((int)(factoryIncome / cost) >= 5)
 					{
-						tquest6.ValueNeed = UnityEngine.Random.Range(2, 3);
+						quest.ValueNeed = UnityEngine.Random.Range(2, 3);
 					}
-					return tquest6;
+					return quest;
 				}
 			}
 		}
@@ -467,9 +467,9 @@ public class TQuestManager : MonoBehaviour
 		{
 			WasQuestLernSkill = true;
 			LimitedQuests++;
-			TQuest tquest7 = FAddQuest(EQuestType.LernSkill);
-			tquest7.ValueNeed = 1L;
-			return tquest7;
+			TQuest quest = FAddQuest(EQuestType.LernSkill);
+			quest.ValueNeed = 1L;
+			return quest;
 		}
 		WasQuestLernSkill = true;
 		if (WasQuestUpgradeGenerator && WasQuestUpgradeBase && WasQuestUpgradeFactory && WasQuestLernSkill)
