@@ -39,10 +39,10 @@ public class BirdManager : MonoBehaviour
 		}
 		Vector3 Pos = new Vector3 (0, 0, 0);
 		Vector3 Rot = new Vector3 (0, 0, 0);
-		// Integer Random.Range excludes the upper bound, so pointCount is 0..3, one value per edge
+		// Integer Random.Range excludes the upper bound, so edge is 0..3, one value per edge
 		// of a 40x40 square around the root.
-		int pointCount = Random.Range (0, 4);
-		switch (pointCount) {
+		int edge = Random.Range (0, 4);
+		switch (edge) {
 		case 0:
 			Pos.x = Random.Range (-5f, 5f);
 			Pos.z = 20f;
