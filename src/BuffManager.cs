@@ -19,11 +19,11 @@ public class BuffManager : MonoBehaviour
 	public void Init()
 	{
 		GE.Buffs = this;
-		CreateBufs ();
+		CreateBuffs ();
 		RefreshBuffValues ();
 	}
 
-	public void CreateBufs()
+	public void CreateBuffs()
 	{
 		// Array index equals the BuffType value; Load and Save key their entries by that index.
 		m_Buffs = new Buff[(int)BuffType.Max];
@@ -164,8 +164,8 @@ public class BuffManager : MonoBehaviour
 		}
 
 		for (int i=0; i<m_Buffs.Length; ++i) {
-			m_Buffs[i].FTime = (int)INI.GetValueInt(ini, "Buff_"+i+"_Time", -1);
-			m_Buffs[i].m_Enable = (bool)(m_Buffs[i].FTime > 0);
+			m_Buffs[i].FTime = INI.GetValueInt(ini, "Buff_"+i+"_Time", -1);
+			m_Buffs[i].m_Enable = m_Buffs[i].FTime > 0;
 		}
 
 		RefreshBuffValues();

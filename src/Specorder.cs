@@ -29,7 +29,7 @@ public class Specorder : TBaseGameObject
 	/// </summary>
 	public SpecorderResItem[] Reses;  // 0 - curent level resourse; 1 - prev level resourse; 2 - prev level - 1 resourse 
 	
-	public void AcseptOrder()
+	public void AcceptOrder()
 	{
 		// Only an Enabled order can be accepted.
 		if (Status != SpecorderStatus.Enabled)
@@ -89,7 +89,7 @@ public class Specorder : TBaseGameObject
 	}
 
 	/// <summary>
-	/// Works from any status. Brought resources are not returned, and GenerateOder later zeroes
+	/// Works from any status. Brought resources are not returned, and GenerateOrder later zeroes
 	/// Amount.
 	/// </summary>
 	public void CancelOrder()
@@ -101,7 +101,7 @@ public class Specorder : TBaseGameObject
 		GE.GA.LogEvent("Player", "Spec orders", "CancelOrder",1);
 	}
 
-	public void GenerateOder()
+	public void GenerateOrder()
 	{
 		Status = SpecorderStatus.Enabled;
 		SpecorderResItem sr;
@@ -113,16 +113,16 @@ public class Specorder : TBaseGameObject
 			sr.Grade = GE.Player.FactorysMaxGrade - i;
 		}
 		long MoneyAward = GE.Formulas.QuestAwardMoney(EQuestType.Charge, 1, 1);
-		float ff = 1f;
+		float factor = 1f;
 		switch (Index)
 		{
-			case 0:	ff = 0.9f; break;
-			case 1:	ff = 1.2f; break;
-			case 2:	ff = 1.5f; break; 
+			case 0:	factor = 0.9f; break;
+			case 1:	factor = 1.2f; break;
+			case 2:	factor = 1.5f; break; 
 		}
 
 		// Example: base 1000 with Index 1 gives 1000 * 1.2 / 5 = 240.
-		MoneyAward = (long) (MoneyAward * ff / 5);
+		MoneyAward = (long) (MoneyAward * factor / 5);
 		
 		int curResAmount = (int) (MoneyAward / GE.Formulas.ResPrice(Reses[0].Grade));
 		// The int Range excludes its max. A count of 24 becomes 22 or 23, and a count of 0 stays
@@ -140,7 +140,7 @@ public class Specorder : TBaseGameObject
 		// amount.
 		if (GE.Player.HaveFactoryWithActiveGrade(Reses[1].Grade) && ( UnityEngine.Random.Range(0, 100) < 50))
 		{
-			Reses[1].AmountNeed = (int)(curResAmount / UnityEngine.Random.Range(2, 8));
+			Reses[1].AmountNeed = curResAmount / UnityEngine.Random.Range(2, 8);
 		}
 		Reses[2].AmountNeed = 0;
 		// calc reward money 
@@ -192,7 +192,7 @@ public class Specorder : TBaseGameObject
 			FCooldownSecs--;
 			if (FCooldownSecs < 0)
 			{
-				GenerateOder();
+				GenerateOrder();
 			}
 		}
 	}

@@ -181,7 +181,7 @@ public class TPageSpecOrders : TBasePage {
 
 
   public void ButClickAcseptOrder() {
-    GE.Orders.Orders[ActiveItemIndex].AcseptOrder();
+    GE.Orders.Orders[ActiveItemIndex].AcceptOrder();
   }
 
   public void ButClickCancelOrder() {
@@ -288,7 +288,7 @@ public class TPageSpecOrders : TBasePage {
       // The shown reward includes the buff coefficient, while the crossed-out value is the base
       // reward divided by 5, e.g. 1000 shows 200.
       LabRewardValue.text = GE.Misc.ShortMoneyText(Order.RewardMoney * GE.Buffs.m_SpecOrderCoef);
-      LabRewardOldValue.text = GE.Misc.ShortMoneyText((long)Order.RewardMoney / 5);
+      LabRewardOldValue.text = GE.Misc.ShortMoneyText(Order.RewardMoney / 5);
 
       for (int i = 0; i < ItemsPFX.Length; i++) {
         int cur = Order.Reses[i].Amount;
@@ -297,7 +297,7 @@ public class TPageSpecOrders : TBasePage {
         ItemsPFX[i].gameObject.SetActive(!(need == 0));
         ItemsPFX[i].LabAmount.text = cur + " / " + need;
         ItemsPFX[i].PFX.material = GE.Const.ResMaterials[Order.Reses[i].Grade];
-        ItemsPFX[i].PFX.gameObject.layer = 12;
+        ItemsPFX[i].PFX.gameObject.layer = (int)ELayers.Particle12;
         // The bring button shows while the order is open, or while it is in progress and this
         // resource is not yet complete.
         if (Order.Status == SpecorderStatus.Enabled || (Order.Status == SpecorderStatus.InProgres && need != cur)) {

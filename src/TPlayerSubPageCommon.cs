@@ -41,7 +41,7 @@ public class TPlayerSubPageCommon : MonoBehaviour
             GameObject g = GE.Renders.CreateCompletedRes(i, F.FindChild("Container/PFXCenter").transform, new Vector3(0, 0, 0));
             // Layer 12 is checked again in UpdateAll to detect lost layers; change both places
             // together.
-            g.layer = 12; //Ами ресы внутри HUD-a TPlayerPage
+            g.layer = (int)ELayers.Particle12; //Ами ресы внутри HUD-a TPlayerPage
             g.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
         }        
     }
@@ -80,13 +80,13 @@ public class TPlayerSubPageCommon : MonoBehaviour
         // Max counts every slot in both bonus arrays; only entries equal to 1 count as collected,
         // so any other value counts as not collected.
         int RewardsCount = GE.Map.Base.Bonuses.Length + GE.Map.Generator.Bonuses.Length; //Макс бонусов на карте
-        int RewardsGeted = 0; //Текущее кол-во полученных бонусов
+        int RewardsCollected = 0; //Текущее кол-во полученных бонусов
         for (int i = 0; i < GE.Map.Base.Bonuses.Length; i++)
-            if (GE.Map.Base.Bonuses[i] == 1) RewardsGeted++;
+            if (GE.Map.Base.Bonuses[i] == (int)TBuffState.ON) RewardsCollected++;
         for (int i = 0; i < GE.Map.Generator.Bonuses.Length; i++)
-            if (GE.Map.Generator.Bonuses[i] == 1) RewardsGeted++;
+            if (GE.Map.Generator.Bonuses[i] == (int)TBuffState.ON) RewardsCollected++;
 
-        Rewards2048Lab.text = RewardsGeted + " / " + RewardsCount;
+        Rewards2048Lab.text = RewardsCollected + " / " + RewardsCount;
 
         Score2048Lab.text = GE.Game2048.ScoreBest.ToString();        
         // FactorysMaxGrade indexes ColorsText and Colors directly and must stay within both
@@ -109,7 +109,7 @@ public class TPlayerSubPageCommon : MonoBehaviour
 
         // Reads only the first child's spawned object by its "(Clone)" name; renaming the prefab
         // or emptying RootList makes this lookup fail.
-        if (RootList.transform.GetChild(0).FindChild("Container/PFXCenter/CompletedRes(Clone)").gameObject.layer != 12)
+        if (RootList.transform.GetChild(0).FindChild("Container/PFXCenter/CompletedRes(Clone)").gameObject.layer != (int)ELayers.Particle12)
         {
             GenerateFactoryList();
             Debug.Log("Сбились слои у PFX в PlayerPage");
