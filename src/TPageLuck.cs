@@ -205,7 +205,7 @@ public class TPageLuck : TBasePage
 
 			// Once no more licences can be bought, the licence band is closed and the
 			// possible-gains list is rebuilt.
-			if (GE.Player.CanBuyLicensesCount() < 1)
+			if (GE.Player.CanByLicensesCount() < 1)
 			{
 				m_CanGetLicense = false;
 				Prepare();
@@ -340,7 +340,7 @@ public class TPageLuck : TBasePage
 			PossibleGainBot.SetActive(false);
 		}
 
-		int licensesCount = GE.Player.CanBuyLicensesCount();
+		int licensesCount = GE.Player.CanByLicensesCount();
 
 		if (licensesCount > 0)
 		{

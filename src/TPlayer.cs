@@ -610,20 +610,20 @@ public class TPlayer : MonoBehaviour
     /// Сколько игрок может потратить сетов в данный момент
     /// </summary>
     /// <returns></returns>
-    public int CanBuyLicensesCount()
+    public int CanByLicensesCount()
     {
-        int CanBuy = 0;
+        int CanBy = 0;
         for (int i = 0; i < this.Factorys.Length; ++i)
         {
             if (this.Factorys[i].AutoSendRes)
             {
-                CanBuy += 1;
+                CanBy += 1;
             }
         }
-        CanBuy += GE.Player.LicenseAutoSend;
+        CanBy += GE.Player.LicenseAutoSend;
         // The result is 24 minus the factories with AutoSendRes and the bought licenses. For
         // example, 3 such factories and 5 licenses give 16. It can go below zero.
-        CanBuy = 24 - CanBuy;
-        return CanBuy;
+        CanBy = 24 - CanBy;
+        return CanBy;
     }
 }

@@ -170,7 +170,7 @@ public class TPlayerSubPageImproves : MonoBehaviour
 
         // Each bundle is shown only when at least that many licences can still be bought, e.g. a
         // count of 4 shows the 1 and 3 bundles only.
-        int CanByLicensesCount = GE.Player.CanBuyLicensesCount();
+        int CanByLicensesCount = GE.Player.CanByLicensesCount();
         ContentLicence1.SetActive(CanByLicensesCount >= 1);
         ContentLicence3.SetActive(CanByLicensesCount >= 3);
         ContentLicence5.SetActive(CanByLicensesCount >= 5);
