@@ -123,7 +123,7 @@ public class SpecorderManager : MonoBehaviour
 
 	public void Load ()
 	{
-		if (GE.Game.Version < 3)
+		if (GE.Game.Version < TGame.NewVersion)
 		{
 			FLoad2 ("Orders.save");
 		}

@@ -77,7 +77,7 @@ public class T2048Game : MonoBehaviour
   //--------------------------------------------------------------
   {
     //Это сделано из-за того что в версии 2 использовался ini формат в файле, а теперь json
-    if(GE.Game.Version < 3)
+    if(GE.Game.Version < TGame.NewVersion)
     {
       FLoad2("Game2048.save");
     }

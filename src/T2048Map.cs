@@ -182,7 +182,7 @@ public class T2048Map : TBaseGameObject
     {
         // Saves older than version 3 are read from an INI file, newer ones from a JSON string in
         // PlayerPrefs. Save always writes the JSON form.
-        if (GE.Game.Version < 3) 
+        if (GE.Game.Version < TGame.NewVersion) 
             FLoad2("Map2048.save");
         else
             FLoad3("Map2048.save");

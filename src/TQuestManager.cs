@@ -681,7 +681,7 @@ public class TQuestManager : MonoBehaviour
 	public void Load()
 	{
 		// Saves from game versions below 3 are INI files. Later saves are JSON in PlayerPrefs.
-		if (GE.Game.Version < 3)
+		if (GE.Game.Version < TGame.NewVersion)
 			FLoad2("Quests.save");
 		else
 			FLoad3("Quests.save");

@@ -112,7 +112,7 @@ public class TSnakeGame : MonoBehaviour
 	{
 		// Saves older than version 3 are read from the INI file. Later ones are JSON in
 		// PlayerPrefs under the same key. Save always writes the JSON form.
-		if (GE.Game.Version < 3)
+		if (GE.Game.Version < TGame.NewVersion)
 		{
 			FLoad2 ("GameSnake.save");
 		}
